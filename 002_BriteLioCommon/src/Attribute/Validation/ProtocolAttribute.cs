@@ -1,0 +1,10 @@
+namespace BriteLio.Common.Attribute.Validation
+{
+    public class ProtocolAttribute: ExtRegularExpressionAttribute
+    {
+        public ProtocolAttribute()
+            : base("^https?://")
+        {
+        }
+    }
+}

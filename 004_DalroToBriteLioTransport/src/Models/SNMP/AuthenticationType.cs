@@ -1,0 +1,18 @@
+namespace DalroTo.BriteLio.Transport.Models.SNMP
+{
+    /// <summary>
+    /// SNMP authentication type.
+    /// </summary>
+    public enum AuthenticationType
+    {
+        /// <summary>
+        /// MD5 authentication type.
+        /// </summary>
+        MD5 = 0,
+
+        /// <summary>
+        /// SHA authentication type.
+        /// </summary>
+        SHA = 1,
+    }
+}

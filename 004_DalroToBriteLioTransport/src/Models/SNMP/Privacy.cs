@@ -1,0 +1,23 @@
+namespace DalroTo.BriteLio.Transport.Models.SNMP
+{
+    /// <summary>
+    /// Privacy for SNMP privacyUsm setting.
+    /// </summary>
+    public enum Privacy
+    {
+        /// <summary>
+        /// NONE for SNMP privacyUsm setting.
+        /// </summary>
+        NONE = 0,
+
+        /// <summary>
+        /// DES for SNMP privacyUsm setting.
+        /// </summary>
+        DES = 1,
+
+        /// <summary>
+        /// AES for SNMP privacyUsm setting.
+        /// </summary>
+        AES = 2,
+    }
+}

@@ -1,0 +1,23 @@
+namespace DalroTo.BriteLio.Transport.Models.Service
+{
+    /// <summary>
+    /// Backend types of a printer.
+    /// </summary>
+    public enum BackendType
+    {
+        /// <summary>
+        /// TCP backend type.
+        /// </summary>
+        Tcp = 0,
+
+        /// <summary>
+        /// LPR backend type.
+        /// </summary>
+        Lpr = 1,
+
+        /// <summary>
+        /// USB backend type.
+        /// </summary>
+        Usb = 2
+    }
+}

@@ -1,0 +1,18 @@
+using BriteLio.Common;
+using BriteLio.Common.Attribute.Validation;
+
+namespace BriteLio.Transport.Models.Maintenance
+{
+    /// <summary>
+    /// Regen #2417
+    /// </summary>
+    public class CertificateBackup : ModelBase
+    {
+        /// <summary />
+        [Sha1Hash(AllowNullOrWhitespace = false)]
+        public string Thumbprint { get; set; }
+
+        /// <summary />
+        public byte[] Bytes { get; set; }
+    }
+}

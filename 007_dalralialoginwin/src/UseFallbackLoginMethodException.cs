@@ -1,0 +1,11 @@
+using System;
+
+namespace dalralia.login.win
+{
+    internal class UseFallbackLoginMethodException : Exception
+    {
+        public UseFallbackLoginMethodException() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Net;
+using System.Net.Security;
+
+using DalroTo.Common.Logging;
+using DalroTo.PersonalPrinting.Protocol.Models.Requests;
+
+namespace DalroTo.PersonalPrinting.Protocol.Bindings
+{
+    /// <summary>
+    /// this request binding is intended to be used to override desired
+    /// behaviors with respect to assumptions made by the protocol automation
+    /// </summary>
+    public class PPRequestBindingComplete : PPRequestBinding
+    {
+        RemoteCertificateValidationCallback serverCertValidateionCallback;
+
+        public PPRequestBindingComplete(Uri url, bool keepAlive, int timeout, RemoteCertificateValidationCallback serverCertValidateionCallback, ILog log) : base(url, keepAlive, timeout, log)
+        {
+            this.serverCertValidateionCallback = serverCertValidateionCallback;
+        }
+
+        /// <summary>
+        /// Adds an optional per-request server certificate validation callback on top of the base
+        /// request creation.
+        /// </summary>
+        public override HttpWebRequest CreateHttpWebRequest(ClientRequest Request)
+        {
+            var req = base.CreateHttpWebRequest(Request);
+            // A null callback leaves the request's certificate validation unchanged.
+            if (serverCertValidateionCallback != null)
+                req.ServerCertificateValidationCallback = serverCertValidateionCallback;
+            return req;
+        }
+    }
+}

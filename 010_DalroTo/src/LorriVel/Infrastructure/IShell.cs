@@ -1,0 +1,10 @@
+namespace DalroTo.LorriVel.Infrastructure
+{
+    /// <summary>
+    /// Entry point that shows and runs the application window.
+    /// </summary>
+    public interface IShell
+    {
+        void Run();
+    }
+}

@@ -1,0 +1,27 @@
+using DalroTo.Selrolia.Finder.View;
+
+namespace DalroTo.Selrolia.Finder.Bootstrap
+{
+    public interface IShell
+    {
+        void Run();
+    }
+
+    /// <summary>
+    /// Run only shows the main window and returns without blocking.
+    /// </summary>
+    public class Shell : IShell
+    {
+        private readonly MainWindow window;
+        
+        public Shell(MainWindow window)
+        {
+            this.window = window;
+        }
+        
+        public void Run()
+        {
+            window.Show();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace DalroTo.Selrolia.Finder.Communicator
+{
+    public interface ICommunicator : IDisposable
+    {
+        /// <summary>
+        /// UdpCommunicatorBase returns an empty sequence instead of throwing on failure or
+        /// cancellation.
+        /// </summary>
+        Task<IEnumerable<byte>> ReceiveAsync(CancellationToken ct);
+        Task RequestAsync(IEnumerable<byte> data, IPEndPoint dest, CancellationToken token);
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using DalroTo.Selrolia.Finder.Extensions;
+
+namespace DalroTo.Selrolia.Finder.Communicator
+{
+    public abstract class UdpCommunicatorBase : ICommunicator
+    {
+        #region ICommunicator
+
+        public abstract Task RequestAsync(IEnumerable<byte> data, IPEndPoint dest, CancellationToken token);
+
+        #endregion // ICommunicator
+
+        protected UdpClient Client { get; set; }
+
+        /// <summary>
+        /// The abstract factory runs from this constructor, so overrides execute before any derived
+        /// constructor body.
+        /// </summary>
+        public UdpCommunicatorBase(string address, IPAddress multicastGroup)
+        {
+            Client = CreateUdpClientReqIntern(address, multicastGroup);
+        }
+
+        #region Internal impl.
+
+        protected abstract UdpClient CreateUdpClientReqIntern(string address, IPAddress multicastGroup);
+
+        #endregion // Internal impl.
+
+        public void Dispose()
+        {
+            // Disposes only the underlying socket.
+            Client?.Client.Dispose();
+        }
+
+        public async Task<IEnumerable<byte>> ReceiveAsync(CancellationToken ct)
+        {
+            try
+            {
+                return await TplExtensions.RunWithCancellation(SocketExtensions.ReceiveAsync(Client.Client, ct, SocketFlags.Partial), ct);
+            }
+            catch (Exception)
+            {
+                // Every failure, including cancellation, yields an empty sequence. Callers cannot
+                // tell a timeout from an empty datagram.
+                return Enumerable.Empty<byte>();
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace DalroTo.Selrolia.Finder.Model
+{
+    public partial class NetIfaceConfigurationWrapper
+    { }
+}

@@ -1,0 +1,19 @@
+using DalroTo.BriteLio.Common.Hosting;
+using DalroTo.BriteLio.Common.Logging;
+using DalroTo.BriteLio.Config.Data.Backend.Service;
+using DalroTo.BriteLio.Config.Hosting;
+using DalroTo.BriteLio.Transport.Models.Service;
+
+namespace DalroTo.BriteLio.Config.Data.Backend.DalroTo
+{
+    /// <summary>
+    /// DalroTo settings are stored as JSON in DalroTo.json. HubConfigFolderPath must end with a
+    /// path separator.
+    /// </summary>
+    public class DalroToBackend : JsonDataBackendBase<DalroToConfig>, IInternDalroToBackend
+    {
+        public DalroToBackend(ILogService logService, IFileSystem fileSystem, ISettings settings) 
+            : base(logService, fileSystem, settings.HubConfigFolderPath + "DalroTo.json")
+        { }
+    }
+}

@@ -1,0 +1,84 @@
+using DalroTo.BriteLio.Common.Extensions.Security;
+using System.ComponentModel.DataAnnotations;
+using DalroTo.BriteLio.Common.Sections;
+using DalroTo.BriteLio.Config.Data.Backend.Authentication;
+using DalroTo.BriteLio.Config.Data.Manager.Interfaces;
+using DalroTo.BriteLio.Config.Hosting;
+using DalroTo.BriteLio.Transport.Models.Authentication;
+
+namespace DalroTo.BriteLio.Config.Data.Manager
+{
+    public class SecurityDataManager : DataManagerBase<SecurityConfig>,
+        ISecurityDataManager
+    {
+        private readonly IInternSecurityDataBackend _dataBackend;
+        private readonly IHost _host;
+        private readonly ISettings _settings;
+        private const string DefaultPassword = "print4life";
+
+        public SecurityDataManager(IHost host, ISettings settings, IInternSecurityDataBackend dataBackend)
+        {
+            _dataBackend = dataBackend;
+            _host = host;
+            _settings = settings;
+        }
+
+        public void ChangePassword(IDataManagerAction<SecurityConfig> action, ChangePasswordData data)
+        {
+            // The old password is checked against the stored hash first. A mismatch throws a
+            // ValidationException tied to PasswordOld, and nothing is changed.
+            if (!PasswordHashUtility.ValidatePassword(data.PasswordOld, action.Data.Password))
+            {
+                throw new ValidationException(new ValidationResult("ERROR_PASSWORD_OLD_INCORRECT", new[] { "PasswordOld" }), null, null);
+            }
+            ChangePassword(action, data.PasswordNew);
+        }
+        /// <summary>
+        /// This overload skips the old-password check. Only a hash is ever stored, and Data is
+        /// reassigned so the action picks up the change.
+        /// </summary>
+        public void ChangePassword(IDataManagerAction<SecurityConfig> action, string password)
+        {
+            SecurityConfig newData = action.Data;
+            newData.Password = PasswordHashUtility.CreateHash(password);
+            action.Data = newData;
+        }
+
+        protected override SecurityConfig GetInternData()
+        {
+            var data = _dataBackend?.LoadData();
+            // A blank stored password is replaced by a hash of the built-in default in the
+            // returned data only; nothing is saved here. If the load returns null, null is passed
+            // through.
+            if (data != null && !string.IsNullOrWhiteSpace(data.Password))
+            {
+                return data;
+            }
+
+            if (data != null)
+            {
+                data.Password = PasswordHashUtility.CreateHash(DefaultPassword);
+            }
+            return data;
+        }
+
+        protected override void SetInternData(SecurityConfig newdata, SecurityConfig olddata)
+        {
+            _dataBackend?.SaveData(newdata);
+        }
+
+        protected override void SetExternData(SecurityConfig newdata, SecurityConfig olddata)
+        {
+            // The tpzerod service is stopped while its config file is rewritten and started again
+            // when the block ends.
+            using (new ToggleSection<DebianService.Names>(DebianService.Names.tpzerod,
+                s => _host.ServiceAction(s, DebianServiceAction.Stop),
+                s => _host.ServiceAction(s, DebianServiceAction.Start), true))
+            {
+                // The file holds two values, and only the second one depends on IsHidden.
+                var lines = (newdata.IsHidden) ? "300 300" : "300 0";
+                _host.FileSystem.WriteAllText(_settings.TpZeroDConfPath, lines);
+            }
+        }
+    }
+}

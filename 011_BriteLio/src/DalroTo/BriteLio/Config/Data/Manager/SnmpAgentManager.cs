@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using DalroTo.BriteLio.Config.Data.Backend.SNMP;
+using DalroTo.BriteLio.Transport.Models.SNMP;
+
+namespace DalroTo.BriteLio.Config.Data.Manager
+{
+    public class SnmpAgentManager : DataManagerBase<SnmpAgentConfig>, ISnmpAgentManager
+    {
+        private readonly IExternalSnmpAgentBackend _externalBackend;
+        private readonly IInternalSnmpAgentBackend _internalBackend;
+
+        public SnmpAgentManager(IInternalSnmpAgentBackend interalBackend, IExternalSnmpAgentBackend externalBackend)
+        {
+            this._internalBackend = interalBackend;
+            this._externalBackend = externalBackend;
+        }
+
+        protected override SnmpAgentConfig GetInternData()
+        {
+            var response = this._internalBackend.LoadData();
+            if (response == null)
+            {
+                // Defaults: both versions disabled, one "public" community string and one empty
+                // authorization entry. The collection initializers add to lists that the
+                // SnmpV1Config and SnmpV3Config constructors must already have created.
+                response = new SnmpAgentConfig
+                {
+                    V1Enabled = false,
+                    V1Config = new SnmpV1Config
+                    {
+                        CommunityStrings =
+                        {
+                            new CommunityString(false, "public")
+                        }
+                    },
+                    V3Enabled = false,
+                    V3Config = new SnmpV3Config
+                    {
+                        Configurations =
+                        {
+                            new AuthorizationConfig()
+                        }
+                    }
+                };
+            }
+            else
+            {
+                // An empty or missing community list is replaced with the default and V1 is
+                // switched off, so V1 is never enabled with no community strings.
+                if (response.V1Config?.CommunityStrings == null || response.V1Config.CommunityStrings.Count == 0)
+                {
+                    response.V1Config = new SnmpV1Config
+                    {
+                        CommunityStrings = new List<CommunityString> { new CommunityString(false, "public") }
+                    };
+                    response.V1Enabled = false;
+                }
+                // The same rule applies to V3: it is disabled whenever its configuration list has
+                // to be replaced.
+                if (response.V3Config?.Configurations == null || response.V3Config.Configurations.Count == 0)
+                {
+                    response.V3Config = new SnmpV3Config
+                    {
+                        Configurations = new List<AuthorizationConfig>
+                        {
+                            new AuthorizationConfig()
+                        }
+                    };
+                    response.V3Enabled = false;
+                }
+            }
+            return response;
+        }
+
+        protected override void SetExternData(SnmpAgentConfig newdata, SnmpAgentConfig olddata)
+        {
+            this._externalBackend.SaveData(newdata);
+        }
+
+        protected override void SetInternData(SnmpAgentConfig newdata, SnmpAgentConfig olddata)
+        {
+            this._internalBackend.SaveData(newdata);
+        }
+
+        /// <summary>
+        /// Restarts with the stored agent config, not with any unsaved edits.
+        /// </summary>
+        public void TryRestartDaemon()
+        {
+            this._externalBackend.TryRestartDaemon(this._internalBackend.LoadData());
+        }
+    }
+}

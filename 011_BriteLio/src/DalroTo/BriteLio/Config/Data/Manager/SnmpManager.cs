@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using DalroTo.BriteLio.Transport.Models.SNMP;
+using DalroTo.BriteLio.Config.Data.Backend.SNMP;
+using DalroTo.BriteLio.Config.Hosting;
+
+namespace DalroTo.BriteLio.Config.Data.Manager
+{
+    public class SnmpManager : DataManagerBase<SnmpGlobalConfig>, ISnmpManagerManager
+    {
+        private readonly IInternalSnmpManagerBackend _internBackend;
+        private readonly IInternalSnmpAgentBackend _internAgentBackend;
+        private readonly IExternalSnmpAgentBackend _externalAgentBackend;
+        private readonly IHost _host;
+
+        public SnmpManager(IInternalSnmpManagerBackend internBackend, IInternalSnmpAgentBackend internAgentBackend, IHost host, IExternalSnmpAgentBackend externalAgentBackend)
+        {
+            this._internBackend = internBackend;
+            this._internAgentBackend = internAgentBackend;
+            this._host = host;
+            this._externalAgentBackend = externalAgentBackend;
+        }
+
+        protected override SnmpGlobalConfig GetInternData()
+        {
+            var response = this._internBackend.LoadData();
+            if (response == null)
+            {
+                // Defaults: manager inactive, V1 selected, proxy off, with one "public" community
+                // string and one empty authorization entry. The nested lists must already exist on
+                // the constructed configs.
+                response = new SnmpGlobalConfig
+                {
+                    IsActive = false,
+                    SelectedVersion = SnmpVersion.V1,
+                    V1Config = new SnmpV1Config
+                    {
+                        CommunityStrings =
+                        {
+                            new CommunityString(false, "public")
+                        }
+                    },
+                    V3Config = new SnmpV3Config
+                    {
+                        Configurations =
+                        {
+                            new AuthorizationConfig()
+                        }
+                    },
+                    ProxyEnabled = false
+                };
+            }
+            else
+            {
+                // Unlike the agent, filling an empty list here leaves IsActive and SelectedVersion
+                // unchanged.
+                if (response.V1Config == null || response.V1Config.CommunityStrings == null || response.V1Config.CommunityStrings.Count == 0)
+                {
+                    response.V1Config = new SnmpV1Config
+                    {
+                        CommunityStrings = new List<CommunityString> { new CommunityString(false, "public") }
+                    };
+                }
+                if (response.V3Config == null || response.V3Config.Configurations == null || response.V3Config.Configurations.Count == 0)
+                {
+                    response.V3Config = new SnmpV3Config
+                    {
+                        Configurations = new List<AuthorizationConfig>
+                        {
+                            new AuthorizationConfig()
+                        }
+                    };
+                }
+                // A stored SelectedVersion outside the SnmpVersion enum, such as an unknown
+                // number, falls back to V1.
+                if (!System.Enum.IsDefined(typeof(SnmpVersion), response.SelectedVersion))
+                {
+                    response.SelectedVersion = SnmpVersion.V1;
+                }
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// newdata is not pushed to the daemon directly. This step only restarts the agent daemon
+        /// with the stored agent config, after SetInternData has saved the manager settings.
+        /// </summary>
+        protected override void SetExternData(SnmpGlobalConfig newdata, SnmpGlobalConfig olddata)
+        {
+            var agent = this._internAgentBackend.LoadData();
+            this._externalAgentBackend.TryRestartDaemon(agent);
+        }
+
+        protected override void SetInternData(SnmpGlobalConfig newdata, SnmpGlobalConfig olddata)
+        {
+            this._internBackend.SaveData(newdata);
+        }
+    }
+}

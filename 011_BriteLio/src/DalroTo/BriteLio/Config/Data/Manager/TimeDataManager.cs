@@ -1,0 +1,57 @@
+using DalroTo.BriteLio.Config.Data.Backend.Time;
+using DalroTo.BriteLio.Transport.Models.Time;
+
+namespace DalroTo.BriteLio.Config.Data.Manager
+{
+	public class TimeDataManager : DataManagerBase<TimeConfig>, ITimeDataManager
+	{
+		#region private Fields
+		private readonly IExternTimeDataBackend externDataBackend;
+		private readonly IInternTimeDataBackend internDataBackend;
+		#endregion
+
+		#region ctor
+		public TimeDataManager(IInternTimeDataBackend internDataBackend, IExternTimeDataBackend externDataBackend)
+		{
+			this.internDataBackend = internDataBackend;
+			this.externDataBackend = externDataBackend;
+		}
+		#endregion
+
+		#region DataManagerBase<TimeConfig> abstract methods and overrides
+		protected override TimeConfig GetExternData()
+		{
+			return this.externDataBackend.LoadData();
+		}
+
+		protected override TimeConfig GetInternData()
+		{
+			return this.internDataBackend.LoadData();
+		}
+
+		/// <summary>
+		/// External NTP and system time sections take precedence. A null external section keeps the
+		/// internal value, so a failed external read does not blank it.
+		/// </summary>
+		protected override TimeConfig GetMergedData(TimeConfig dataIntern, TimeConfig dataExtern)
+		{
+			dataIntern.Ntp = dataExtern.Ntp ?? dataIntern.Ntp;
+			dataIntern.Sys = dataExtern.Sys ?? dataIntern.Sys;
+			return dataIntern;
+		}
+
+		/// <summary>
+		/// Saved on every set without comparing to the old data; the internal copy is saved too.
+		/// </summary>
+		protected override void SetExternData(TimeConfig newdata, TimeConfig olddata)
+		{
+			this.externDataBackend.SaveData(newdata);
+		}
+
+		protected override void SetInternData(TimeConfig newdata, TimeConfig olddata)
+		{
+			this.internDataBackend.SaveData(newdata);
+		} 
+		#endregion
+	}
+}

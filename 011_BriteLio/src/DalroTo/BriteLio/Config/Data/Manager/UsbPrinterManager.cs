@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using DalroTo.BriteLio.Common.Hosting;
+using DalroTo.BriteLio.Config.Hosting;
+using DalroTo.BriteLio.Transport.Models.Service;
+
+namespace DalroTo.BriteLio.Config.Data.Manager
+{
+	public class UsbPrinterManager : DataManagerBase<ConnectedUsbPrinters>,IUsbPrinterManager
+	{
+		private readonly IHost Host;
+		private readonly IShell Shell;
+
+		#region ctor
+		public UsbPrinterManager(IHost host, IShell shell)
+		{
+			Host = host;
+			Shell = shell;
+		}
+		#endregion
+
+		/// <summary>
+		/// Read on every load from the host. The regex captures the DEVPATH value up to the line
+		/// end. Without a DEVPATH line the value is an empty string, which is still passed to the
+		/// IEEE lookup.
+		/// </summary>
+		protected override ConnectedUsbPrinters GetInternData()
+		{
+			var devices = Host.GetPrinterDevices().Select(device =>
+			{
+			    var udevProps = Host.GetDevicePropertiesByName($"/dev/lp/by-id/{device}");
+			    var rgx = new Regex(@"DEVPATH=(?<data>.*)");
+			    var match = rgx.Match(udevProps);
+			    var dev = match.Groups["data"].Value;
+			    var ieee = Shell.GetIeeeFromUsbPrinter(dev);
+
+				return new ConnectedUsbPrinter
+				{
+					Device = device,
+					Manufacturer = Host.GetManufacturerFromAttributeDump(udevProps),
+					Model = Host.GetModelFromAttributeDump(udevProps),
+					Ieee1284 = ieee,
+				};
+			});
+
+			// ToArray runs the device queries here, once per load.
+			return new ConnectedUsbPrinters
+			{
+				Printers = devices.ToArray()
+			};
+		}
+
+		protected override void SetInternData(ConnectedUsbPrinters newdata, ConnectedUsbPrinters olddata)
+		{
+			// This data manager is read only.
+		}    
+
+        protected override void SetExternData(ConnectedUsbPrinters newdata, ConnectedUsbPrinters olddata)
+        {
+            // This data manager is read only.
+        }
+
+        /// <summary>
+        /// Blank or null names throw. Non-ASCII characters become '?' in the round trip and are
+        /// then removed along with the other listed characters. "HP\0 Laser.Jet" becomes "HP
+        /// LaserJet".
+        /// </summary>
+        private static string RemoveInvalidChars(string name)
+        {
+            if (string.IsNullOrWhiteSpace(name))
+            {
+                throw new ArgumentNullException(name);
+            }
+
+            var result = name.Replace('\0', ' ').Trim();
+            return Encoding.ASCII.GetString(Encoding.ASCII.GetBytes(result))
+                .Replace("?", "")
+                .Replace("\\", "")
+                .Replace(",", "")
+                .Replace(".", "")
+                .Replace("\r", "")
+                .Replace("\n", "");
+		}
+	}
+}

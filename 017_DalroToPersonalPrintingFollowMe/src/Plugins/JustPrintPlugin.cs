@@ -1,0 +1,17 @@
+using DalroTo.Common.Execution;
+using DalroTo.Common.Execution.Plugins;
+
+namespace DalroTo.PersonalPrinting.FollowMe.Plugins
+{
+	public class JustPrintPlugin : Plugin
+	{
+		protected override void Init (IApp app)
+		{
+			base.Init (app);
+
+			app.RequirePlugin<PresencePlugin> ();
+			app.RequirePlugin<JustPrintOutputPlugin> ();
+			app.RequirePlugin<JustPrintInputPlugin> ();
+		}
+	}
+}

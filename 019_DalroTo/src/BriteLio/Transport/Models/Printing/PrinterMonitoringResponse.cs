@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace BriteLio.Transport.Models.Printing
+{
+    /// <summary>
+    /// Warning has no default, so it is null unless set.
+    /// </summary>
+    public class PrinterMonitoringResponse : ModelBase
+    {
+        public string Model { get; set; }
+
+        public string Name { get; set; }
+
+        public string Location { get; set; }
+
+        public string Status { get; set; }
+
+        public List<string> Warning { get; set; }
+    }
+}

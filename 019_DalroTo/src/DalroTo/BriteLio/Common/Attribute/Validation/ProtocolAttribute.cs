@@ -1,0 +1,9 @@
+namespace DalroTo.BriteLio.Common.Attribute.Validation
+{
+    internal class ProtocolAttribute : ExtRegularExpressionAttribute
+    {
+        public ProtocolAttribute() : base("^https?://")
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace DalroTo.BriteLio.Powershell.Cmdlet.Local.EzeepGateway.Exceptions
+{
+    using System;
+
+    public class ConnectorNotFoundException : Exception
+    {
+        public override string Message =>
+            "Connector not found.";
+    }
+}

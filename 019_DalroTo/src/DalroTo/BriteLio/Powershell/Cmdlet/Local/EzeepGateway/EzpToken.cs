@@ -1,0 +1,15 @@
+namespace DalroTo.BriteLio.Powershell.Cmdlet.Local.EzeepGateway
+{
+    using System;
+
+    public class EzpToken
+    {
+        public EzpToken()
+        {
+        }
+
+        public string AccessToken;
+
+        public readonly DateTime Created = DateTime.UtcNow;
+    }
+}
