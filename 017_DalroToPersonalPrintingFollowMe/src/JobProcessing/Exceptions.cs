@@ -1,3 +1,4 @@
+using System;
 using DalroTo.PersonalPrinting.Protocol.Models.Responses;
 
 namespace DalroTo.PersonalPrinting.FollowMe.JobProcessing;

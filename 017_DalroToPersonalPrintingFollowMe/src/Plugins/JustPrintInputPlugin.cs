@@ -4,6 +4,7 @@ using System.Linq;
 using DalroTo.Common.Execution;
 using DalroTo.Common.Execution.IOC;
 using DalroTo.Common.Execution.Plugins;
+using DalroTo.Common.Presence;
 using DalroTo.Common.Presence.Monitors;
 using DalroTo.Common.Presence.Parser;
 using DalroTo.Common.Tasks;

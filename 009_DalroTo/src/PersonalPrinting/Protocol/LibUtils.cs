@@ -13,7 +13,7 @@ namespace DalroTo.PersonalPrinting.Protocol {
         /// Returns the DescriptionAttribute text of an enum value or member, falling back to
         /// ToString(); returns null for any other object and throws on null.
         /// </summary>
-        public static string GetDescription(object objType) {
+        public static string GetDescription(this object objType) {
             MemberInfo m = null;
 
             if (objType.GetType().IsEnum) {

@@ -35,9 +35,9 @@ namespace DalroTo.PersonalPrinting.Protocol.Models.Responses {
 
         public virtual bool Success {
             get {
-                // All four must hold: the flag set, no error text, OSError.OK and Return exactly
+                // All four must hold: the flag set, no error text, OSError.Success and Return exactly
                 // 0; a null Return fails.
-                return _success && string.IsNullOrEmpty(ErrorText) && OSError == OSError.OK && Return == (Int32?)0;
+                return _success && string.IsNullOrEmpty(ErrorText) && OSError == OSError.Success && Return == (Int32?)0;
             }
             set {
                 _success = value;

@@ -1,0 +1,6 @@
+namespace DalroTo.Common.Logging.Implementation.Serialization.DataModifiers
+{
+    public interface IDataModifier
+    {
+    }
+}
