@@ -12,6 +12,7 @@ namespace BriteLio.Common
     {
         DalroTo,
         Dalrotia,
-        Fennovio
+        Fennovio,
+        Ezeep
     }
 }

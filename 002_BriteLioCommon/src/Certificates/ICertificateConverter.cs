@@ -5,7 +5,7 @@ namespace BriteLio.Common.Certificates
         /// <summary>
         /// Returns an array because one input may yield several certificates.
         /// </summary>
-        ICertificate[] TryConvert(byte[] input, string inputPassword, bool exportWithKey, CertificateFormat exportFormat);
+        ICertificate[] TryConvert(byte[] input, string inputPassword = "", bool exportWithKey = true, CertificateFormat exportFormat = CertificateFormat.Unknown);
         ICertificate[] OpenSslDescribe(OpenSslCertConverter.OpenSSLForm inform, string infile, string inpassword);
     }
 }

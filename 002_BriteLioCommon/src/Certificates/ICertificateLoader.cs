@@ -17,7 +17,7 @@ public interface ICertificateLoader
     void Delete(params string[] ids);
 
     string[] ListUnconfirmed();
-    string Deploy(string fingerprint, string path, bool withKey, CertificateFormat format);
+    string Deploy(string fingerprint, string path, bool withKey, CertificateFormat format = CertificateFormat.Pem);
 
     /// <summary>
     /// Deploy certificate to path and return a instance of <see cref="X509Certificate2"/>. <br/>

@@ -10,13 +10,13 @@ public class ValidateRangeIfActive : RangeAttribute
 {
     private readonly string _propertyName;
 
-    public ValidateRangeIfActive(string propertyName, int minimum, int maximum, string errorMessage) : base(minimum, maximum)
+    public ValidateRangeIfActive(string propertyName, int min, int max, string errorMessage) : base(min, max)
     {
         ErrorMessage = errorMessage;
         _propertyName = propertyName;
     }
 
-    public ValidateRangeIfActive(string propertyName, double minimum, double maximum, string errorMessage) : base(minimum, maximum)
+    public ValidateRangeIfActive(string propertyName, double min, double max, string errorMessage) : base(min, max)
     {
         ErrorMessage = errorMessage;
         _propertyName = propertyName;
