@@ -2,7 +2,6 @@ namespace BriteLio.Config.Hosting
 {
     using System;
     using System.Linq;
-    using BriteLio.Transport.Enums;
     using BriteLio.Transport.Translation;
 
     /// <summary>

@@ -3,7 +3,7 @@ using BriteLio.Common.Hosting;
 using BriteLio.Transport.Models.Maintenance;
 using BriteLio.Transport.Models.Network;
 using BriteLio.Transport.Models.Strato;
-using Host;
+using static BriteLio.Config.Hosting.Host;
 
 namespace BriteLio.Config.Hosting
 {

@@ -6,7 +6,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using DalroTo.BriteLio.Config.Properties;
+using BriteLio.Config.Properties;
 
 namespace BriteLio.Config.Hosting
 {

@@ -1,4 +1,4 @@
-namespace DalroTo.BriteLio.Config.Properties {
+namespace BriteLio.Config.Properties {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -200,6 +200,16 @@ namespace DalroTo.BriteLio.Config.Properties {
         public static string CannedResultNmcliList {
             get {
                 return ResourceManager.GetString("CannedResultNmcliList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        public static byte[] snmpd {
+            get {
+                object obj = ResourceManager.GetObject("snmpd", resourceCulture);
+                return ((byte[])(obj));
             }
         }
     }

@@ -25,5 +25,13 @@ namespace BriteLio.Config.Data.Backend
         bool CanSave(TObj data);
     }
 
+    /// <summary>
+    /// A backend that reads and writes the device's own files and services.
+    /// </summary>
+    public interface IExternalDataBackend<TObj> : IDataBackend<TObj>
+       where TObj : class, new()
+    {
+    }
+
 
 }

@@ -7,14 +7,13 @@ using BriteLio.Common.Certificates;
 using BriteLio.Common.Logging;
 using BriteLio.Config.Data.Backend;
 using BriteLio.Config.Data.Backend.Certificate;
-using BriteLio.Config.Data.Backend.dalrotiaGateway;
+using BriteLio.Config.Data.Backend.ezeepGateway;
 using BriteLio.Config.Data.Backend.FindPrinter;
 using BriteLio.Config.Data.Manager.Interfaces;
 using BriteLio.Transport.Models.Authentication;
 using BriteLio.Transport.Models.Certificate;
 using BriteLio.Transport.Models.DiscoverPrinter;
-using BriteLio.Transport.Models.Dalrotia;
-using BriteLio.Transport.Models.DalrotiaHubGateway;
+using BriteLio.Transport.Models.EzeepHubGateway;
 using BriteLio.Transport.Models.Maintenance;
 using BriteLio.Transport.Models.Network;
 using BriteLio.Transport.Models.PersonalPrinting.RequestModel;
@@ -23,7 +22,6 @@ using BriteLio.Transport.Models.SNMP;
 using BriteLio.Transport.Models.Service;
 using BriteLio.Transport.Models.Strato;
 using BriteLio.VersionSupport;
-using BriteLio.Transport.Models.Network.OpenVPN;
 using BriteLio.Transport.Models.Time;
 using BriteLio.Transport.Models.EAP;
 using BriteLio.Config.Data.Manager.AutoAddPrinter;
@@ -46,8 +44,8 @@ namespace BriteLio.Config.Data.Manager
         private readonly IWlanManager _wlanManager;
         private readonly IPersonalPrintingMappingManager _ppMappingManager;
         private readonly IProxyDataManager _proxyManager;
-        private readonly IDalrotiaGatewayBackend _dalrotiaGateway;
-        private readonly IDalrotiaManager _dalrotia;
+        private readonly IEzeepGatewayBackend _dalrotiaGateway;
+        private readonly IEzeepManager _dalrotia;
         private readonly IAutoAddService _autoAddService;
         private readonly ISecurityDataManager _securityManager;
         private readonly IServiceDataManager _serviceDataManager;
@@ -73,8 +71,8 @@ namespace BriteLio.Config.Data.Manager
             IInternFindPrinterBackend findPrinterBackend,
             ISecurityDataManager securityDataManager,
             IProxyDataManager proxyManager,
-            IDalrotiaGatewayBackend dalrotiaGateway,
-            IDalrotiaManager dalrotiaManager,
+            IEzeepGatewayBackend dalrotiaGateway,
+            IEzeepManager dalrotiaManager,
             IAutoAddService autoAddService,
             IUsbPortMigration usbPortMigration,
             ILogService logService)
@@ -132,8 +130,8 @@ namespace BriteLio.Config.Data.Manager
                 Security = _securityManager.GetData(),
                 HttpProxy = _proxyManager.GetData(),
                 IsEzhubGWEnabled = _dalrotiaGateway.LoadData()?.Enabled,
-                DalrotiaRefreshToken = dalrotiaConfig?.RefreshToken,
-                DalrotiaConnectorID = dalrotiaConfig?.ConnectorId
+                EzeepRefreshToken = dalrotiaConfig?.RefreshToken,
+                EzeepConnectorID = dalrotiaConfig?.ConnectorId
             };
             return configData;
         }
@@ -177,9 +175,9 @@ namespace BriteLio.Config.Data.Manager
         {
             // Dalrotia is tested before Fennovio, so a backup with both flags counts as Dalrotia. A
             // missing Maintenance section or no flag set falls back to DalroTo.
-            if (newData?.Maintenance?.IsDalrotia == true)
+            if (newData?.Maintenance?.IsEzeep == true)
             {
-                return Theme.Dalrotia;
+                return Theme.Ezeep;
             }
             else if (newData?.Maintenance?.IsFennovio == true)
             {
@@ -206,7 +204,7 @@ namespace BriteLio.Config.Data.Manager
 
             switch (theme)
             {
-                case Theme.Dalrotia:
+                case Theme.Ezeep:
                     SaveForDalrotia(newData);
                     break;
 
@@ -288,7 +286,7 @@ namespace BriteLio.Config.Data.Manager
             TryRestoreDalrotiaConnector(newData);
             // A missing gateway flag means enabled for this variant. Fennovio and DalroTo treat a
             // missing flag as disabled.
-            TryRestore<DalrotiaHubGatewayBase>(_dalrotiaGateway, new DalrotiaHubGatewayBase { Enabled = newData?.IsEzhubGWEnabled ?? true });
+            TryRestore<EzeepHubGatewayBase>(_dalrotiaGateway, new EzeepHubGatewayBase { Enabled = newData?.IsEzhubGWEnabled ?? true });
             _logging.Debug("Finished backed up data handling for: dalrotia-Theme.");
         }
 
@@ -324,7 +322,7 @@ namespace BriteLio.Config.Data.Manager
 
             TryRestore<DiscoverConfig>(_findPrinterBackend, newData?.Findprinter ?? new DiscoverConfig());
             // A missing gateway flag means disabled here, unlike Dalrotia where it means enabled.
-            TryRestore<DalrotiaHubGatewayBase>(_dalrotiaGateway, new DalrotiaHubGatewayBase { Enabled = newData?.IsEzhubGWEnabled ?? false });
+            TryRestore<EzeepHubGatewayBase>(_dalrotiaGateway, new EzeepHubGatewayBase { Enabled = newData?.IsEzhubGWEnabled ?? false });
             _logging.Debug("Finished backed up data handling for: Fennovio-Theme.");
         }
 
@@ -357,7 +355,7 @@ namespace BriteLio.Config.Data.Manager
             
             TryRestore<DiscoverConfig>(_findPrinterBackend, newData.Findprinter ?? new DiscoverConfig());
             TryRestoreDalrotiaConnector(newData);
-            TryRestore<DalrotiaHubGatewayBase>(_dalrotiaGateway, new DalrotiaHubGatewayBase { Enabled = newData.IsEzhubGWEnabled ?? false });
+            TryRestore<EzeepHubGatewayBase>(_dalrotiaGateway, new EzeepHubGatewayBase { Enabled = newData.IsEzhubGWEnabled ?? false });
             _logging.Debug("Finished backed up data handling for: DalroTo-Theme.");
         }
 
@@ -453,7 +451,7 @@ namespace BriteLio.Config.Data.Manager
         {
             // The connector is restored when either the token or the ID is present. With both
             // blank nothing is written and no reconnect is tried.
-            if(string.IsNullOrWhiteSpace(newData.DalrotiaRefreshToken) && string.IsNullOrWhiteSpace(newData.DalrotiaConnectorID))
+            if(string.IsNullOrWhiteSpace(newData.EzeepRefreshToken) && string.IsNullOrWhiteSpace(newData.EzeepConnectorID))
             {
                 _logging.Warning("skip TryRestoreDalrotiaConnector, because no data is available.");
                 return;
@@ -461,8 +459,8 @@ namespace BriteLio.Config.Data.Manager
 
             TryRestore(_dalrotia, action =>
                 {
-                    action.Data.RefreshToken = newData.DalrotiaRefreshToken;
-                    action.Data.ConnectorId = newData.DalrotiaConnectorID;
+                    action.Data.RefreshToken = newData.EzeepRefreshToken;
+                    action.Data.ConnectorId = newData.EzeepConnectorID;
                 }
             );
 

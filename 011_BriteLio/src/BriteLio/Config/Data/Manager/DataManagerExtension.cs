@@ -9,7 +9,7 @@ namespace BriteLio.Config.Data.Manager
         /// <summary>
         /// Best effort: every exception is swallowed so a later call can try again.
         /// </summary>
-        public static async Task TryReconnect(IEzeepManager ezeepManager, IServiceDataManager serviceDataManager)
+        public static async Task TryReconnect(this IEzeepManager ezeepManager, IServiceDataManager serviceDataManager)
         {
             EzeepConfig ? ezeepConfig;
             try

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BriteLio.Common.Certificates;
-using BriteLio.Common.Extentions;
 using BriteLio.Common.Logging;
 using BriteLio.Config.Data.Backend.Network;
 using BriteLio.Config.Data.Manager.Interfaces;

@@ -1,3 +1,4 @@
+using BriteLio.Config.Data.Manager.Interfaces;
 using BriteLio.Config.Data.Backend.PersonalPrinting;
 using BriteLio.Transport.Models.PersonalPrinting;
 

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DalroTo.BriteLio.Common.Extensions;
-using DalroTo.BriteLio.Config.Data.Backend.PersonalPrinting.Service;
-using DalroTo.BriteLio.Config.Data.Manager.Interfaces;
-using DalroTo.BriteLio.Transport.Models;
-using DalroTo.BriteLio.Transport.Models.PersonalPrinting;
-using DalroTo.BriteLio.Transport.Models.PersonalPrinting.RequestModel;
+using BriteLio.Common.Extensions;
+using BriteLio.Config.Data.Backend.PersonalPrinting.Service;
+using BriteLio.Config.Data.Manager.Interfaces;
+using BriteLio.Transport.Models;
+using BriteLio.Transport.Models.PersonalPrinting;
+using BriteLio.Transport.Models.PersonalPrinting.RequestModel;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
     /// <summary>
     /// Maps between the admin form model (stored locally) and the device's follow-me config of
@@ -29,12 +29,12 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             _maintenanceDataManager = maintenanceDataManager;
         }
 
-        protected override PPRequestModel GetInternData()
+        protected override PPRequestModel GetInternalData()
         {
             return _internalBackend.LoadData();
         }
 
-        protected override PPRequestModel GetExternData()
+        protected override PPRequestModel GetExternalData()
         {
             var followMeConfig = _ppDataManger.GetData();
             return ToPpRequestModel(followMeConfig);
@@ -48,7 +48,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
                 return dataExtern;
 
             // Set Selected
-            var isEzeepTheme = Global.Theme == Theme.Ezeep;
+            var isEzeepTheme = Global.THEME == Theme.Ezeep;
             // Under the Ezeep theme the selection is always forced to EzeepPull, whatever was
             // stored.
             dataIntern.Selected = isEzeepTheme ? PersonalPrintingType.EzeepPull : dataIntern.Selected;
@@ -73,7 +73,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             return dataIntern;
         }
 
-        protected override void SetExternData(PPRequestModel newData, PPRequestModel oldData)
+        protected override void SetExternalData(PPRequestModel newData, PPRequestModel oldData)
         {
             // The conversion runs inside the save action, so the device config gets whatever
             // ToFollowMeConfig returns, including an empty config.
@@ -84,7 +84,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             }, false);
         }
 
-        protected override void SetInternData(PPRequestModel newData, PPRequestModel oldData)
+        protected override void SetInternalData(PPRequestModel newData, PPRequestModel oldData)
         {
             _internalBackend.SaveData(newData);
         }

@@ -1,8 +1,9 @@
-using DalroTo.BriteLio.Common.Logging;
-using DalroTo.BriteLio.Config.Data.Backend.Proxy;
-using DalroTo.BriteLio.Transport.Models.Network;
+using BriteLio.Config.Data.Manager.Interfaces;
+using BriteLio.Common.Logging;
+using BriteLio.Config.Data.Backend.Proxy;
+using BriteLio.Transport.Models.Network;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
     /// <summary>
     /// Proxy settings are kept both locally and on the device, and every save writes to both.
@@ -24,12 +25,12 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             _externalProxyBackend = externalBackend;
         }
 
-        protected override ProxyConfig GetInternData()
+        protected override ProxyConfig GetInternalData()
         {
             return _internalProxyBackend.LoadData();
         }
 
-        protected override ProxyConfig GetExternData()
+        protected override ProxyConfig GetExternalData()
         {
             return _externalProxyBackend.LoadData();
         }
@@ -41,12 +42,12 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             return dataIntern;
         }
 
-        protected override void SetInternData(ProxyConfig newdata, ProxyConfig olddata)
+        protected override void SetInternalData(ProxyConfig newdata, ProxyConfig olddata)
         {
             _internalProxyBackend.SaveData(newdata);
         }
 
-        protected override void SetExternData(ProxyConfig newdata, ProxyConfig olddata)
+        protected override void SetExternalData(ProxyConfig newdata, ProxyConfig olddata)
         {
             _externalProxyBackend.SaveData(newdata);
         }

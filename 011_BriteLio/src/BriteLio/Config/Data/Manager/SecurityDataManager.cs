@@ -1,12 +1,12 @@
-using DalroTo.BriteLio.Common.Extensions.Security;
+using BriteLio.Common.Extensions.Security;
 using System.ComponentModel.DataAnnotations;
-using DalroTo.BriteLio.Common.Sections;
-using DalroTo.BriteLio.Config.Data.Backend.Authentication;
-using DalroTo.BriteLio.Config.Data.Manager.Interfaces;
-using DalroTo.BriteLio.Config.Hosting;
-using DalroTo.BriteLio.Transport.Models.Authentication;
+using BriteLio.Common.Sections;
+using BriteLio.Config.Data.Backend.Authentication;
+using BriteLio.Config.Data.Manager.Interfaces;
+using BriteLio.Config.Hosting;
+using BriteLio.Transport.Models.Authentication;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
     public class SecurityDataManager : DataManagerBase<SecurityConfig>,
         ISecurityDataManager
@@ -44,7 +44,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             action.Data = newData;
         }
 
-        protected override SecurityConfig GetInternData()
+        protected override SecurityConfig GetInternalData()
         {
             var data = _dataBackend?.LoadData();
             // A blank stored password is replaced by a hash of the built-in default in the
@@ -62,12 +62,12 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             return data;
         }
 
-        protected override void SetInternData(SecurityConfig newdata, SecurityConfig olddata)
+        protected override void SetInternalData(SecurityConfig newdata, SecurityConfig olddata)
         {
             _dataBackend?.SaveData(newdata);
         }
 
-        protected override void SetExternData(SecurityConfig newdata, SecurityConfig olddata)
+        protected override void SetExternalData(SecurityConfig newdata, SecurityConfig olddata)
         {
             // The tpzerod service is stopped while its config file is rewritten and started again
             // when the block ends.

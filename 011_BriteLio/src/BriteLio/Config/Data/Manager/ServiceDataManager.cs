@@ -1,16 +1,17 @@
+using BriteLio.Config.Data.Manager.Interfaces;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using DalroTo.BriteLio.Common.Logging;
-using DalroTo.BriteLio.Config.Data.Backend.Certificate;
-using DalroTo.BriteLio.Config.Data.Backend.DiscoverPrinter;
-using DalroTo.BriteLio.Config.Data.Backend.Service;
-using DalroTo.BriteLio.Config.Data.Backend.DalroTo;
-using DalroTo.BriteLio.Config.Hosting;
-using DalroTo.BriteLio.Transport.Models.Ezeep;
-using DalroTo.BriteLio.Transport.Models.Service;
+using BriteLio.Common.Logging;
+using BriteLio.Config.Data.Backend.Certificate;
+using BriteLio.Config.Data.Backend.FindPrinter;
+using BriteLio.Config.Data.Backend.Service;
+using BriteLio.Config.Data.Backend.DalroTo;
+using BriteLio.Config.Hosting;
+using BriteLio.Transport.Models.Ezeep;
+using BriteLio.Transport.Models.Service;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
 	/// <summary>
 	/// Settings assembled from printer, SSL, DalroTo, certificate and Ezeep sources; the thnuclnt
@@ -18,7 +19,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 	/// </summary>
 	public class ServiceDataManager : DataManagerBase<ServiceConfig>, IServiceDataManager
 	{
-		private readonly IInternPrinterBackend _printerBackend;
+		private readonly IInternalPrinterBackend _printerBackend;
 		private readonly IInternSslConfigBackend _sslConfigBackend;
 		private readonly IInternDalroToBackend _dalroToBackend;
 		private readonly IExternCertificateBackend _certificateBackend;
@@ -39,7 +40,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 
 		#region ctor
 		public ServiceDataManager(
-			IInternPrinterBackend printerBackend,
+			IInternalPrinterBackend printerBackend,
 			IInternDalroToBackend dalroToBackend,
 			IInternSslConfigBackend sslConfigBackend,
 			IExternCertificateBackend certificateBackend,
@@ -66,13 +67,13 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 		#endregion
 
 		#region DataManagerBase abstract methods and overrides
-		protected override ServiceConfig GetExternData()
+		protected override ServiceConfig GetExternalData()
 		{
 			var data = _thnuclntBackend.LoadData();
 			return data;
 		}
 
-		protected override ServiceConfig GetInternData()
+		protected override ServiceConfig GetInternalData()
 		{
 			return new ServiceConfig
 			{
@@ -98,7 +99,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 		/// saved, and the cleared certificates and sorted printers are what gets compared and
 		/// saved.
 		/// </summary>
-		protected override void SetInternData(ServiceConfig newdata, ServiceConfig olddata)
+		protected override void SetInternalData(ServiceConfig newdata, ServiceConfig olddata)
 		{
 			CheckPortInUse(newdata, olddata);
 			CertificateValidation(newdata);
@@ -187,7 +188,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 		/// <summary>
 		/// The certificate store is written before the thnuclnt and nginx configurations.
 		/// </summary>
-		protected override void SetExternData(ServiceConfig newdata, ServiceConfig olddata)
+		protected override void SetExternalData(ServiceConfig newdata, ServiceConfig olddata)
 		{
 			var ssldif = !newdata.SslConfig.Equals(olddata.SslConfig);
 			var crtdif = !newdata.CertificateConfig.Equals(olddata.CertificateConfig);

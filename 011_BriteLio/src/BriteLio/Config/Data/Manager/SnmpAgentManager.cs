@@ -1,8 +1,9 @@
+using BriteLio.Config.Data.Manager.Interfaces;
 using System.Collections.Generic;
-using DalroTo.BriteLio.Config.Data.Backend.SNMP;
-using DalroTo.BriteLio.Transport.Models.SNMP;
+using BriteLio.Config.Data.Backend.SNMP;
+using BriteLio.Transport.Models.SNMP;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
     public class SnmpAgentManager : DataManagerBase<SnmpAgentConfig>, ISnmpAgentManager
     {
@@ -15,7 +16,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             this._externalBackend = externalBackend;
         }
 
-        protected override SnmpAgentConfig GetInternData()
+        protected override SnmpAgentConfig GetInternalData()
         {
             var response = this._internalBackend.LoadData();
             if (response == null)
@@ -72,12 +73,12 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             return response;
         }
 
-        protected override void SetExternData(SnmpAgentConfig newdata, SnmpAgentConfig olddata)
+        protected override void SetExternalData(SnmpAgentConfig newdata, SnmpAgentConfig olddata)
         {
             this._externalBackend.SaveData(newdata);
         }
 
-        protected override void SetInternData(SnmpAgentConfig newdata, SnmpAgentConfig olddata)
+        protected override void SetInternalData(SnmpAgentConfig newdata, SnmpAgentConfig olddata)
         {
             this._internalBackend.SaveData(newdata);
         }

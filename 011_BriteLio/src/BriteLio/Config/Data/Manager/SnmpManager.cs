@@ -1,9 +1,10 @@
+using BriteLio.Config.Data.Manager.Interfaces;
 using System.Collections.Generic;
-using DalroTo.BriteLio.Transport.Models.SNMP;
-using DalroTo.BriteLio.Config.Data.Backend.SNMP;
-using DalroTo.BriteLio.Config.Hosting;
+using BriteLio.Transport.Models.SNMP;
+using BriteLio.Config.Data.Backend.SNMP;
+using BriteLio.Config.Hosting;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
     public class SnmpManager : DataManagerBase<SnmpGlobalConfig>, ISnmpManagerManager
     {
@@ -20,7 +21,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             this._externalAgentBackend = externalAgentBackend;
         }
 
-        protected override SnmpGlobalConfig GetInternData()
+        protected override SnmpGlobalConfig GetInternalData()
         {
             var response = this._internBackend.LoadData();
             if (response == null)
@@ -84,13 +85,13 @@ namespace DalroTo.BriteLio.Config.Data.Manager
         /// newdata is not pushed to the daemon directly. This step only restarts the agent daemon
         /// with the stored agent config, after SetInternData has saved the manager settings.
         /// </summary>
-        protected override void SetExternData(SnmpGlobalConfig newdata, SnmpGlobalConfig olddata)
+        protected override void SetExternalData(SnmpGlobalConfig newdata, SnmpGlobalConfig olddata)
         {
             var agent = this._internAgentBackend.LoadData();
             this._externalAgentBackend.TryRestartDaemon(agent);
         }
 
-        protected override void SetInternData(SnmpGlobalConfig newdata, SnmpGlobalConfig olddata)
+        protected override void SetInternalData(SnmpGlobalConfig newdata, SnmpGlobalConfig olddata)
         {
             this._internBackend.SaveData(newdata);
         }

@@ -1,7 +1,8 @@
-using DalroTo.BriteLio.Config.Data.Backend.SNMP;
-using DalroTo.BriteLio.Transport.Models.Service;
+using BriteLio.Config.Data.Manager.Interfaces;
+using BriteLio.Config.Data.Backend.Monitoring;
+using BriteLio.Transport.Models.Printing;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
     public class SnmpMonitoringManager
     {
@@ -18,13 +19,13 @@ namespace DalroTo.BriteLio.Config.Data.Manager
         /// data and data.Address must be non-null. A printer's own SnmpConfig overrides the global
         /// manager config, which is loaded on every call even when unused.
         /// </summary>
-        public PrinterMonitoringResponse RequestPrinter(Printer data)
+        public Task<PrinterMonitoringResponse> RequestPrinter(Printer data)
         {
             var printerConfig = data.SnmpConfig;
             var managerConfig = this._snmpManager.GetData();
             return printerConfig != null ?
-                this._monitorBackend.MonitorPrinter(data.Address.Computer, printerConfig) :
-                this._monitorBackend.MonitorPrinter(data.Address.Computer, managerConfig);
+                this._monitorBackend.GetPrinterMonitoringData(data.Address.Computer, printerConfig) :
+                this._monitorBackend.GetPrinterMonitoringData(data.Address.Computer, managerConfig);
         }
     }
 }

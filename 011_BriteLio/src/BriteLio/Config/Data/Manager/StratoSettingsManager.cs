@@ -1,16 +1,14 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using DalroTo.BriteLio.Common.Logging;
-using DalroTo.BriteLio.Common.Network;
-using DalroTo.BriteLio.Config.Data.Backend.Network;
-using DalroTo.BriteLio.Config.Data.Backend.Strato;
-using DalroTo.BriteLio.Config.Data.Manager.Interfaces;
-using DalroTo.BriteLio.Config.Hosting;
-using DalroTo.BriteLio.Config.Network;
-using DalroTo.BriteLio.Config.Websocket;
-using DalroTo.BriteLio.Transport.Models.Strato;
+using BriteLio.Common.Logging;
+using BriteLio.Config.Data.Backend.Network;
+using BriteLio.Config.Data.Backend.Strato;
+using BriteLio.Config.Data.Manager.Interfaces;
+using BriteLio.Config.Hosting;
+using BriteLio.Config.Websocket;
+using BriteLio.Transport.Models.Strato;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
     /// <summary>
     /// Link to the thin-client management server. The intern backend keeps the stored settings, and
@@ -30,13 +28,13 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 
         private readonly IMaintenanceDataManager _maintenanceBackend;
 
-        private readonly IExternNetworkDataBackend _networkBackend;
+        private readonly IexternalNetworkDataBackend _networkBackend;
 
         private const string MKeyError = "STRATODESK_ERROR_MKEY";
 
         private const string ServiceError = "STRATODESK_ERROR_SERVICE_TEST";
 
-        public StratoSettingsManager(ILogService logsrv, IExternNetworkDataBackend networkBackend, IMaintenanceDataManager maintenanceBackend, IInternStratoBackend internBackend,
+        public StratoSettingsManager(ILogService logsrv, IexternalNetworkDataBackend networkBackend, IMaintenanceDataManager maintenanceBackend, IInternStratoBackend internBackend,
             IExternStratoBackend externBackend, IHost host, IStratodeskSocket socket)
         {
             log = logsrv.GetHandler(this);
@@ -48,7 +46,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             _socket = socket;
         }
 
-        protected override StratoConfig GetInternData()
+        protected override StratoConfig GetInternalData()
         {
             this.log.Write(L.GetInternData, "");
             // If nothing is stored, a default config is returned instead, so the base class never
@@ -56,13 +54,13 @@ namespace DalroTo.BriteLio.Config.Data.Manager
             return _internBackend.LoadData() ?? new StratoConfig();
         }
 
-        protected override void SetExternData(StratoConfig newdata, StratoConfig olddata)
+        protected override void SetExternalData(StratoConfig newdata, StratoConfig olddata)
         {
             this.log.Write(L.SetExternData, "");
             _externBackend.SaveData(newdata);
         }
 
-        protected override void SetInternData(StratoConfig newdata, StratoConfig olddata)
+        protected override void SetInternalData(StratoConfig newdata, StratoConfig olddata)
         {
             this.log.Write(L.SetInternData, "");
             // The server is trimmed before it is stored, so later loads can use it as is.

@@ -1,7 +1,8 @@
-using DalroTo.BriteLio.Config.Data.Backend.Service;
-using DalroTo.BriteLio.Transport.Models.Maintenance;
+using BriteLio.Config.Data.Manager.Interfaces;
+using BriteLio.Config.Data.Backend.Service;
+using BriteLio.Transport.Models.Maintenance;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
     /// <summary>
     /// System settings are held only internally; external saving does nothing.
@@ -18,16 +19,16 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 		#endregion
 
 		#region DataManagerBase<SystemConfig> abstract methods and overrides
-		protected override SystemConfig GetInternData()
+		protected override SystemConfig GetInternalData()
 		{
 			return this._internalDataBackend.LoadData();
 		}
 
-		protected override void SetExternData(SystemConfig newdata, SystemConfig olddata) 
+		protected override void SetExternalData(SystemConfig newdata, SystemConfig olddata) 
 		{
 		}
 
-		protected override void SetInternData(SystemConfig newdata, SystemConfig olddata)
+		protected override void SetInternalData(SystemConfig newdata, SystemConfig olddata)
 		{
 			// The whole configuration is saved on every set, with no change check.
 			this._internalDataBackend.SaveData(newdata);

@@ -1,7 +1,8 @@
-using DalroTo.BriteLio.Config.Data.Backend.Time;
-using DalroTo.BriteLio.Transport.Models.Time;
+using BriteLio.Config.Data.Manager.Interfaces;
+using BriteLio.Config.Data.Backend.Time;
+using BriteLio.Transport.Models.Time;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
 	public class TimeDataManager : DataManagerBase<TimeConfig>, ITimeDataManager
 	{
@@ -19,12 +20,12 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 		#endregion
 
 		#region DataManagerBase<TimeConfig> abstract methods and overrides
-		protected override TimeConfig GetExternData()
+		protected override TimeConfig GetExternalData()
 		{
 			return this.externDataBackend.LoadData();
 		}
 
-		protected override TimeConfig GetInternData()
+		protected override TimeConfig GetInternalData()
 		{
 			return this.internDataBackend.LoadData();
 		}
@@ -43,12 +44,12 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 		/// <summary>
 		/// Saved on every set without comparing to the old data; the internal copy is saved too.
 		/// </summary>
-		protected override void SetExternData(TimeConfig newdata, TimeConfig olddata)
+		protected override void SetExternalData(TimeConfig newdata, TimeConfig olddata)
 		{
 			this.externDataBackend.SaveData(newdata);
 		}
 
-		protected override void SetInternData(TimeConfig newdata, TimeConfig olddata)
+		protected override void SetInternalData(TimeConfig newdata, TimeConfig olddata)
 		{
 			this.internDataBackend.SaveData(newdata);
 		} 

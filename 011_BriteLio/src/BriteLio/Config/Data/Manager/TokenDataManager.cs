@@ -1,7 +1,8 @@
-using DalroTo.BriteLio.Config.Data.Backend.Token;
-using DalroTo.BriteLio.Transport.Models.Authentication;
+using BriteLio.Config.Data.Manager.Interfaces;
+using BriteLio.Config.Data.Backend.Token;
+using BriteLio.Transport.Models.Authentication;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
 	/// <summary>
 	/// Tokens exist only in the internal backend; nothing is written externally, and every set
@@ -19,11 +20,11 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 		#endregion
 
 		#region DataManagerBase<TokenConfig> abstract methods and overrides
-		protected override TokenConfig GetInternData() => _dataBackend.LoadData();
+		protected override TokenConfig GetInternalData() => _dataBackend.LoadData();
 
-		protected override void SetInternData(TokenConfig newdata, TokenConfig olddata) => _dataBackend.SaveData(newdata);
+		protected override void SetInternalData(TokenConfig newdata, TokenConfig olddata) => _dataBackend.SaveData(newdata);
 
-        protected override void SetExternData(TokenConfig newdata, TokenConfig olddata)
+        protected override void SetExternalData(TokenConfig newdata, TokenConfig olddata)
         {
             // do nothing
         }

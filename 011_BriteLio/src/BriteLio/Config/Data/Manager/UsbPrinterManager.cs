@@ -1,12 +1,13 @@
+using BriteLio.Config.Data.Manager.Interfaces;
 using System;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using DalroTo.BriteLio.Common.Hosting;
-using DalroTo.BriteLio.Config.Hosting;
-using DalroTo.BriteLio.Transport.Models.Service;
+using BriteLio.Common.Hosting;
+using BriteLio.Config.Hosting;
+using BriteLio.Transport.Models.Printing;
 
-namespace DalroTo.BriteLio.Config.Data.Manager
+namespace BriteLio.Config.Data.Manager
 {
 	public class UsbPrinterManager : DataManagerBase<ConnectedUsbPrinters>,IUsbPrinterManager
 	{
@@ -26,7 +27,7 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 		/// end. Without a DEVPATH line the value is an empty string, which is still passed to the
 		/// IEEE lookup.
 		/// </summary>
-		protected override ConnectedUsbPrinters GetInternData()
+		protected override ConnectedUsbPrinters GetInternalData()
 		{
 			var devices = Host.GetPrinterDevices().Select(device =>
 			{
@@ -52,12 +53,12 @@ namespace DalroTo.BriteLio.Config.Data.Manager
 			};
 		}
 
-		protected override void SetInternData(ConnectedUsbPrinters newdata, ConnectedUsbPrinters olddata)
+		protected override void SetInternalData(ConnectedUsbPrinters newdata, ConnectedUsbPrinters olddata)
 		{
 			// This data manager is read only.
 		}    
 
-        protected override void SetExternData(ConnectedUsbPrinters newdata, ConnectedUsbPrinters olddata)
+        protected override void SetExternalData(ConnectedUsbPrinters newdata, ConnectedUsbPrinters olddata)
         {
             // This data manager is read only.
         }

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.IO;
-using DalroTo.BriteLio.Common.Extensions;
-using DalroTo.BriteLio.Config.File.Writer;
+using BriteLio.Common.Extensions;
+using BriteLio.Config.File.Writer;
 
-namespace DalroTo.BriteLio.Config.File.Editor
+namespace BriteLio.Config.File.Editor
 {
     public class EnvironmentFileEditor : FileWriterBase
     {

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 using System.Text;
-using DalroTo.BriteLio.Transport.Models.EzeepHubGateway;
+using BriteLio.Transport.Models.EzeepHubGateway;
 
-namespace DalroTo.BriteLio.Config.File.Editor
+namespace BriteLio.Config.File.Editor
 {
     public class EzHubGateWayEditor : IEditor<EzeepHubGatewayBase>
     {

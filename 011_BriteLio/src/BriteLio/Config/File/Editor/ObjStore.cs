@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DalroTo.BriteLio.Config.File.Editor
+namespace BriteLio.Config.File.Editor
 {
     /// <summary>
     /// Exposes the named string fields of one object through the getter and setter pairs in a

@@ -1,13 +1,14 @@
 using System;
 using System.IO;
 using System.Text;
-using DalroTo.BriteLio.Transport.Models.SNMP;
+using BriteLio.Transport.Models.SNMP;
 using System.Collections.Generic;
-using DalroTo.BriteLio.Transport.Models.Maintenance;
-using DalroTo.BriteLio.Transport.Models.Network;
-using DalroTo.BriteLio.Transport.Models.Service;
+using BriteLio.Transport.Models.Maintenance;
+using BriteLio.Transport.Models.Network;
+using BriteLio.Transport.Models.Printing;
+using BriteLio.Transport.Models.SNMP.V3;
 
-namespace DalroTo.BriteLio.Config.File.Writer
+namespace BriteLio.Config.File.Writer
 {
     /// <summary>
     /// Builds snmpd.conf text. The order is the embedded template, then v1, v3, proxy, version rows
@@ -132,7 +133,7 @@ namespace DalroTo.BriteLio.Config.File.Writer
             {
                 return sb.ToString();
             }
-            foreach (var cmn in config.V1Config.CommunityStrings)
+            foreach (var cmn in new[] { config.V1Config })
             {
                 if (!string.IsNullOrWhiteSpace(cmn.Community))
                 {
@@ -153,11 +154,11 @@ namespace DalroTo.BriteLio.Config.File.Writer
         {
             var sb = new StringBuilder();
             sb.AppendLine(string.Format(this.separator, "v3conf"));
-            if (config == null || config.V3Enabled == false || config.V3Config.Configurations == null)
+            if (config == null || config.V3Enabled == false || config.V3Config == null)
             {
                 return sb.ToString();
             }
-            foreach (var cfg in config.V3Config.Configurations)
+            foreach (var cfg in new[] { config.V3Config })
             {
                 if (cfg != null && string.IsNullOrWhiteSpace(cfg.Username) == false)
                 {
@@ -222,22 +223,22 @@ namespace DalroTo.BriteLio.Config.File.Writer
             return sb.ToString();
         }
 
-        private BaseManagerSnmpConfig GetPrinterOrGlobal(Printer printer)
+        private SnmpPrinterConfig GetPrinterOrGlobal(Printer printer)
         {
-            BaseManagerSnmpConfig snmpConfig = null;
+            SnmpPrinterConfig snmpConfig = null;
             if (printer?.SnmpConfig != null)
             {
                 snmpConfig = printer.SnmpConfig;
             }
             else if (_globalConfig.IsActive)
             {
-                snmpConfig = _globalConfig;
+                snmpConfig = new SnmpPrinterConfig { SelectedVersion = _globalConfig.SelectedVersion, V1Config = _globalConfig.V1Config, V3Config = _globalConfig.V3Config };
             }
             return snmpConfig;
         }
 
 
-        private static string AddPrinterProxyNode(BaseManagerSnmpConfig snmpConfig, Printer printer)
+        private static string AddPrinterProxyNode(SnmpPrinterConfig snmpConfig, Printer printer)
         {
             var version = snmpConfig.SelectedVersion;
             var sb = new StringBuilder();
@@ -248,7 +249,7 @@ namespace DalroTo.BriteLio.Config.File.Writer
             return sb.ToString();
         }
 
-        private static string GetV1ProxyNodes(BaseManagerSnmpConfig snmpConfig, Printer printer)
+        private static string GetV1ProxyNodes(SnmpPrinterConfig snmpConfig, Printer printer)
         {
             var computer = printer?.Address?.Computer;
             // A printer without PrnUIdx throws and aborts the whole file. A null Address still
@@ -257,7 +258,7 @@ namespace DalroTo.BriteLio.Config.File.Writer
 
 
             var sb = new StringBuilder();
-            foreach (var cmn in snmpConfig.V1Config.CommunityStrings)
+            foreach (var cmn in new[] { snmpConfig.V1Config })
             {
                 if (!string.IsNullOrWhiteSpace(cmn.Community))
                 {
@@ -272,13 +273,13 @@ namespace DalroTo.BriteLio.Config.File.Writer
             return sb.ToString();
         }
 
-        private static string GetV3ProxyNodes(BaseManagerSnmpConfig snmpConfig, Printer printer)
+        private static string GetV3ProxyNodes(SnmpPrinterConfig snmpConfig, Printer printer)
         {
             if (printer?.PrnUIdx == null) throw new ArgumentException("printer can not be null");
             // Unlike the v1 path, Address must be non-null here.
             var computer = printer.Address.Computer;
             var sb = new StringBuilder();
-            foreach (var cfg in snmpConfig.V3Config.Configurations)
+            foreach (var cfg in new[] { snmpConfig.V3Config })
             {
                 if (!string.IsNullOrWhiteSpace(cfg.Username))
                 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using BriteLio.Common.Certificates;
 using BriteLio.Config.Hosting;
-using BriteLio.Transport.Helpers;
 using BriteLio.Transport.Models.Maintenance;
 
 namespace BriteLio.Config.Data.Backend.Certificate

@@ -3,7 +3,6 @@ using System.Linq;
 using BriteLio.Common.Certificates;
 using BriteLio.Common.Extensions;
 using BriteLio.Config.Hosting;
-using BriteLio.Transport.Helpers;
 using BriteLio.Transport.Models.Certificate;
 using BriteLio.Transport.Models.Maintenance;
 using System.Collections.Generic;

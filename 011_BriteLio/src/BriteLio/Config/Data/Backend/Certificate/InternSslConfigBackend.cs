@@ -5,7 +5,7 @@ using BriteLio.Config.Data.Backend.Certificate;
 using BriteLio.Config.Hosting;
 using BriteLio.Transport.Models.Certificate;
 
-namespace DalroTo.BriteLio.Config.Data.Backend.Certificate
+namespace BriteLio.Config.Data.Backend.Certificate
 {
     /// <summary>
     /// Backend for the interns ssl configuration.

@@ -11,7 +11,6 @@ using Org.BouncyCastle.Asn1.X509;
 using BriteLio.Common.Hosting;
 using BriteLio.Common.Logging;
 using BriteLio.Config.Hosting;
-using BriteLio.Config.Web.RTM;
 using BriteLio.Fennovio.Lib.Calls;
 using BriteLio.Fennovio.Lib.Exceptions;
 using BriteLio.Fennovio.Lib.Model;

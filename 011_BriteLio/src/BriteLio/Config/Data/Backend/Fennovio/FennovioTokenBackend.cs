@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using BriteLio.Config.Hosting;
-using BriteLio.Config.Web.RTM;
 using BriteLio.Fennovio.Lib.Calls;
 using BriteLio.Fennovio.Lib.Model;
 

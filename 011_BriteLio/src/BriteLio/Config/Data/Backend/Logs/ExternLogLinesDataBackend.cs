@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using BriteLio.Common.Exceptions;
 using BriteLio.Config.Data.Backend;
 using BriteLio.Config.Hosting;
-using BriteLio.Transport.Exceptions;
 using BriteLio.Transport.Models.Maintenance;
 
 namespace BriteLio.Config.Data.Backend.Logs

@@ -1,5 +1,4 @@
 using System;
-using BriteLio.Common.Exceptions;
 using BriteLio.Config.Data.Backend;
 using BriteLio.Config.Hosting;
 using BriteLio.Transport.Models.Maintenance;

@@ -1,4 +1,3 @@
-using BriteLio.Common.Exceptions;
 using BriteLio.Common.Hosting;
 using BriteLio.Common.Logging;
 using BriteLio.Config.Data.Backend;

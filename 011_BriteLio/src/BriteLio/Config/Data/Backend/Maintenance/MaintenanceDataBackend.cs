@@ -49,8 +49,8 @@ namespace BriteLio.Config.Data.Backend.Maintenance
             status.EzeepClient = ReadVersion(EzeepVersionPath);
             status.EzHubGwClient = ReadVersion(EzHubGwVersionPath);
 
-            status.IsEzeep = Global.THEME == Theme.EZEEP;
-            status.IsFennovio = Global.THEME == Theme.FENNOVIO;
+            status.IsEzeep = Global.THEME == Theme.Ezeep;
+            status.IsFennovio = Global.THEME == Theme.Fennovio;
 
             return status;
         }

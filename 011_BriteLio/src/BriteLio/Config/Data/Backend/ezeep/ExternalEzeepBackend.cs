@@ -1,6 +1,5 @@
 using BriteLio.Common.Hosting;
 using BriteLio.Common.Logging;
-using BriteLio.Common.Results;
 using BriteLio.Config.Hosting;
 using BriteLio.Transport.Models.Ezeep;
 

@@ -195,7 +195,7 @@ namespace BriteLio.Config.Data.Backend.ezeep
       }
       catch (Exception ex)
       {
-        _logHandler.Warning(LogRes.ERROR_WHILE_KILLING_PREVIOUS_POLL_TOKEN, ex.Message);
+        _logHandler.Warning(LogRes.ERROR_WHILE_KILLING_PREVIOUS_POLL_TOKEN.Format(ex.Message));
       }
     }
 

@@ -4,7 +4,6 @@ using BriteLio.Config.Hosting;
 using BriteLio.Transport.Models.EzeepHubGateway;
 using System;
 using System.Threading.Tasks;
-using BriteLio.Transport.Exceptions;
 using System.IO;
 using BriteLio.Config.File.Editor;
 

@@ -109,9 +109,9 @@ public static class PrinterSaveCommandHelper
 
     public static IEnumerable<Transport.Models.Printing.Printer> AddCupsDriver(this IEnumerable<Transport.Models.Printing.Printer> printers, IFennovioDriverBackend driverBackend)
     {
-        // Drivers are assigned only under the ip_os theme. Other themes get the printers back
+        // Drivers are assigned only under the Fennovio theme. Other themes get the printers back
         // untouched.
-        if (Global.THEME != Theme.ip_os)
+        if (Global.THEME != Theme.Fennovio)
         {
             return printers;
         }

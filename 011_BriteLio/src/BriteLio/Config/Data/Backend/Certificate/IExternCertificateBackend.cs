@@ -1,0 +1,8 @@
+using BriteLio.Transport.Models.Certificate;
+
+namespace BriteLio.Config.Data.Backend.Certificate
+{
+    public interface IExternCertificateBackend : IExternalDataBackend<CertificateConfig>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using BriteLio.Transport.Models.Maintenance;
+
+namespace BriteLio.Config.Data.Backend.Logs
+{
+    public interface IExternalPromtailBackend : IExternalDataBackend<LogConfig>
+    {
+    }
+}

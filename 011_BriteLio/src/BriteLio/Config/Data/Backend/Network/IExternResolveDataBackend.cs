@@ -1,0 +1,8 @@
+using BriteLio.Transport.Models.Network;
+
+namespace BriteLio.Config.Data.Backend.Network
+{
+    public interface IExternResolveDataBackend : IExternalDataBackend<NetworkConfig>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using BriteLio.Transport.Models.PersonalPrinting;
+
+namespace BriteLio.Config.Data.Backend.PersonalPrinting
+{
+    public interface IExternPPServiceBackend : IExternalDataBackend<FollowMeConfig>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using BriteLio.Transport.Models.SNMP;
+
+namespace BriteLio.Config.Data.Backend.SNMP
+{
+    public interface IInternalSnmpManagerBackend : IInternalDataBackend<SnmpGlobalConfig>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using BriteLio.Transport.Models.Ezeep;
+
+namespace BriteLio.Config.Data.Backend.ezeep
+{
+    public interface IInternEzeepBackend : IInternalDataBackend<EzeepConfig>
+    {
+    }
+}

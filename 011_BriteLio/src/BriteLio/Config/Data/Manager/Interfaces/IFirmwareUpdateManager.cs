@@ -1,0 +1,6 @@
+namespace BriteLio.Config.Data.Manager.Interfaces
+{
+    public interface IFirmwareUpdateManager : IDataManager<byte[]>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using BriteLio.Transport.Models.Maintenance;
+
+namespace BriteLio.Config.Data.Manager.Interfaces
+{
+    public interface ILogManager : IDataManager<LogConfig>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using BriteLio.Transport.Models.Network;
+
+namespace BriteLio.Config.Data.Manager.Interfaces
+{
+    public interface IProxyDataManager : IDataManager<ProxyConfig>
+    {
+    }
+}

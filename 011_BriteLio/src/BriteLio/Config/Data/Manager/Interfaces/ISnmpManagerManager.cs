@@ -1,0 +1,8 @@
+using BriteLio.Transport.Models.SNMP;
+
+namespace BriteLio.Config.Data.Manager.Interfaces
+{
+    public interface ISnmpManagerManager : IDataManager<SnmpGlobalConfig>
+    {
+    }
+}

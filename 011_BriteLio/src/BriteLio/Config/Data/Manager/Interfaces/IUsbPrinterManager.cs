@@ -1,0 +1,8 @@
+using BriteLio.Transport.Models.Printing;
+
+namespace BriteLio.Config.Data.Manager.Interfaces
+{
+    public interface IUsbPrinterManager : IDataManager<ConnectedUsbPrinters>
+    {
+    }
+}
