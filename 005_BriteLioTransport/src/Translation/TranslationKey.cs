@@ -956,5 +956,15 @@ namespace BriteLio.Transport.Translation
         /// JRT-2536 - Override local username via SNMPv3
         /// </summary>
         DALROTO_DEF_ADJUST_USERNAME_INFO,
+        /// <summary>
+        /// Keys of the configuration service's errors.
+        /// </summary>
+        SaveErrorOutdated,
+        STATE_FAILED,
+        CertificateNotFound,
+        ERROR_FirmwareUpdate,
+        ERROR_THNU_CONFIG,
+        NO_PP_CONTENT,
+        SERVICE_ACTION_FAILED,
     }
 }

@@ -42,6 +42,8 @@ namespace BriteLio.Config.Hosting
             { DebianServiceAction.TryRestart, "try-restart" },
             { DebianServiceAction.Restart, "restart" },
             { DebianServiceAction.Reload, "daemon-reload" },
+            { DebianServiceAction.Enable, "enable" },
+            { DebianServiceAction.Disable, "disable" },
         };
 
         /// <summary>

@@ -11,6 +11,8 @@ namespace BriteLio.Config.Hosting
         Status,
         TryRestart,
         Restart,
-        Reload
+        Reload,
+        Enable,
+        Disable
     }
 }

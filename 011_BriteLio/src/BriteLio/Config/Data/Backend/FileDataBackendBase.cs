@@ -23,7 +23,7 @@ public abstract class FileDataBackendBase<TObj> : DataBackendBase<TObj> where TO
         if (string.IsNullOrEmpty(path)) throw new ArgumentNullException(nameof (path));
         this._fs = fs;
         this.Path = path;
-        this._log = logService.GetHandler<FileDataBackendBase<TObj>>((object) this);
+        this._log = logService.GetHandler<FileDataBackendBase<TObj>>(this);
         // TryAdd keeps a lock that is already registered, so later instances for the same path
         // reuse the first one's lock.
         Locks.TryAdd(this.Path, new object());
@@ -35,7 +35,7 @@ public abstract class FileDataBackendBase<TObj> : DataBackendBase<TObj> where TO
 
     protected void SetFileText(string text) {
         lock (Locks[this.Path]) {
-            this._log.Information((object) new z<string>(this.Path));
+            this._log.Information(new { this.Path });
             this._fs.WriteAllText(this.Path, text);
         }
     }

@@ -672,7 +672,7 @@ public class FennovioManager : IFennovioManager
         // The age comes from the file's UTC write time. For example, a token written 61 minutes
         // ago gives 61 > 60 and is refreshed, while one written 60 minutes ago is not.
         var ts = new TimeSpan();
-        ts = DateTime.UtcNow - File.GetLastWriteTimeUtc(file);
+        ts = DateTime.UtcNow - System.IO.File.GetLastWriteTimeUtc(file);
         if (ts.TotalMinutes > 60)
             return true;
         return false;

@@ -51,9 +51,9 @@ namespace BriteLio.Config.Data.Manager
         {
             _externSyslogBackend.SaveData(newData);
             _externalPromtailBackend.SaveData(newData);
-            // Relies on the numeric order of Verbosity. Debugging or above maps to Debug, Verbose
+            // Relies on the numeric order of LogVerbosity. Debug or above maps to Debug, Info
             // or above to Notice, and anything lower to Info.
-            _serviceDataManager.Action((a) => { a.Data.DalroToConfig.LogLevel = (int)newData.Verbosity >= (int)Verbosity.Debugging ? SyslogLevel.Debug : (int)newData.Verbosity >= (int)Verbosity.Verbose ? SyslogLevel.Notice : SyslogLevel.Info; });
+            _serviceDataManager.Action((a) => { a.Data.DalroToConfig.LogLevel = (int)newData.Verbosity >= (int)LogVerbosity.Debug ? SyslogLevel.Debug : (int)newData.Verbosity >= (int)LogVerbosity.Info ? SyslogLevel.Notice : SyslogLevel.Info; });
         }
     }
 }

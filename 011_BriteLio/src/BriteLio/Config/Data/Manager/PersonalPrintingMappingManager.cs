@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BriteLio.Common;
 using BriteLio.Common.Extensions;
 using BriteLio.Config.Data.Backend.PersonalPrinting.Service;
 using BriteLio.Config.Data.Manager.Interfaces;
@@ -109,7 +110,7 @@ namespace BriteLio.Config.Data.Manager
                 serversList = config.ServiceConfigs.Unique(c => c.ServerUri)
                     .Select(c => new PPService(c.ServerUri)).ToList();
 
-                readersList = new List<PPReader>{new PPReader(firstServiceConfigs, true)};
+                readersList = new List<PPReader>{new PPReader(firstServiceConfigs, true, firstSeatConfig.SeatName)};
                    
                 pPsettings = new PPsettings(firstSeatConfig, firstServiceConfigs);
             }
@@ -135,7 +136,7 @@ namespace BriteLio.Config.Data.Manager
                     // or the whole conversion throws. Only the first match feeds the reader.
                     if (seatConfigsFromSeat.Any())
                         readersList.Add(
-                            new PPReader(seatConfigsFromSeat.First(), seatC.IsActive));
+                            new PPReader(seatConfigsFromSeat.First(), seatC.IsActive, seatC.SeatName));
                     else
                         throw new ArgumentException(
                             "Could not find a matching Serviceconfig to the seat");
@@ -306,6 +307,30 @@ namespace BriteLio.Config.Data.Manager
                 ServerCertificateThumbprint = settings.CertificateThumbprint,
                 ValidateServerCertificate = settings.ValidateCertificate
             }).ToList();
+        }
+
+        /// <summary>
+        /// A copy for the backup whose pull-printing password is only kept encrypted.
+        /// </summary>
+        public static PPRequestModel EncryptPasswordForBackup(PPRequestModel config)
+        {
+            var copy = (PPRequestModel)config.Clone();
+            if (copy.PullPrinting != null)
+            {
+                copy.PullPrinting.PasswordEncrypted = BackupPassword.Encrypt(copy.PullPrinting.Password);
+                copy.PullPrinting.Password = null;
+            }
+            return copy;
+        }
+
+        public static PPRequestModel DecryptPasswordForRestore(PPRequestModel config)
+        {
+            if (config.PullPrinting != null)
+            {
+                config.PullPrinting.Password = BackupPassword.Decrypt(config.PullPrinting.PasswordEncrypted) ?? config.PullPrinting.Password;
+                config.PullPrinting.PasswordEncrypted = null;
+            }
+            return config;
         }
 
         private static string GetReaderName(int index)

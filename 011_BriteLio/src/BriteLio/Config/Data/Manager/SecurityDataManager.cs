@@ -14,7 +14,7 @@ namespace BriteLio.Config.Data.Manager
         private readonly IInternSecurityDataBackend _dataBackend;
         private readonly IHost _host;
         private readonly ISettings _settings;
-        private const string DefaultPassword = "print4life";
+        public const string DefaultPassword = "print4life";
 
         public SecurityDataManager(IHost host, ISettings settings, IInternSecurityDataBackend dataBackend)
         {
@@ -71,9 +71,9 @@ namespace BriteLio.Config.Data.Manager
         {
             // The tpzerod service is stopped while its config file is rewritten and started again
             // when the block ends.
-            using (new ToggleSection<DebianService.Names>(DebianService.Names.tpzerod,
-                s => _host.ServiceAction(s, DebianServiceAction.Stop),
-                s => _host.ServiceAction(s, DebianServiceAction.Start), true))
+            using (new ToggleSection<DebianServiceName>(DebianServiceName.tpzerod,
+                (name, s) => _host.Shell.ServiceAction(name, DebianServiceAction.Stop),
+                (name, s) => _host.Shell.ServiceAction(name, DebianServiceAction.Start).Wait(), "", true))
             {
                 // The file holds two values, and only the second one depends on IsHidden.
                 var lines = (newdata.IsHidden) ? "300 300" : "300 0";

@@ -169,7 +169,7 @@ namespace BriteLio.Config.Data.Manager
 
 		/// <summary>
 		/// Checked only for an active connection whose port differs from the stored one; a missing
-		/// port counts as 0. With IpVersion.Both an unavailable port does not throw.
+		/// port counts as 0.
 		/// </summary>
 		private void CheckPortInUse(ServiceConfig newData, ServiceConfig oldData)
 		{
@@ -177,7 +177,7 @@ namespace BriteLio.Config.Data.Manager
 			{
 				if (((int?) newData.DalroToConfig.Con.Port).GetValueOrDefault() != ((int?) oldData.DalroToConfig.Con.Port).GetValueOrDefault())
 				{
-					if (!_host.IsPortAvailable(newData.DalroToConfig.Con.Address, (int) newData.DalroToConfig.Con.Port) && !(newData.DalroToConfig.Con.IpVersion == IpVersion.Both))
+					if (!_host.IsPortAvailable(newData.DalroToConfig.Con.Address, (int) newData.DalroToConfig.Con.Port))
 					{
 						throw new ValidationException("ERROR_PORT_ALREADY_IN_USE");
 					}
@@ -234,8 +234,8 @@ namespace BriteLio.Config.Data.Manager
 		{
 			try
 			{
-				_ezeepManger.Publish();
-				_ezeepManger.PublishPrinters();
+				_ezeepManger.Publish(CancellationToken.None).Wait();
+				_ezeepManger.PublishPrinters().Wait();
 			}
 			catch (Exception)
 			{

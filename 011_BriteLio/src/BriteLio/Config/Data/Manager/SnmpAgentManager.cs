@@ -2,6 +2,8 @@ using BriteLio.Config.Data.Manager.Interfaces;
 using System.Collections.Generic;
 using BriteLio.Config.Data.Backend.SNMP;
 using BriteLio.Transport.Models.SNMP;
+using BriteLio.Transport.Models.SNMP.V1;
+using BriteLio.Transport.Models.SNMP.V3;
 
 namespace BriteLio.Config.Data.Manager
 {
@@ -27,46 +29,25 @@ namespace BriteLio.Config.Data.Manager
                 response = new SnmpAgentConfig
                 {
                     V1Enabled = false,
-                    V1Config = new SnmpV1Config
-                    {
-                        CommunityStrings =
-                        {
-                            new CommunityString(false, "public")
-                        }
-                    },
+                    V1Config = new SnmpV1Config { Community = "public" },
                     V3Enabled = false,
-                    V3Config = new SnmpV3Config
-                    {
-                        Configurations =
-                        {
-                            new AuthorizationConfig()
-                        }
-                    }
+                    V3Config = new SnmpV3Config()
                 };
             }
             else
             {
-                // An empty or missing community list is replaced with the default and V1 is
-                // switched off, so V1 is never enabled with no community strings.
-                if (response.V1Config?.CommunityStrings == null || response.V1Config.CommunityStrings.Count == 0)
+                // An empty or missing community is replaced with the default and V1 is
+                // switched off, so V1 is never enabled with no community string.
+                if (string.IsNullOrWhiteSpace(response.V1Config?.Community))
                 {
-                    response.V1Config = new SnmpV1Config
-                    {
-                        CommunityStrings = new List<CommunityString> { new CommunityString(false, "public") }
-                    };
+                    response.V1Config = new SnmpV1Config { Community = "public" };
                     response.V1Enabled = false;
                 }
-                // The same rule applies to V3: it is disabled whenever its configuration list has
+                // The same rule applies to V3: it is disabled whenever its configuration has
                 // to be replaced.
-                if (response.V3Config?.Configurations == null || response.V3Config.Configurations.Count == 0)
+                if (response.V3Config == null)
                 {
-                    response.V3Config = new SnmpV3Config
-                    {
-                        Configurations = new List<AuthorizationConfig>
-                        {
-                            new AuthorizationConfig()
-                        }
-                    };
+                    response.V3Config = new SnmpV3Config();
                     response.V3Enabled = false;
                 }
             }

@@ -1,6 +1,8 @@
 using BriteLio.Config.Data.Manager.Interfaces;
 using System.Collections.Generic;
 using BriteLio.Transport.Models.SNMP;
+using BriteLio.Transport.Models.SNMP.V1;
+using BriteLio.Transport.Models.SNMP.V3;
 using BriteLio.Config.Data.Backend.SNMP;
 using BriteLio.Config.Hosting;
 
@@ -33,43 +35,22 @@ namespace BriteLio.Config.Data.Manager
                 {
                     IsActive = false,
                     SelectedVersion = SnmpVersion.V1,
-                    V1Config = new SnmpV1Config
-                    {
-                        CommunityStrings =
-                        {
-                            new CommunityString(false, "public")
-                        }
-                    },
-                    V3Config = new SnmpV3Config
-                    {
-                        Configurations =
-                        {
-                            new AuthorizationConfig()
-                        }
-                    },
+                    V1Config = new SnmpV1Config { Community = "public" },
+                    V3Config = new SnmpV3Config(),
                     ProxyEnabled = false
                 };
             }
             else
             {
-                // Unlike the agent, filling an empty list here leaves IsActive and SelectedVersion
+                // Unlike the agent, filling an empty config here leaves IsActive and SelectedVersion
                 // unchanged.
-                if (response.V1Config == null || response.V1Config.CommunityStrings == null || response.V1Config.CommunityStrings.Count == 0)
+                if (string.IsNullOrWhiteSpace(response.V1Config?.Community))
                 {
-                    response.V1Config = new SnmpV1Config
-                    {
-                        CommunityStrings = new List<CommunityString> { new CommunityString(false, "public") }
-                    };
+                    response.V1Config = new SnmpV1Config { Community = "public" };
                 }
-                if (response.V3Config == null || response.V3Config.Configurations == null || response.V3Config.Configurations.Count == 0)
+                if (response.V3Config == null)
                 {
-                    response.V3Config = new SnmpV3Config
-                    {
-                        Configurations = new List<AuthorizationConfig>
-                        {
-                            new AuthorizationConfig()
-                        }
-                    };
+                    response.V3Config = new SnmpV3Config();
                 }
                 // A stored SelectedVersion outside the SnmpVersion enum, such as an unknown
                 // number, falls back to V1.

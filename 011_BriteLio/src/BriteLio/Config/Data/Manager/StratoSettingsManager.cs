@@ -48,7 +48,7 @@ namespace BriteLio.Config.Data.Manager
 
         protected override StratoConfig GetInternalData()
         {
-            this.log.Write(L.GetInternData, "");
+            this.log.Information(new { L.GetInternData });
             // If nothing is stored, a default config is returned instead, so the base class never
             // gets null from here.
             return _internBackend.LoadData() ?? new StratoConfig();
@@ -56,13 +56,13 @@ namespace BriteLio.Config.Data.Manager
 
         protected override void SetExternalData(StratoConfig newdata, StratoConfig olddata)
         {
-            this.log.Write(L.SetExternData, "");
+            this.log.Information(new { L.SetExternData });
             _externBackend.SaveData(newdata);
         }
 
         protected override void SetInternalData(StratoConfig newdata, StratoConfig olddata)
         {
-            this.log.Write(L.SetInternData, "");
+            this.log.Information(new { L.SetInternData });
             // The server is trimmed before it is stored, so later loads can use it as is.
             newdata.Server = newdata.Server.Trim();
             _internBackend.SaveData(newdata);
@@ -70,15 +70,16 @@ namespace BriteLio.Config.Data.Manager
 
         public void Restart(StratoConfig config)
         {
-            this.log.Write(L.Restart, "");
+            this.log.Information(new { L.Restart });
             _externBackend.Restart(config);
             return;
         }
 
         public bool CheckServer(StratoConfig config)
         {
-            this.log.Write(L.CheckServer, new
+            this.log.Information(new
             {
+                L.CheckServer,
                 Server = config.Server
             });
             var configServer = config.Server.Trim();
@@ -93,8 +94,9 @@ namespace BriteLio.Config.Data.Manager
             {
                 return true;
             }
-            this.log.Write(L.CheckServerError, new
+            this.log.Information(new
             {
+                L.CheckServerError,
                 Key = configServer
             });
             throw new ValidationException(new ValidationResult("STRATODESK_ERROR_PING", new string[]
@@ -104,14 +106,15 @@ namespace BriteLio.Config.Data.Manager
         }
         public void StartWebsocket(string mkey)
         {
-            this.log.Write(L.StartWebsocket, "");
+            this.log.Information(new { L.StartWebsocket });
             var loaded = _internBackend.LoadData();
             // This reads the stored config, not the one being edited, so the server must be saved
             // before the socket is opened. The host is extracted the same way as in CheckServer.
             string sdbase = loaded.Server.Trim();
             var sd_server = (sdbase.StartsWith("http")) ? new Uri(sdbase).Host : sdbase;
-            this.log.Write(L.StartWebsocket, new
+            this.log.Information(new
             {
+                L.StartWebsocket,
                 Server = sd_server
             });
             this._socket.Open(StratoSocket.CreateUrl(sd_server), mkey);

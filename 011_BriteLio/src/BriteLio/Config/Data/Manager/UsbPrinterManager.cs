@@ -29,13 +29,13 @@ namespace BriteLio.Config.Data.Manager
 		/// </summary>
 		protected override ConnectedUsbPrinters GetInternalData()
 		{
-			var devices = Host.GetPrinterDevices().Select(device =>
+			var devices = Host.GetPrinterDevicesNew().Select(device =>
 			{
-			    var udevProps = Host.GetDevicePropertiesByName($"/dev/lp/by-id/{device}");
+			    var udevProps = Host.GetDevicePropertiesByName(device);
 			    var rgx = new Regex(@"DEVPATH=(?<data>.*)");
 			    var match = rgx.Match(udevProps);
 			    var dev = match.Groups["data"].Value;
-			    var ieee = Shell.GetIeeeFromUsbPrinter(dev);
+			    var ieee = Host.GetIeeeFromUsbPrinter(dev);
 
 				return new ConnectedUsbPrinter
 				{

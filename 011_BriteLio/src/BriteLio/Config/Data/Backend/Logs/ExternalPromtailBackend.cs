@@ -33,7 +33,7 @@ namespace BriteLio.Config.Data.Backend.Logs
             {
                 // Any failure here, including a null ValidUntil on the first certificate, ends as
                 // null rather than an exception.
-                ICertificate[] certData = _certConverter.OpenSslDescribe(OpenSslCertConverter.OpenSSLForm.INFORM_PEM, System.IO.Path.Join(_settings.PromtailConfFolderPath, "client_cert.pem"), "");
+                ICertificate[] certData = _certConverter.OpenSslDescribe(OpenSslCertConverter.OpenSSLForm.PEM, System.IO.Path.Join(_settings.PromtailConfFolderPath, "client_cert.pem"), "");
                 if (certData == null || certData.Length == 0)
                 {
                     _log.Error("Failed to parse client_cert.pem");

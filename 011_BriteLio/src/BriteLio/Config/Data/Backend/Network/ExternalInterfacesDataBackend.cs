@@ -76,17 +76,17 @@ namespace BriteLio.Config.Data.Backend.Network
 			{
 				switch (data.Eap.SelectedType)
 				{
-					case EAPTypes.Tls:
+					case EAPTypes.TLS:
 						certForIdentity = DeployCertificatesAndGetCert(data.Eap);
 						break;
 					case EAPTypes.PEAP:
-						if (data.Eap.SelectedInnerAuthOption == EAPInnerAuthOption.EAP_TLS_Client_cert)
+						if (data.Eap.SelectedInnerAuthOption == EAPInnerAuthOption.EAPTLS)
 							certForIdentity = DeployCertificatesAndGetCert(data.Eap);
 						else
 							DeployCertificates(data.Eap);
 						break;
 					case EAPTypes.TTLS:
-						if (data.Eap.SelectedInnerAuthOption == EAPInnerAuthOption.EAP_TLS_Client_cert)
+						if (data.Eap.SelectedInnerAuthOption == EAPInnerAuthOption.EAPTLS)
 							certForIdentity = DeployCertificatesAndGetCert(data.Eap);
 						else
 							DeployRootCert(data.Eap);
@@ -119,9 +119,9 @@ namespace BriteLio.Config.Data.Backend.Network
 					_log.Debug($"802.1X Identity source: {identitySource}, value: {maskedUsername}");
 
 					// An empty anonymous identity falls back to the resolved identity.
-					if (string.IsNullOrWhiteSpace(data.Eap.AnonymousUsername))
+					if (string.IsNullOrWhiteSpace(data.Eap.AnnonymusUsername))
 					{
-						data.Eap.AnonymousUsername = data.Eap.Username;
+						data.Eap.AnnonymusUsername = data.Eap.Username;
 					}
 				}
 			}
@@ -183,14 +183,14 @@ namespace BriteLio.Config.Data.Backend.Network
 				foundCert = _certLoader.DeployAndGetCertificate(
 					eapConfig.ClientCertThumbprint,
 					_settings.SysNetworkCertClient,
-					isPrivateKeyProtected: false,
+					withKey: false,
 					CertificateFormat.Base64 | CertificateFormat.Pem
 				);
 
 				_certLoader.Deploy(
 					eapConfig.ClientCertThumbprint,
 					_settings.SysNetworkCertClientKey,
-					isPrivateKeyProtected: true,
+					withKey: true,
 					CertificateFormat.Base64 | CertificateFormat.Pem
 				);
 
@@ -216,14 +216,14 @@ namespace BriteLio.Config.Data.Backend.Network
 				_certLoader.Deploy(
 					eapConfig.ClientCertThumbprint,
 					_settings.SysNetworkCertClient,
-					isPrivateKeyProtected: false,
+					withKey: false,
 					CertificateFormat.Base64 | CertificateFormat.Pem
 				);
 
 				_certLoader.Deploy(
 					eapConfig.ClientCertThumbprint,
 					_settings.SysNetworkCertClientKey,
-					isPrivateKeyProtected: true,
+					withKey: true,
 					CertificateFormat.Base64 | CertificateFormat.Pem
 				);
 

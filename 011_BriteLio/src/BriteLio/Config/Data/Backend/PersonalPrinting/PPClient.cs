@@ -1,5 +1,7 @@
 #region Using Directives
 
+using BriteLio.Common.Certificates;
+using BriteLio.Common.Extensions.Security;
 using BriteLio.Common.Logging;
 using BriteLio.Transport.Models.PersonalPrinting;
 using BriteLio.Transport.Models.PersonalPrinting.RequestModel;

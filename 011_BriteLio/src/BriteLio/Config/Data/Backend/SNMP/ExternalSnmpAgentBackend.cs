@@ -44,7 +44,7 @@ public class ExternalSnmpAgentBackend : DataBackendBase<SnmpAgentConfig>, IExter
         this._snmpGlobal = snmpGlobal;
         this._maintenanceBackend = maintenanceBackend;
         this._networkBackend = networkBackend;
-        this._loghandler = logService.GetHandler<ExternalSnmpAgentBackend>((object)this);
+        this._loghandler = logService.GetHandler<ExternalSnmpAgentBackend>(this);
     }
 
     /// <summary>

@@ -53,7 +53,7 @@ namespace BriteLio.Config.Data.Backend.ezeepGateway
 
                 var content = _host.FileSystem.ReadAllText(_path);
 
-                return _ezeepConfigEditor.Load(content);
+                return _ezeepConfigEditor.Load(content, new EzeepHubGatewayBase());
             }
         }
 

@@ -283,7 +283,7 @@ public static class PrinterSaveCommandHelper
 
         // A printer without an id counts as 0.
         int max = printerConf.Printers.Select(p => p.PrnUIdx ?? 0).Max() + 1;
-        int id = discoverConf.AutoAddServiceSettings.LastId;
+        int id = discoverConf.AutoAddServiceSettings.LastID;
 
         return max < id ? id : max;
     }

@@ -216,7 +216,7 @@ namespace BriteLio.Config.Data.Manager.AutoAddPrinter
                                         .Printers
                                         .Where(p => p.Hide == false)
                                         .Where(printer => printerTable.Any(p =>
-                                        p.Address.Backend == BackendType.USB ?
+                                        p.Address.Backend == BackendType.Usb ?
                                         printer.IP.Equals(p.Address.UsbPort)
                                         : printer.IP.Equals(p.Address.Computer)) == false)
                                         .Select(p => PrinterSaveCommandHelper.ToAddPrinter(p, true, true))
@@ -252,16 +252,16 @@ namespace BriteLio.Config.Data.Manager.AutoAddPrinter
                                     return;
 
                                 //atleast we save the lastId used here --> preventing of reusing mXXXX-numbers
-                                config.AutoAddServiceSettings.LastId = id;
+                                config.AutoAddServiceSettings.LastID = id;
                                 action.Data.PrinterConfig = printerConfig;
 
-                            }, isCommit: false);
+                            }, uninitialized: false);
                     }
 
                     _log.Debug($"save the new printer-list");
                     // Saves the discovery config, which now carries the advanced LastId, after the
                     // lock is released.
-                    tmpFpm.Action(action => action.Data = config, isCommit: false);
+                    tmpFpm.Action(action => action.Data = config, uninitialized: false);
 
                 }
                 catch (Exception e)

@@ -4,9 +4,13 @@ using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 
-namespace DalroTo.BriteLio.Common.Extensions.Security
+namespace BriteLio.Common.Extensions.Security
 {
-    class CustomCertPolicy : ICertificatePolicy
+    // ICertificatePolicy is .NET Framework only.
+    public class CustomCertPolicy
+#if NETFRAMEWORK
+        : ICertificatePolicy
+#endif
     {
         private readonly SortedDictionary<string /* uri */, System.Net.Security.RemoteCertificateValidationCallback> UriValidationCallbacks;
 

@@ -1,17 +1,12 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using System.Security.Policy;
-using DalroTo.BriteLio.Common.Attribute.Security;
-using DalroTo.BriteLio.Common.Certificates;
-using DalroTo.BriteLio.Common.Logging;
+using BriteLio.Common.Logging;
 
-namespace DalroTo.BriteLio.Common.Certificates
+namespace BriteLio.Common.Certificates
 {
-    internal class ThumbprintCertValidator
+    public class ThumbprintCertValidator
     {
         private readonly bool _validateServerCert;
         private readonly string _expectedCertThumbprint;
@@ -31,7 +26,6 @@ namespace DalroTo.BriteLio.Common.Certificates
             ValidateThumbprint,
         }
 
-        [PublicAPI]
         public virtual bool IsServerCertValid(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             bool valid;
@@ -39,7 +33,7 @@ namespace DalroTo.BriteLio.Common.Certificates
             string chainErrors = GetChainErrors(chain);
             if(chainErrors != null)
             {
-                _loghandler.Write(L.ChainingErrors, chainErrors);
+                _loghandler.Warning(new { L.ChainingErrors, chainErrors });
             }
             bool haveNameMismatch = sslPolicyErrors.HasFlag(SslPolicyErrors.RemoteCertificateNameMismatch);
             bool haveNotAvailable = sslPolicyErrors.HasFlag(SslPolicyErrors.RemoteCertificateNotAvailable);
@@ -63,8 +57,9 @@ namespace DalroTo.BriteLio.Common.Certificates
                 state = "Validate";
                 valid = ValidateThumbprint(certificate, chain);
             }
-            _loghandler.Write(L.IsServerCertValid, new
+            _loghandler.Information(new
             {
+                L.IsServerCertValid,
                 state,
                 valid,
                 Subject = certificate.Subject,
@@ -85,8 +80,9 @@ namespace DalroTo.BriteLio.Common.Certificates
             .Distinct()
             .ToArray();
             var valid = tps.Contains(_expectedCertThumbprint, StringComparer.InvariantCultureIgnoreCase);
-            _loghandler.Write(L.ValidateThumbprint, new
+            _loghandler.Information(new
             {
+                L.ValidateThumbprint,
                 valid,
                 _expectedCertThumbprint,
                 Thumbprints = string.Join(", ", tps)

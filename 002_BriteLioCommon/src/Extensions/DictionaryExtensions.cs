@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
-namespace DalroTo.BriteLio.Common.Extensions
+namespace BriteLio.Common.Extensions
 {
-    internal static class DictionaryExtensions
+    public static class DictionaryExtensions
     {
         /// <summary>
         /// Same effect as the indexer setter; the key lookup happens twice.
