@@ -88,7 +88,7 @@ namespace BriteLio.Transport.Translation
                         resourceName = rn;
                     }
                 }
-                jsonFile = assembly.GetManifestResourceStream(resourceName);
+                jsonFile = resourceName == "" ? null : assembly.GetManifestResourceStream(resourceName);
 
                 if (jsonFile == null)
                 {

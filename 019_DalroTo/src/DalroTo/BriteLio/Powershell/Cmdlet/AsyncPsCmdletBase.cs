@@ -11,6 +11,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet
 {
     public abstract class AsyncPsCmdletBase : PSCmdlet, IDisposable, IAsyncPsCmdletBase
     {
+        protected const string NounPrefix = "MibeZa";
         protected bool Verbose;
         protected CancellationTokenSource TokenSource { get; set; }
 

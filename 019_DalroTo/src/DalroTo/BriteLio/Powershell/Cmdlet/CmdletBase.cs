@@ -324,7 +324,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet
 
             var request = flurlClient.Request();
 
-            var resultObject = await request.GetJsonAsync<T>(ct);
+            var resultObject = await request.GetJsonAsync<T>(cancellationToken: ct);
             return resultObject;
         }
 
@@ -424,7 +424,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet
                 // Polls until the hub reports completion. Each request passes the task's TimeOut
                 // along, and ct can end the loop.
                 taskResult = await CreateFlurlClient("Tasks", "GetResult", new KeyValuePair<string, string>("TaskId", param.TaskId), new KeyValuePair<string, TimeSpan>("TimeOut", param.TimeOut))
-                    .Request().GetJsonAsync<TaskResult>(ct);
+                    .Request().GetJsonAsync<TaskResult>(cancellationToken: ct);
             }
             while (!taskResult.HasCompleted);
 

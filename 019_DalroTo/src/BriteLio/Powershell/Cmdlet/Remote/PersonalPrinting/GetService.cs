@@ -40,7 +40,7 @@ namespace BriteLio.Powershell.Cmdlet.Remote.PersonalPrinting
         /// <summary>
         /// Constructor
         /// </summary>
-        public GetService(string controllerName)
+        public GetService()
         : base("PersonalPrinting", "GetConfig")
         { }
 

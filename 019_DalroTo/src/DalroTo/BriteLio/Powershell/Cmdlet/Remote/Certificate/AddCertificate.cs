@@ -14,8 +14,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Certificate
     [Cmdlet(VerbsCommon.Add, NounPrefix + "Certificate")]
     public class AddCertificate : CmdletBase<Void, Void>
     {
-        public AddCertificate() : base(controller: "Certificate",
-                                       methode: "UploadUnconfirmedCertificate") { }
+        public AddCertificate() : base(controllerName: "Certificate",
+                                       method: "UploadUnconfirmedCertificate") { }
 
         [Parameter(
             Mandatory = true,

@@ -32,8 +32,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Certificate
             Position = 1)]
         public string[] ThumbPrint { get; set; } = new string[] { };
 
-        public GetCertificate() : base(controller: "Certificate",
-                                       methode: "GetConfig") { }
+        public GetCertificate() : base(controllerName: "Certificate",
+                                       method: "GetConfig") { }
 
         protected override Task<CertificateConfig> Execute(Void param, CancellationToken ct)
         {

@@ -16,7 +16,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Certificate
     [Cmdlet(VerbsCommon.Get, NounPrefix + "SslConfig")]
     public class GetSslConfig : CmdletBase<Void, SslConfig>
     {
-        public GetSslConfig() : base("SslConfig", methode: "GetConfig") { }
+        public GetSslConfig() : base("SslConfig", method: "GetConfig") { }
 
 
         protected override async Task<SslConfig> Execute(Void param, CancellationToken ct)

@@ -1,5 +1,4 @@
 using BriteLio.Transport.Models.Certificate;
-using BriteLio.Transport.Models.Common;
 using System;
 using System.Management.Automation;
 using System.Threading;
@@ -15,8 +14,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Certificate
     [Cmdlet(VerbsCommon.Get, NounPrefix + "UnconfirmedCertificate")]
     public class GetUnconfirmedCertificate : CmdletBase<Void, CertificateConfig>
     {
-        public GetUnconfirmedCertificate() : base(controller: "Certificate",
-                                                  methode: "GetConfig") { }
+        public GetUnconfirmedCertificate() : base(controllerName: "Certificate",
+                                                  method: "GetConfig") { }
 
         protected override Task<CertificateConfig> Execute(Void param, CancellationToken ct)
         {

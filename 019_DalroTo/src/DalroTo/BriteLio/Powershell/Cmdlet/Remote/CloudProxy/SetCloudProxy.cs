@@ -1,5 +1,4 @@
 using BriteLio.Transport.Models.Network;
-using BriteLio.Transport.Models.Outbound;
 using BriteLio.Transport.Models.Tasks;
 using System;
 using System.Threading;

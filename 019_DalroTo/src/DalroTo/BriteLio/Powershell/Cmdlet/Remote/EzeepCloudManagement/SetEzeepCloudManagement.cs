@@ -17,8 +17,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.EzeepCloudManagement
 
         [Parameter(Mandatory = true, ValueFromPipeline = false, ParameterSetName = "manuel")]
         public bool IsActive { get; set; }
-        public SetEzeepCloudManagement() : base(controller: "EzeepGateway",
-                                                methode: "Config")
+        public SetEzeepCloudManagement() : base(controllerName: "EzeepGateway",
+                                                method: "Config")
         {
         }
 

@@ -4,7 +4,6 @@ using System.Management.Automation;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using DalroTo.BriteLio.Powershell.Cmdlet.Common;
 
 namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Maintenance
 {

@@ -7,7 +7,6 @@ using System.Net;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using DalroTo.BriteLio.Powershell.Cmdlet.Common;
 
 namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Maintenance
 {

@@ -1,4 +1,3 @@
-using BriteLio.CommonLibrary;
 using BriteLio.Transport.Models.Certificate;
 using BriteLio.Transport.Models.PersonalPrinting;
 using BriteLio.Transport.Models.PersonalPrinting.RequestModel;
@@ -8,10 +7,8 @@ using System.Management.Automation;
 using System.Threading.Tasks;
 using System.Threading;
 using DalroTo.BriteLio.Powershell.Models;
-using BriteLio.Transport.Models.Error;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
-using BriteLio.Transport.Models.Account;
 using BriteLio.Transport.Models;
 using Flurl.Http;
 using System.Net.Http;

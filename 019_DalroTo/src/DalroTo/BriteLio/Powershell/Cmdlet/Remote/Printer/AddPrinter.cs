@@ -121,7 +121,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
                 DrvName = param.Driver,
                 Address = GetPrinterAddress(param)
             };
-            await FlurlClient.Request().PostJsonAsync(p, ct).ReceiveJson<ResultDictionary>();
+            await FlurlClient.Request().PostJsonAsync(p, cancellationToken: ct).ReceiveJson<ResultDictionary>();
             return null;
         }
 

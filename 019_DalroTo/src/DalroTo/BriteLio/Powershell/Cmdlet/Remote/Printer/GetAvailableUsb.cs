@@ -18,7 +18,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
 
         protected override async Task<ConnectedUsbPrinters> Execute(Void param, CancellationToken ct)
         {
-            return await FlurlClient.Request().GetJsonAsync<ConnectedUsbPrinters>(ct);
+            return await FlurlClient.Request().GetJsonAsync<ConnectedUsbPrinters>(cancellationToken: ct);
         }
 
         protected override void ProcessResult(ConnectedUsbPrinters result)

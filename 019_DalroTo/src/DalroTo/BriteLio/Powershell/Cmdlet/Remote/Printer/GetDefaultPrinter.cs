@@ -21,7 +21,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
 
         protected override async Task<PrinterConfig> Execute(Void param, CancellationToken ct)
         {
-            return await FlurlClient.Request().GetJsonAsync<PrinterConfig>(ct);
+            return await FlurlClient.Request().GetJsonAsync<PrinterConfig>(cancellationToken: ct);
         }
 
         protected override void ProcessResult(PrinterConfig result)

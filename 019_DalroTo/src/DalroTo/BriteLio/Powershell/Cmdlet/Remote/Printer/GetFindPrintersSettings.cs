@@ -19,7 +19,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
         {
             // The request path comes from the base constructor arguments, so no route is built
             // here.
-            return await FlurlClient.Request().GetJsonAsync<DiscoverConfig>(ct);
+            return await FlurlClient.Request().GetJsonAsync<DiscoverConfig>(cancellationToken: ct);
         }
 
         protected override void ProcessResult(DiscoverConfig result)

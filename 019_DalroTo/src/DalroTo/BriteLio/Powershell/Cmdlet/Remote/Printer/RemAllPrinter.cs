@@ -20,7 +20,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
             // Every printer is removed at once.
             await
                 FlurlClient.Request()
-                    .PostJsonAsync(new PrinterConfig(), ct);
+                    .PostJsonAsync(new PrinterConfig(), cancellationToken: ct);
             return new Void();
         }
     }

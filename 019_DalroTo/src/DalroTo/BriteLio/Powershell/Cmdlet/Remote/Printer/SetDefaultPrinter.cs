@@ -35,7 +35,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
         protected override PrinterConfig CreateModelFromParams()
         {
             // Stops before any lookup when the server returned no printer list.
-            Utility.CmdletUtility.ThrowIfNotFound(Origin?.Printers, "Not Printer Found");
+            CmdletUtility.ThrowIfNotFound(Origin?.Printers, "Not Printer Found");
 
             // More than one selector can be set; each match overwrites the default, so the last
             // one given (piped printer) wins.
@@ -63,7 +63,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
             // picking one.
             var p = Origin.Printers.SingleOrDefault(comparer);
             // The message always names the piped printer, even when the lookup was by Id or Name.
-            Utility.CmdletUtility.ThrowIfNotFound(p, $"For {nameof(Printer)}: {Printer}");
+            CmdletUtility.ThrowIfNotFound(p, $"For {nameof(Printer)}: {Printer}");
             Origin.DefaultPrinter = p.PrnUIdx;
         }
 

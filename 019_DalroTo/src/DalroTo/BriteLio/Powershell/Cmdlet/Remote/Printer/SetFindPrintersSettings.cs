@@ -55,7 +55,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
         {
             // The response is read as JSON only so that a failed or unreadable reply surfaces as
             // an error. The cmdlet writes nothing to the pipeline.
-            await FlurlClient.Request().PostJsonAsync(param, ct).ReceiveJson<DiscoverConfig>();
+            await FlurlClient.Request().PostJsonAsync(param, cancellationToken: ct).ReceiveJson<DiscoverConfig>();
 
             return null;
         }

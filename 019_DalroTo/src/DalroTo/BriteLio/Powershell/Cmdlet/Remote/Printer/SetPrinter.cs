@@ -68,7 +68,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
             // place, and the whole configuration is posted back.
             var toUpdate = SelectPrinterFromOrigin();
 
-            Utility.CmdletUtility.ThrowIfNotFound(toUpdate, "Printer not found");
+            CmdletUtility.ThrowIfNotFound(toUpdate, "Printer not found");
             UpdatePrinter(toUpdate);
 
             return Origin;

@@ -1,8 +1,6 @@
 namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.PullPrinting
 {
 	using Flurl.Http;
-	using global::BriteLio.CommonLibrary;
-	using global::BriteLio.Transport.Models.Account;
 	using global::BriteLio.Transport.Models.PersonalPrinting;
 	using global::BriteLio.Transport.Models.PersonalPrinting.RequestModel;
 	using System.Management.Automation;

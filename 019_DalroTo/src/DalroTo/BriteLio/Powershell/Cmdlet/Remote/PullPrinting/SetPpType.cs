@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using Flurl.Http;
-using DalroTo.BriteLio.Powershell.Common;
 
 namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.PullPrinting
 {

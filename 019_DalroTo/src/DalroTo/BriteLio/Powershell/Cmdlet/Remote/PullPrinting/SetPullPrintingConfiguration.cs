@@ -1,9 +1,7 @@
 namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.PullPrinting
 {
-	using global::BriteLio.CommonLibrary;
 	using Flurl.Http;
 	using global::BriteLio.Transport.Models;
-	using global::BriteLio.Transport.Models.Account;
 	using global::BriteLio.Transport.Models.PersonalPrinting;
 	using global::BriteLio.Transport.Models.PersonalPrinting.RequestModel;
 	using System.Management.Automation;

@@ -28,7 +28,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.SNMP
         /// <summary>
         /// Create a new object from the given Parameters
         /// </summary>
-        public SetSnmpAgentV1() : base(controllerName: "SnmpAgent", actionName: "SetV1AgentConfig") { }
+        public SetSnmpAgentV1() : base(controllerName: "SnmpAgent", method: "SetV1AgentConfig") { }
 
         #region Input Paramater
 
@@ -104,7 +104,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.SNMP
         /// <summary>
         /// Create a new object from the given Parameters
         /// </summary>
-        public SetSnmpAgentV3() : base(controllerName: "SnmpAgent", actionName: "SetV3AgentConfig") { }
+        public SetSnmpAgentV3() : base(controllerName: "SnmpAgent", method: "SetV3AgentConfig") { }
 
         /// <summary>
         /// The "active" set lets V3 be switched on or off without credentials.
@@ -215,7 +215,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.SNMP
         /// <summary>
         /// Create a new object from the given Parameters
         /// </summary>
-        public GetPrinterSnmptStatus() : base(controllerName: "PrinterMonitoring", actionName: "SNMPGET") { }
+        public GetPrinterSnmptStatus() : base(controllerName: "PrinterMonitoring", method: "SNMPGET") { }
 
         #region Input Paramater
 
@@ -380,7 +380,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.SNMP
         /// <summary>
         /// Create a new object from the given Parameters
         /// </summary>
-        public GetPrinterSnmp() : base(controllerName: "Printer", actionName: "GetConfig") { }
+        public GetPrinterSnmp() : base(controllerName: "Printer", method: "GetConfig") { }
 
         #region Input Paramater
 

@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Flurl.Http;
-using BriteLio.Resources.Translations;
 using BriteLio.Transport.Models.Tasks;
 using DalroTo.BriteLio.Powershell.Cmdlet;
 

@@ -1,0 +1,64 @@
+using System.Configuration;
+
+namespace BriteLio.Powershell.Properties
+{
+    /// <summary>
+    /// The module's per-user settings. Values not stored for the user take the defaults below; a value
+    /// set through Settings.Default holds for the process.
+    /// </summary>
+    internal sealed class Settings : ApplicationSettingsBase
+    {
+        public static Settings Default { get; } = (Settings)Synchronized(new Settings());
+
+        /// <summary>
+        /// Language of the module's messages: "en" or "de".
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("en")]
+        public string Language { get => (string)this[nameof(Language)]; set => this[nameof(Language)] = value; }
+
+        /// <summary>
+        /// "none", "system", "default" or the address of a proxy.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("none")]
+        public string Proxy { get => (string)this[nameof(Proxy)]; set => this[nameof(Proxy)] = value; }
+
+        /// <summary>
+        /// Seconds to wait for devices to answer a discovery.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("5")]
+        public ushort Timeout { get => (ushort)this[nameof(Timeout)]; set => this[nameof(Timeout)] = value; }
+
+        /// <summary>
+        /// A ServerCertificateOption: 0 declines an untrusted hub certificate, 1 accepts any.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("0")]
+        public ushort ServerCertificateOption { get => (ushort)this[nameof(ServerCertificateOption)]; set => this[nameof(ServerCertificateOption)] = value; }
+
+        [UserScopedSetting, DefaultSettingValue("")]
+        public string EzpClientId { get => (string)this[nameof(EzpClientId)]; set => this[nameof(EzpClientId)] = value; }
+
+        /// <summary>
+        /// Address of the cloud's connector list.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("")]
+        public string EzpConnectorApi { get => (string)this[nameof(EzpConnectorApi)]; set => this[nameof(EzpConnectorApi)] = value; }
+
+        /// <summary>
+        /// Folder of the connector and token caches; environment variables are expanded.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("%LOCALAPPDATA%/ezeep")]
+        public string EzpCacheDir { get => (string)this[nameof(EzpCacheDir)]; set => this[nameof(EzpCacheDir)] = value; }
+
+        [UserScopedSetting, DefaultSettingValue("connectors.json")]
+        public string EzpSessionCacheFileName { get => (string)this[nameof(EzpSessionCacheFileName)]; set => this[nameof(EzpSessionCacheFileName)] = value; }
+
+        [UserScopedSetting, DefaultSettingValue("token.json")]
+        public string EzpTokenFileName { get => (string)this[nameof(EzpTokenFileName)]; set => this[nameof(EzpTokenFileName)] = value; }
+
+        /// <summary>
+        /// The login tool, relative to the module's folder; environment variables are expanded.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("ezwinlogin.exe")]
+        public string EzpLoginToolPath { get => (string)this[nameof(EzpLoginToolPath)]; set => this[nameof(EzpLoginToolPath)] = value; }
+    }
+}
