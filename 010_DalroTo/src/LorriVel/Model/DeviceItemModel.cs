@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Net.Sockets;
-using DalroTo.LorriVel.Discovery.Extensions;
+using BriteLio.Common.Extensions;
 using DalroTo.LorriVel.Attributes.Validation;
 
 namespace DalroTo.LorriVel.Model

@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Net;
 using System.Windows.Input;
+using DalroTo.LorriVel.Discovery.Extensions;
 using DalroTo.LorriVel.Discovery.Manager;
 using DalroTo.LorriVel.Extensions;
 using DalroTo.LorriVel.Properties;
@@ -173,7 +174,7 @@ namespace DalroTo.LorriVel.ViewModel
 		protected override void GenerateDesignDataIntern()
 		{
 			// ReSharper disable once StyleCop.SA1305
-			var device1 = App.Container.Resolve<IDeviceItemViewModel>(this);
+			var device1 = App.Container.Resolve<IDeviceItemViewModel>();
 			device1.IsReadOnly = true;
 			device1.Hostname = "Hub-Alpha";
 			device1.Address = "192.168.12.8";
@@ -183,7 +184,7 @@ namespace DalroTo.LorriVel.ViewModel
 			DeviceItemViewModels.Add(device1);
 
 			// ReSharper disable once StyleCop.SA1305
-			var device2 = App.Container.Resolve<IDeviceItemViewModel>(this);
+			var device2 = App.Container.Resolve<IDeviceItemViewModel>();
 			device2.IsReadOnly = false;
 			device2.Hostname = "Hub-Beta";
 			device2.Address = "192.168.100.176";
@@ -206,7 +207,7 @@ namespace DalroTo.LorriVel.ViewModel
 			var deviceItem = DeviceItemViewModels.SingleOrDefault(r => r.Physical == result.Physical);
 			if (deviceItem == null)
 			{
-				deviceItem = App.Container.Resolve<IDeviceItemViewModel>(this);
+				deviceItem = App.Container.Resolve<IDeviceItemViewModel>();
 				DeviceItemViewModels.Add(deviceItem);
 			}
 			deviceItem.Physical = result.Physical;
@@ -257,6 +258,7 @@ namespace DalroTo.LorriVel.ViewModel
 			}
             var localEndPoints = localEndPointCollectionCreator.Create();
             var remoteEndPoints = remoteEndPointCollectionCreator.Create(Discovery, MulticastAdrReq);
+            discoveryManager.Timeout = Discovery.Timeout.TryParseOrDefault(5);
             await discoveryManager.DiscoverAsync(remoteEndPoints, localEndPoints);
         }
 

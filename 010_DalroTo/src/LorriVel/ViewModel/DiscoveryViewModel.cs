@@ -152,7 +152,7 @@ namespace DalroTo.LorriVel.ViewModel
                     // Ordering the bounds here lets a reversed range still produce end points.
                     var lower = Math.Min(head, tail);
                     var upper = Math.Max(head, tail);
-                    for (var i = lower; i < upper; i++)
+                    for (var i = lower; i <= upper; i++)
                     {
                         var tUnicast = new IPEndPoint(i.FromQuantifiedNumber(), Settings.Default.McReqPort);
                         eps.Add(tUnicast);

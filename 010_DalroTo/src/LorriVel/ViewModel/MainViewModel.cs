@@ -27,8 +27,8 @@ namespace DalroTo.LorriVel.ViewModel
         /// Each page is created the first time it is shown, and the same instance is reused
         /// afterwards.
         /// </summary>
-        private readonly Lazy<View.Pages.DevicePage> DevicePageLazy = new Lazy<View.Pages.DevicePage>(() => new View.Pages.DevicePage()),
-            OptionPageLazy = new Lazy<View.Pages.OptionPage>(() => new View.Pages.OptionPage());
+        private readonly Lazy<View.Pages.DevicePage> DevicePageLazy = new Lazy<View.Pages.DevicePage>(() => new View.Pages.DevicePage());
+        private readonly Lazy<View.Pages.OptionPage> OptionPageLazy = new Lazy<View.Pages.OptionPage>(() => new View.Pages.OptionPage());
 
         public MainViewModel(
             Interfaces.IDeviceListViewModel deviceList,

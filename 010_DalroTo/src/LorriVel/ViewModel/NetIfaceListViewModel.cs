@@ -50,7 +50,7 @@ namespace DalroTo.LorriVel.ViewModel
                 NetIfaceItemViewModels,
                 (a, m) =>
                     {
-                    a.Add(App.Container.Resolve<Interfaces.INetIfaceItemViewModel>(m));
+                    a.Add(App.Container.Resolve<Interfaces.INetIfaceItemViewModel>(new Castle.MicroKernel.Arguments().AddTyped(m)));
                     return a;
                     });
             }

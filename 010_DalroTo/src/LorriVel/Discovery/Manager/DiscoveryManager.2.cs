@@ -4,7 +4,6 @@ using System.Net;
 using System.Threading.Tasks;
 
 using System.Net.Sockets;
-using DalroTo.LorriVel.Discovery.Utility;
 using System.Threading;
 using DalroTo.LorriVel.Discovery.Backend;
 using DalroTo.LorriVel.Discovery.Backend.Command;

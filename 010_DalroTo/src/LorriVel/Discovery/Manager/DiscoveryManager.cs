@@ -13,7 +13,7 @@ using DalroTo.LorriVel.Discovery.Section;
 
 namespace DalroTo.LorriVel.Discovery.Manager
 {
-    internal class DiscoveryManager : IDiscoveryManager
+    public class DiscoveryManager : IDiscoveryManager
     {
         public int Timeout { get; set; }
         public IPAddress MulticastAdrReq { get; set; }

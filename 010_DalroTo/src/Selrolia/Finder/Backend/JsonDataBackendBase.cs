@@ -3,7 +3,7 @@ using System.IO;
 using Newtonsoft.Json;
 using DalroTo.BriteLio.Config.Data.Backend;
 
-namespace DalroTo.Selrolia.Finder.Backend
+namespace DalroTo.LorriVel.Backend
 {
     public abstract class JsonDataBackendBase<TObj> : DataBackendBase<TObj>, IInternDataBackend<TObj> where TObj : class, new()
     {

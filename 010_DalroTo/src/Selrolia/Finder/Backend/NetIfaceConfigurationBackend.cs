@@ -1,8 +1,8 @@
-using DalroTo.Selrolia.Finder.Model;
+using DalroTo.LorriVel.Model;
 using System.Threading;
 using DalroTo.BriteLio.Config.Data.Backend;
 
-namespace DalroTo.Selrolia.Finder.Backend
+namespace DalroTo.LorriVel.Backend
 {
     public class NetIfaceConfigurationBackend : JsonDataBackendBase<NetIfaceConfigurationWrapper>
     {

@@ -1,15 +1,16 @@
 using Castle.MicroKernel.Registration;
 using Castle.MicroKernel.SubSystems.Configuration;
 using Castle.Windsor;
-using DalroTo.Selrolia.Finder.Backend;
+using DalroTo.LorriVel.Backend;
 using DalroTo.BriteLio.Config.Data.Backend;
-using DalroTo.Selrolia.Finder.Model;
-using DalroTo.Selrolia.Finder.Model.Interfaces;
-using DalroTo.Selrolia.Finder.View;
-using DalroTo.Selrolia.Finder.ViewModel;
-using DalroTo.Selrolia.Finder.ViewModel.Interfaces;
+using DalroTo.LorriVel.Discovery.Manager;
+using DalroTo.LorriVel.Model;
+using DalroTo.LorriVel.Model.Interfaces;
+using DalroTo.LorriVel.View;
+using DalroTo.LorriVel.ViewModel;
+using DalroTo.LorriVel.ViewModel.Interfaces;
 
-namespace DalroTo.Selrolia.Finder.Bootstrap
+namespace DalroTo.LorriVel.Infrastructure
 {
     /// <summary>
     /// Components without an explicit lifestyle use Windsor's default singleton lifestyle. The
@@ -28,6 +29,9 @@ namespace DalroTo.Selrolia.Finder.Bootstrap
                      .Register(Component.For<IDiscoveryViewModel>().ImplementedBy<DiscoveryViewModel>().LifestyleTransient())
                      .Register(Component.For<IDeviceListViewModel>().ImplementedBy<DeviceListViewModel>().LifestyleTransient())
                      .Register(Component.For<IDeviceItemViewModel>().ImplementedBy<DeviceItemViewModel>().LifestyleTransient())
+                     .Register(Component.For<IDiscoveryManager>().ImplementedBy<DiscoveryManager>().LifestyleTransient())
+                     .Register(Component.For<ILocalEndPointCollectionCreator>().ImplementedBy<LocalEndPointEnumerationCreator>())
+                     .Register(Component.For<IRemoteEndPointCollectionCreator>().ImplementedBy<RemoteEndPointEnumerationCreator>())
                      .Register(Component.For<IShell>().ImplementedBy<Shell>().LifestyleTransient())
                      .Register(Component.For<MainWindow>().LifestyleTransient());
         }

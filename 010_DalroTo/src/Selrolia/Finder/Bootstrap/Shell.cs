@@ -1,6 +1,6 @@
-using DalroTo.Selrolia.Finder.View;
+using DalroTo.LorriVel.View;
 
-namespace DalroTo.Selrolia.Finder.Bootstrap
+namespace DalroTo.LorriVel.Infrastructure
 {
     public interface IShell
     {

@@ -3,27 +3,23 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 
-namespace DalroTo.Selrolia.Finder.Communicator
+namespace DalroTo.LorriVel.Discovery.Backend
 {
     public static class CommunicatorCreator
     {
         /// <summary>
-        /// Creates one communicator per active adapter address. An adapter whose socket cannot be
+        /// Creates one communicator per local end point. An end point whose socket cannot be
         /// created is dropped without notice.
         /// </summary>
-        public static IEnumerable<ICommunicator> BuildCommunicators(IPAddress multicastAddress)
+        public static IEnumerable<ICommunicator> BuildCommunicators(IPAddress multicastAddress, IEnumerable<IPEndPoint> localEndPoints)
         {
-            var nifProvider = App.Container.Resolve<DalroTo.Selrolia.Finder.Model.Interfaces.INetIfaceConfigurationProvider>();
-
             // The query is lazy, so each enumeration of the result creates new sockets.
-            return nifProvider.MergedConfigurations
-                .Where(c => c.Active)
-                .Select(c => c.Address)
-                .Select(addressText =>
+            return localEndPoints
+                .Select(localEndPoint =>
                 {
                     try
                     {
-                        return new DualCommunicator(addressText, multicastAddress);
+                        return new DualCommunicator(localEndPoint, multicastAddress);
                     }
                     catch (Exception)
                     {

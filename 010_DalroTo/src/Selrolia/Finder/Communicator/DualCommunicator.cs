@@ -2,20 +2,18 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using DalroTo.Selrolia.Finder.Properties;
-using Settings = DalroTo.Selrolia.Finder.Properties.Settings;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 
-namespace DalroTo.Selrolia.Finder.Communicator
+namespace DalroTo.LorriVel.Discovery.Backend
 {
     class DualCommunicator : UdpCommunicatorBase
     {
         /// <summary>
         /// Binds to one local adapter address and joins the multicast group on it.
         /// </summary>
-        public DualCommunicator(string address, IPAddress multicastGroup) : base(address, multicastGroup)
+        public DualCommunicator(IPEndPoint localEndPoint, IPAddress multicastGroup) : base(localEndPoint, multicastGroup)
         {}
 
         #region ICommunicator
@@ -31,21 +29,19 @@ namespace DalroTo.Selrolia.Finder.Communicator
         }
         #endregion //ICommunicator
 
-        protected override UdpClient CreateUdpClientReqIntern(string address, IPAddress multicastGroup)
+        protected override UdpClient CreateUdpClientReqIntern(IPEndPoint localEndPoint, IPAddress multicastGroup)
         {
-            // An unparsable address throws FormatException, and CommunicatorCreator then skips
-            // that adapter.
-            var ipAddress = IPAddress.Parse(address);
-            
-            // Binding to the adapter's address ties the socket to that interface. The port comes
-            // from the McRcvPort setting.
-            var udpClient = new UdpClient(new IPEndPoint(ipAddress, Settings.Default.McRcvPort));
+            // Binding to the adapter's address ties the socket to that interface. An end point
+            // that cannot be bound throws, and CommunicatorCreator then skips that adapter.
+            var udpClient = new UdpClient(localEndPoint);
             // Broadcast permits sending to broadcast addresses. DontRoute keeps packets on the
             // directly attached network.
             udpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
             udpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.DontRoute, 1);
             udpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-            udpClient.Client.SetIPProtectionLevel(IPProtectionLevel.Unrestricted);
+            // The protection level is a Windows socket option; Mono and .NET on Linux refuse it.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                udpClient.Client.SetIPProtectionLevel(IPProtectionLevel.Unrestricted);
 
             // Lets this socket receive datagrams sent to multicastGroup.
             udpClient.JoinMulticastGroup(multicastGroup);

@@ -4,7 +4,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace DalroTo.Selrolia.Finder.Communicator
+namespace DalroTo.LorriVel.Discovery.Backend
 {
     public interface ICommunicator : IDisposable
     {

@@ -5,9 +5,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
-using DalroTo.Selrolia.Finder.Extensions;
+using DalroTo.LorriVel.Discovery.Extensions;
 
-namespace DalroTo.Selrolia.Finder.Communicator
+namespace DalroTo.LorriVel.Discovery.Backend
 {
     public abstract class UdpCommunicatorBase : ICommunicator
     {
@@ -23,14 +23,14 @@ namespace DalroTo.Selrolia.Finder.Communicator
         /// The abstract factory runs from this constructor, so overrides execute before any derived
         /// constructor body.
         /// </summary>
-        public UdpCommunicatorBase(string address, IPAddress multicastGroup)
+        public UdpCommunicatorBase(IPEndPoint localEndPoint, IPAddress multicastGroup)
         {
-            Client = CreateUdpClientReqIntern(address, multicastGroup);
+            Client = CreateUdpClientReqIntern(localEndPoint, multicastGroup);
         }
 
         #region Internal impl.
 
-        protected abstract UdpClient CreateUdpClientReqIntern(string address, IPAddress multicastGroup);
+        protected abstract UdpClient CreateUdpClientReqIntern(IPEndPoint localEndPoint, IPAddress multicastGroup);
 
         #endregion // Internal impl.
 

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 
-namespace DalroTo.Selrolia.Finder.Extensions
+namespace DalroTo.LorriVel.Extensions
 {
     static public class NotifyPropertyChangedExtension
     {

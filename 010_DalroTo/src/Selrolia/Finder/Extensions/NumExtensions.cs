@@ -1,6 +1,6 @@
 using System;
 
-namespace DalroTo.Selrolia.Finder.Extensions
+namespace DalroTo.LorriVel.Discovery.Extensions
 {
     /// <summary>
     /// These parse helpers never throw. Null, empty, non-numeric or out-of-range text returns the
@@ -8,7 +8,7 @@ namespace DalroTo.Selrolia.Finder.Extensions
     /// </summary>
     static public class NumExtensions
     {
-        public static int TryParseOrDefault(string value, int defaultValue)
+        public static int TryParseOrDefault(this string value, int defaultValue)
         {
             try
             {
@@ -24,7 +24,7 @@ namespace DalroTo.Selrolia.Finder.Extensions
         /// <summary>
         /// Example: "300" overflows a byte, so the default is returned.
         /// </summary>
-        public static byte TryParseOrDefault(string value, byte defaultValue)
+        public static byte TryParseOrDefault(this string value, byte defaultValue)
         {
             try
             {
@@ -36,7 +36,7 @@ namespace DalroTo.Selrolia.Finder.Extensions
             }
         }
 
-        public static short TryParseOrDefault(string value, short defaultValue)
+        public static short TryParseOrDefault(this string value, short defaultValue)
         {
             try
             {
@@ -51,7 +51,7 @@ namespace DalroTo.Selrolia.Finder.Extensions
         /// <summary>
         /// A negative value such as "-1" fails to parse here and yields the default.
         /// </summary>
-        public static uint TryParseOrDefault(string value, uint defaultValue)
+        public static uint TryParseOrDefault(this string value, uint defaultValue)
         {
             try
             {
@@ -63,7 +63,7 @@ namespace DalroTo.Selrolia.Finder.Extensions
             }
         }
 
-        public static long TryParseOrDefault(string value, long defaultValue)
+        public static long TryParseOrDefault(this string value, long defaultValue)
         {
             try
             {

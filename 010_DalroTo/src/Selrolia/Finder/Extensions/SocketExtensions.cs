@@ -4,7 +4,7 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace DalroTo.Selrolia.Finder.Extensions
+namespace DalroTo.LorriVel.Discovery.Extensions
 {
     public static class SocketExtensions
     {

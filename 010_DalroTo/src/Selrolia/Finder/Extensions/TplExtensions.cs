@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace DalroTo.Selrolia.Finder.Extensions
+namespace DalroTo.LorriVel.Discovery.Extensions
 {
     public static class TplExtensions
     {
@@ -9,7 +9,7 @@ namespace DalroTo.Selrolia.Finder.Extensions
         /// Lets the caller stop waiting when ct is cancelled. The wrapped task itself keeps
         /// running.
         /// </summary>
-        public static async Task RunWithCancellation(Task task, CancellationToken ct)
+        public static async Task RunWithCancellation(this Task task, CancellationToken ct)
         {
             await Task.Run(async () =>
             {
@@ -18,7 +18,7 @@ namespace DalroTo.Selrolia.Finder.Extensions
             }, ct);
         }
 
-        public static async Task<T> RunWithCancellation<T>(Task<T> task, CancellationToken ct)
+        public static async Task<T> RunWithCancellation<T>(this Task<T> task, CancellationToken ct)
         {
             return await Task.Run(async () =>
             {

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 
-namespace DalroTo.Selrolia.Finder.Extensions
+namespace DalroTo.LorriVel.Extensions
 {
     public static class WpfExtensions
     {

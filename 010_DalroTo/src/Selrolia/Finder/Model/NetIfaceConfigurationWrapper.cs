@@ -1,4 +1,4 @@
-namespace DalroTo.Selrolia.Finder.Model
+namespace DalroTo.LorriVel.Model
 {
     public partial class NetIfaceConfigurationWrapper
     { }

@@ -10,7 +10,12 @@ namespace DalroTo.LorriVel.Discovery.Backend.Command
         ReqGetMac = 0x1001,
         ReqSetIp4 = 0x1002,
         ReqSetIp6 = 0x1003,
-        ReqIdent  = 0x1004
+        ReqIdent  = 0x1004,
+
+        // The names the discovery manager sends under.
+        GetServerList = ReqGetMac,
+        SetParameter = ReqSetIp4,
+        IdentifyDevice = ReqIdent
     }
 
     enum ReqType : ushort

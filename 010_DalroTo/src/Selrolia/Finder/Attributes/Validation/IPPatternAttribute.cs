@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Text.RegularExpressions;
 
-namespace DalroTo.Selrolia.Finder.Attributes.Validation
+namespace DalroTo.LorriVel.Attributes.Validation
 {
     /// <summary>
     /// Rejects any value containing four consecutive digits, e.g. "1.2.1000.4".

@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 
-namespace DalroTo.Selrolia.Finder.Attributes.Validation
+namespace DalroTo.LorriVel.Attributes.Validation
 {
     /// <summary>
     /// Validates a value as an IP address of the chosen family. The defaults are IPv4 with null or

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 
-namespace DalroTo.Selrolia.Finder.Attributes.Validation
+namespace DalroTo.LorriVel.Attributes.Validation
 {
     public class UriAttribute : ValidationAttribute
     {

@@ -1,6 +1,6 @@
 using System.Threading;
 
-namespace DalroTo.MibeZa.Finder.Discovery.Section
+namespace DalroTo.LorriVel.Discovery.Section
 {
     /// <summary>
     /// Encapsulates a <see cref="SemaphoreSlim"/> in a section.

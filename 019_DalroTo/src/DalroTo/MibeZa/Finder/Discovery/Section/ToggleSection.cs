@@ -1,6 +1,6 @@
 using System;
 
-namespace DalroTo.MibeZa.Finder.Discovery.Section
+namespace DalroTo.LorriVel.Discovery.Section
 {
     /// <summary>
     /// Runs the enter action when built and the leave action on first Dispose.

@@ -1,4 +1,4 @@
-namespace DalroTo.MibeZa.Finder.Discovery.Backend.Command;
+namespace DalroTo.LorriVel.Discovery.Backend.Command;
 
 /// <summary>
 /// Unknown is 0, so a default value reads as Unknown rather than Success.

@@ -1,4 +1,4 @@
-namespace DalroTo.MibeZa.Finder.Discovery.Backend.Command;
+namespace DalroTo.LorriVel.Discovery.Backend.Command;
 
 enum ClientMsg : ushort {
     /// <summary>
