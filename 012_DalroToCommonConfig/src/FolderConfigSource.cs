@@ -31,7 +31,7 @@ namespace DalroTo.Common.Config
         public System.IO.Stream Read(string id)
         {
             var fileName = GetFileName(id);
-            Console.WriteLine("Create Stream " + fileName);
+            Console.Error.WriteLine("Create Stream " + fileName);
             // A missing file yields null rather than throwing, so callers can move on to the next
             // source.
             if (!File.Exists(fileName))
@@ -75,7 +75,7 @@ namespace DalroTo.Common.Config
             if (!System.IO.Directory.Exists(dirName))
                 System.IO.Directory.CreateDirectory(dirName);
             
-            Console.WriteLine("Create Stream " + fileName);
+            Console.Error.WriteLine("Create Stream " + fileName);
             // Create truncates any existing file, and no sharing is allowed while the stream is
             // open.
             return new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite, FileShare.None);

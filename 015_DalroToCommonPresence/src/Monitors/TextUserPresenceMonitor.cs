@@ -31,11 +31,12 @@ namespace DalroTo.Common.Presence.Monitors
 		}
 
 		/// <summary>
-		/// Reading does not call base.Init, so IsInitialized stays false and each later Register
-		/// starts another read loop.
+		/// Starts the one read loop; base.Init marks the monitor initialized, so a later Register
+		/// starts no other.
 		/// </summary>
 		public override void Init()
 		{
+			base.Init();
 			_taskrunner.Run(ReadLoop);
 		}
 
@@ -46,12 +47,12 @@ namespace DalroTo.Common.Presence.Monitors
 		}
 
 		/// <summary>
-		/// Each successful read also schedules another loop on the runner, so several loops may
-		/// read the same reader at once.
+		/// Each pass reads one line and then schedules the next pass on the runner, so the lines are
+		/// handled one at a time and in order.
 		/// </summary>
 		protected void ReadLoop()
 		{
-			while (Read(_reader))
+			if (Read(_reader))
 			{
 				_taskrunner.Run(ReadLoop);
 			}

@@ -27,6 +27,11 @@ namespace DalroTo.PersonalPrinting.FollowMe.Observers
         ///<inheritdoc />
         public virtual bool IsAlive { get; private set; } = true;
 
+        /// <summary>
+        /// Lists the held jobs with the process's default DisplayJobHandler instead of printing them.
+        /// </summary>
+        public bool ListOnly { get; set; }
+
         public PersonalPrintingObserver(IFollowMeSetup setup, ILog log)
         {
             this.setup = setup;
@@ -114,6 +119,12 @@ namespace DalroTo.PersonalPrinting.FollowMe.Observers
                 var id = setup.GetId(config, srv);
                 ls.Write("Identity", id);
                 var job = CreateProcess(presence);
+                if (ListOnly)
+                {
+                    job.UseJobLoader(new ListJobLoader(_log, srv, clnt, id));
+                    yield return job;
+                    continue;
+                }
                 job.UseJobHandler(new RealPrintJobHandler(_log, srv, clnt, id));
                 switch (config.SeatConfig.JobHandlingMode)
                 {

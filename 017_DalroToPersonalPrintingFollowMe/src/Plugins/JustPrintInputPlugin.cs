@@ -27,7 +27,7 @@ namespace DalroTo.PersonalPrinting.FollowMe.Plugins
 			_container      = app.RequirePlugin<CompositionPlugin> ().Container;
 
 			app.Require<IAgency<ArgumentOption>> ().Register (new ArgumentOption (this, false, "s", "seatname", "seat name (default " + _seatname + ")", v => _seatname = v),
-				new ArgumentOption (this, false, "i", "identity", "user identity", v => _identities.Add (string.IsNullOrEmpty (_seatname) ? v : (v + ":" + _seatname))));
+				new ArgumentOption (this, false, "i", "identity", "user identity", v => _identities.Add (string.IsNullOrEmpty (_seatname) ? v : (v + "@" + _seatname))));
 			app.Require<IAgency<IRunner>> ().Register (this);
 			app.Require<IAgency<IHelpWriter>> ().Register (this);
 		}

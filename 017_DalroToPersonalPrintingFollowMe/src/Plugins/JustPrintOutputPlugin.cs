@@ -28,9 +28,9 @@ namespace DalroTo.PersonalPrinting.FollowMe.Plugins
 
 		public bool Start ()
 		{
-			_observer = _listOnly
-				? (IUserPresenceObserver)_container.Compile ().Resolve<PersonalPrintingObserver> ()
-				: _container.Compile ().Resolve<JustPrintObserver> ();
+			var observer = _container.Compile ().Resolve<JustPrintObserver> ();
+			observer.ListOnly = _listOnly;
+			_observer = observer;
 
 			_agency.Register (_observer);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net.Security;
+using System.Text.RegularExpressions;
 using DalroTo.Common.Logging;
 using DalroTo.Common.Presence;
 using DalroTo.PersonalPrinting.FollowMe.Models;
@@ -46,7 +47,8 @@ namespace DalroTo.PersonalPrinting.FollowMe.Setup
 			using (var log = _log.Section ("GetConfigurations")) {
 				log.Write ("Presence", presence);
 
-				var readerName = presence.Seat.Name.Substring (0, presence.Seat.Name.Length - 6);
+				// PC/SC reader names end in two hex numbers ("Reader 00 00"); the seat is configured without them.
+				var readerName = Regex.Replace (presence.Seat.Name, " [0-9A-F]{2} [0-9A-F]{2}$", "");
 
 				var seatCfgs = _config.SeatConfigs
 					.Where (c => c.SeatName == readerName)

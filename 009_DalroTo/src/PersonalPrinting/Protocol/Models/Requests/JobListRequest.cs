@@ -40,9 +40,7 @@ namespace DalroTo.PersonalPrinting.Protocol.Models.Requests {
             }
         }
 
-        /// <summary>
-        /// This one has no XParameter attribute, unlike its neighbours.
-        /// </summary>
+        [XParameter]
         [Description("MaxEntries")]
         internal String MaxEntries { get { return (MaxJobs < 0) ? String.Empty : Convert.ToString(this.MaxJobs); } }
         
