@@ -1,4 +1,5 @@
 using System;
+using dalralia.login.common;
 
 namespace dalralia.login.win
 {

@@ -52,7 +52,7 @@ namespace dalralia.login.win
             {
                 // Named per Windows user SID, so processes of the same user across sessions share
                 // one lock; the UPN is used only when no SID is available.
-                var semaphoreName = @"Global\" + (WindowsIdentity.GetCurrent().User?.Value ?? additionalLoginParams_.UserPrincipalName) + "-dalrotiaTokenSync";
+                var semaphoreName = @"Global\" + (CurrentUserSid() ?? additionalLoginParams_?.UserPrincipalName) + "-dalrotiaTokenSync";
                 try
                 {
                     // Opens the existing semaphore if another process created it, so the initial
@@ -123,6 +123,21 @@ namespace dalralia.login.win
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Null where the platform has no user SIDs (Mono throws NotImplementedException).
+        /// </summary>
+        private static string CurrentUserSid()
+        {
+            try
+            {
+                return WindowsIdentity.GetCurrent().User?.Value;
+            }
+            catch (NotImplementedException)
+            {
+                return null;
+            }
         }
 
         void PrintAccessToken(string access_token)

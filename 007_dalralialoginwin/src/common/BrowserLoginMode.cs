@@ -1,0 +1,9 @@
+namespace dalralia.login.common
+{
+    public enum BrowserLoginMode
+    {
+        Auto,
+        ForceIntegrated,
+        ForceExternal
+    }
+}

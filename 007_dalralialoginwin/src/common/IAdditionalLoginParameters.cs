@@ -1,0 +1,7 @@
+namespace dalralia.login.common
+{
+    public interface IAdditionalLoginParameters
+    {
+        string UserPrincipalName { get; }
+    }
+}
