@@ -10,14 +10,15 @@ using Xunit;
 namespace Discovery.Tests
 {
     /// <summary>
-    /// Discover, configure and identify through the discovery library against two hub stand-ins,
-    /// on the finder's ports: requests to the group and to broadcast on 18201, answers to 18202.
+    /// Discover, configure and identify through the discovery library against two hub stand-ins:
+    /// requests to the finder's group and to broadcast on 18211, answers to 18212 (the module's
+    /// tests, which may run at the same time, use the shipped 18201).
     /// </summary>
     public class DiscoveryJobTests
     {
         static readonly IPAddress Group = IPAddress.Parse("239.255.18.201");
-        static readonly IPEndPoint[] Remote = { new IPEndPoint(Group, 18201), new IPEndPoint(IPAddress.Broadcast, 18201) };
-        static readonly IPEndPoint[] Local = { new IPEndPoint(IPAddress.Loopback, 18202) };
+        static readonly IPEndPoint[] Remote = { new IPEndPoint(Group, 18211), new IPEndPoint(IPAddress.Broadcast, 18211) };
+        static readonly IPEndPoint[] Local = { new IPEndPoint(IPAddress.Loopback, 18212) };
 
         static DiscoveryManager Manager() => new DiscoveryManager { MulticastAdrReq = Group, Timeout = 1 };
 
@@ -33,8 +34,8 @@ namespace Discovery.Tests
         [Fact]
         public async Task Discover_lists_each_hub_once_and_ends_after_the_timeout()
         {
-            using (new HubDeviceProcess("AA-BB-CC-DD-EE-01", "127.0.0.11", "hub1"))
-            using (new HubDeviceProcess("AA:BB:CC:DD:EE:02", "127.0.0.12", "hub2"))
+            using (new HubDeviceProcess("AA-BB-CC-DD-EE-01", "127.0.0.11", "hub1", 18211))
+            using (new HubDeviceProcess("AA:BB:CC:DD:EE:02", "127.0.0.12", "hub2", 18211))
             {
                 var manager = Manager();
                 var results = new List<DiscoveryManagerResult>();
@@ -59,8 +60,8 @@ namespace Discovery.Tests
         [Fact]
         public async Task Configure_changes_only_the_hub_with_that_MAC()
         {
-            using (var hub1 = new HubDeviceProcess("AA-BB-CC-DD-EE-01", "127.0.0.11", "hub1"))
-            using (new HubDeviceProcess("AA-BB-CC-DD-EE-02", "127.0.0.12", "hub2"))
+            using (var hub1 = new HubDeviceProcess("AA-BB-CC-DD-EE-01", "127.0.0.11", "hub1", 18211))
+            using (new HubDeviceProcess("AA-BB-CC-DD-EE-02", "127.0.0.12", "hub2", 18211))
             {
                 // The device list hands its row view model to the manager, with the MAC as discovery reported it.
                 var device = new DeviceItemViewModel { Physical = "AABBCCDDEE01", Address = "127.0.0.21", Netmask = "255.255.255.0", Gateway = "127.0.0.1" };
@@ -76,8 +77,8 @@ namespace Discovery.Tests
         [Fact]
         public async Task Identify_reaches_only_the_hub_with_that_MAC()
         {
-            using (var hub1 = new HubDeviceProcess("AA-BB-CC-DD-EE-01", "127.0.0.11", "hub1"))
-            using (var hub2 = new HubDeviceProcess("AA-BB-CC-DD-EE-02", "127.0.0.12", "hub2"))
+            using (var hub1 = new HubDeviceProcess("AA-BB-CC-DD-EE-01", "127.0.0.11", "hub1", 18211))
+            using (var hub2 = new HubDeviceProcess("AA-BB-CC-DD-EE-02", "127.0.0.12", "hub2", 18211))
             {
                 await Manager().IdentifyAsync(Remote, Local, "AABBCCDDEE02");
                 Assert.True(hub2.WaitFor("identify"));

@@ -11,23 +11,24 @@ namespace Discovery.Tests
 {
     /// <summary>
     /// Runs the hub stand-in (stubs/HubDevice) under Mono, as the README starts it, and collects
-    /// what it logs.
+    /// what it logs. The module's tests use it too.
     /// </summary>
     public sealed class HubDeviceProcess : IDisposable
     {
-        static readonly string Exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HubDevice.exe");
+        static readonly DirectoryInfo Output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        static readonly string Exe = Path.Combine(Output.FullName, "../../../../../stubs/HubDevice/bin", Output.Parent.Name, "net48/HubDevice.exe");
 
         readonly Process process;
         readonly List<string> lines = new List<string>();
 
-        public HubDeviceProcess(string mac, string address, string hostname)
+        public HubDeviceProcess(string mac, string address, string hostname, int port = 18201)
         {
             // Discovery sends to broadcast and to a multicast group: only where nothing but
             // loopback is up, as in the namespace .ci/test makes.
             if (NetworkInterface.GetAllNetworkInterfaces().SelectMany(n => n.GetIPProperties().UnicastAddresses).Any(a => !IPAddress.IsLoopback(a.Address)))
                 throw new InvalidOperationException("Run the discovery tests inside the loopback-only network namespace (.ci/test).");
 
-            var psi = new ProcessStartInfo("mono", $"\"{Exe}\" --mac {mac} --address {address} --hostname {hostname}")
+            var psi = new ProcessStartInfo("mono", $"\"{Exe}\" --mac {mac} --address {address} --hostname {hostname} --port {port}")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,

@@ -10,9 +10,7 @@ namespace PowerShellModule.Tests
         {
             var names = Pwsh.Run("(Get-Command -Module BriteLio.Powershell -CommandType Cmdlet).Name -join ','").Out.Trim().Split(',');
 
-            // 83 cmdlets less the two LAN discovery ones (Find-MibeZaDevices, Set-MibeZaTemporaryNetworkConfig),
-            // which join with the discovery library.
-            Assert.Equal(81, names.Length);
+            Assert.Equal(83, names.Length);
             Assert.Contains("Get-RenbeZo", names);
             Assert.Contains("Set-MibeZaUri", names);
         }

@@ -44,7 +44,9 @@ namespace DalroTo.LorriVel.Discovery.Backend
         {
             try
             {
-                return await TplExtensions.RunWithCancellation(SocketExtensions.ReceiveAsync(Client.Client, ct, SocketFlags.Partial), ct);
+                // Partial is a Windows receive flag; .NET on Linux refuses it, so elsewhere none is given.
+                var flags = Environment.OSVersion.Platform == PlatformID.Win32NT ? SocketFlags.Partial : SocketFlags.None;
+                return await TplExtensions.RunWithCancellation(SocketExtensions.ReceiveAsync(Client.Client, ct, flags), ct);
             }
             catch (Exception)
             {

@@ -29,6 +29,19 @@ namespace BriteLio.Powershell.Properties
         public ushort Timeout { get => (ushort)this[nameof(Timeout)]; set => this[nameof(Timeout)] = value; }
 
         /// <summary>
+        /// The port hubs take discovery requests on, by multicast and broadcast (the device finder's
+        /// McReqPort); requests are also sent from it.
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("18201")]
+        public int DiscoveryPort { get => (int)this[nameof(DiscoveryPort)]; set => this[nameof(DiscoveryPort)] = value; }
+
+        /// <summary>
+        /// The multicast group hubs take discovery requests on (the device finder's McAddress).
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("239.255.18.201")]
+        public string DiscoveryMcAddress { get => (string)this[nameof(DiscoveryMcAddress)]; set => this[nameof(DiscoveryMcAddress)] = value; }
+
+        /// <summary>
         /// A ServerCertificateOption: 0 declines an untrusted hub certificate, 1 accepts any.
         /// </summary>
         [UserScopedSetting, DefaultSettingValue("0")]

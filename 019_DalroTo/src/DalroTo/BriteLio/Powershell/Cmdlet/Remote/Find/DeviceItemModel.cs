@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using BriteLio.Common.Extensions;
 using DalroTo.LorriVel.Discovery.Manager;
 using DalroTo.LorriVel.Discovery.Extensions;
 using System.ComponentModel.DataAnnotations;
