@@ -1,7 +1,7 @@
 // Stand-in start: runs the sign-in service or the connector API stand-in on 127.0.0.1, or acts as
 // the browser the login tool opens.
 //   CloudStandIns.exe signin [--port 18300] [--refuse]
-//   CloudStandIns.exe connectors [--port 18301] [--data connectors.json]
+//   CloudStandIns.exe connectors [--port 18301] [--data connectors.json] [--expire-once]
 //   CloudStandIns.exe open URL
 using System;
 using System.IO;
@@ -26,7 +26,7 @@ namespace CloudStandIns
                     server = new SignInServer(port) { Refuse = args.Contains("--refuse") };
                     break;
                 case "connectors":
-                    server = new ConnectorApiServer(port, Option("--data", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "connectors.json")));
+                    server = new ConnectorApiServer(port, Option("--data", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "connectors.json"))) { ExpireOnce = args.Contains("--expire-once") };
                     break;
                 case "open" when args.Length == 2:
                     // The browser: opening the login page is signing in there. It prints nothing, since
@@ -38,7 +38,7 @@ namespace CloudStandIns
 
                     return 0;
                 default:
-                    Console.Error.WriteLine("usage: CloudStandIns.exe signin [--port N] [--refuse] | connectors [--port N] [--data FILE] | open URL");
+                    Console.Error.WriteLine("usage: CloudStandIns.exe signin [--port N] [--refuse] | connectors [--port N] [--data FILE] [--expire-once] | open URL");
                     return 2;
             }
 

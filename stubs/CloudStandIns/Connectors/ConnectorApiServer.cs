@@ -1,6 +1,7 @@
 // Stand-in for the cloud's connector API: the signed-in user's connectors (hubs), each with the
 // management_url that reaches the hub, listed in pages, read one by one, and deleted. The connectors
-// come from a JSON file (an array in the API's own field names); any bearer token is accepted.
+// come from a JSON file (an array in the API's own field names); any bearer token is accepted, except
+// that with ExpireOnce the next request is answered 401, as when its token has expired.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -20,12 +21,15 @@ namespace CloudStandIns.Connectors
             connectors_ = JsonConvert.DeserializeObject<List<JObject>>(File.ReadAllText(connectorsFile));
         }
 
+        public bool ExpireOnce { get; set; }
+
         protected override void Handle(HttpListenerRequest request, string body, HttpListenerResponse response)
         {
             var segments = request.Url.AbsolutePath.Trim('/').Split('/');
             var connector = connectors_.FirstOrDefault(c => segments.Length == 2 && (string)c["id"] == segments[1]);
-            if (!(request.Headers["Authorization"] ?? "").StartsWith("Bearer ") || request.Headers["Authorization"].Length <= 7)
+            if (!(request.Headers["Authorization"] ?? "").StartsWith("Bearer ") || request.Headers["Authorization"].Length <= 7 || ExpireOnce)
             {
+                ExpireOnce = false;
                 Reply(response, 401, new { detail = "Authentication credentials were not provided." });
             }
             else if (segments[0] != "connectors" || segments.Length > 2 || (segments.Length == 2 && connector == null))

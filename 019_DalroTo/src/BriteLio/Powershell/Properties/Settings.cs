@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 
 namespace BriteLio.Powershell.Properties
@@ -47,20 +48,24 @@ namespace BriteLio.Powershell.Properties
         [UserScopedSetting, DefaultSettingValue("0")]
         public ushort ServerCertificateOption { get => (ushort)this[nameof(ServerCertificateOption)]; set => this[nameof(ServerCertificateOption)] = value; }
 
-        [UserScopedSetting, DefaultSettingValue("")]
+        /// <summary>
+        /// The client the login tool signs in as (its --appid).
+        /// </summary>
+        [UserScopedSetting, DefaultSettingValue("BriteLio.Powershell")]
         public string EzpClientId { get => (string)this[nameof(EzpClientId)]; set => this[nameof(EzpClientId)] = value; }
 
         /// <summary>
-        /// Address of the cloud's connector list.
+        /// Address of the cloud's connector list: here the connector API stand-in of stubs/CloudStandIns.
         /// </summary>
-        [UserScopedSetting, DefaultSettingValue("")]
+        [UserScopedSetting, DefaultSettingValue("http://127.0.0.1:18301/connectors/")]
         public string EzpConnectorApi { get => (string)this[nameof(EzpConnectorApi)]; set => this[nameof(EzpConnectorApi)] = value; }
 
         /// <summary>
-        /// Folder of the connector and token caches; environment variables are expanded.
+        /// Folder of the connector and token caches; environment variables are expanded. %LOCALAPPDATA%
+        /// is the user's local application data folder, also where that variable is not set (Linux).
         /// </summary>
         [UserScopedSetting, DefaultSettingValue("%LOCALAPPDATA%/ezeep")]
-        public string EzpCacheDir { get => (string)this[nameof(EzpCacheDir)]; set => this[nameof(EzpCacheDir)] = value; }
+        public string EzpCacheDir { get => ((string)this[nameof(EzpCacheDir)]).Replace("%LOCALAPPDATA%", Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)); set => this[nameof(EzpCacheDir)] = value; }
 
         [UserScopedSetting, DefaultSettingValue("connectors.json")]
         public string EzpSessionCacheFileName { get => (string)this[nameof(EzpSessionCacheFileName)]; set => this[nameof(EzpSessionCacheFileName)] = value; }
@@ -69,9 +74,10 @@ namespace BriteLio.Powershell.Properties
         public string EzpTokenFileName { get => (string)this[nameof(EzpTokenFileName)]; set => this[nameof(EzpTokenFileName)] = value; }
 
         /// <summary>
-        /// The login tool, relative to the module's folder; environment variables are expanded.
+        /// The login tool, relative to the module's folder; environment variables are expanded. Here
+        /// the script beside the module that runs the built login tool (007) under Mono.
         /// </summary>
-        [UserScopedSetting, DefaultSettingValue("ezwinlogin.exe")]
+        [UserScopedSetting, DefaultSettingValue("dalralia-login.sh")]
         public string EzpLoginToolPath { get => (string)this[nameof(EzpLoginToolPath)]; set => this[nameof(EzpLoginToolPath)] = value; }
     }
 }

@@ -33,6 +33,9 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Local.EzeepGateway
     /// </summary>
     public async Task<EzpConnector> GetFreshConnector(Guid id, string name, string serial, CancellationToken ct)
     {
+      // A lookup before any sign-in (Remove-MibeZaClaimEzpHub -Serial) gets the token first.
+      if (EzpSession.Instance.Token == null)
+        EzpSession.Instance.Token = await EzpSession.Instance.LoginTool.GetToken(ct);
       var connectors = new List<EzpConnector>();
       for (var url = EzpSession.Instance.ConnectorApi; !string.IsNullOrWhiteSpace(url);)
       {

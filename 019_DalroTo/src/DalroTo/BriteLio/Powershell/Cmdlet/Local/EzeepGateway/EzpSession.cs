@@ -32,9 +32,9 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Local.EzeepGateway
       }
       set
       {
-        // Only writes the merged list to disk; _connectors itself is not updated, so the getter
-        // only sees the new list after a reload.
+        // Writes the merged list to disk and drops the one in memory, so the getter reads it anew.
         new EzpConnectorCache().Save(MergeConnectors(_connectors, value));
+        _connectors = null;
       }
     }
 

@@ -10,6 +10,6 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Local.EzeepGateway
 
         public string AccessToken;
 
-        public readonly DateTime Created = DateTime.UtcNow;
+        public DateTime Created = DateTime.UtcNow;
     }
 }
