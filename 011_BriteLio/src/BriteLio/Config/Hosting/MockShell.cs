@@ -180,6 +180,9 @@ namespace BriteLio.Config.Hosting
 					return new ShellResult { ExitCode = 0 };
 				return new ShellResult { ExitCode = 0, Output = "nope" };
 			}
+			// The radio reads as off, and switching it succeeds.
+			if (args.Contains("radio"))
+				return new ShellResult { ExitCode = 0, Output = args.Length == 2 ? "disabled" : "" };
 			if (args.Contains("rescan"))
 				return new ShellResult { ExitCode = 0, Output = "ok" };
 			if (args.Contains("connect"))

@@ -50,6 +50,11 @@ public class ExternTimeDataBackend : FileDataBackendBase<TimeConfig>, IExternTim
 
     public string? NtpConfigPath { get; private set; }
 
+    /// <summary>
+    /// Read on every load, so the clock and the NTP config are current rather than cached.
+    /// </summary>
+    public override TimeConfig LoadData() => GetData()!;
+
     protected override TimeConfig? GetData()
     {
         ServerPollingData? configServer = this.GetAdditionalServerWithPolling().FirstOrDefault();

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 
-namespace DalroTo.BriteLio.Common.Tasks
+namespace BriteLio.Common.Tasks
 {
     /// <summary>
     /// Holds values through weak references, so entries can vanish once the GC collects them. The

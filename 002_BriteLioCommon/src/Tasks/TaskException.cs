@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace DalroTo.BriteLio.Common.Tasks
+namespace BriteLio.Common.Tasks
 {
     [Serializable]
     internal class TaskException : AggregateException

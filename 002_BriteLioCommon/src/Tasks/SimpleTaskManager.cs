@@ -4,17 +4,14 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Web.Hosting;
-using DalroTo.BriteLio.Common.Logging;
-using DalroTo.BriteLio.Common.Sections;
 
-namespace DalroTo.BriteLio.Common.Tasks
+namespace BriteLio.Common.Tasks
 {
     /// <summary>
-    /// Runs actions in the background under string ids. It is registered with the hosting
-    /// environment so a shutdown cancels tasks that have not started yet.
+    /// Runs actions in the background under string ids. Disposing it cancels tasks that have not
+    /// started yet.
     /// </summary>
-    internal class SimpleTaskManager : ITaskManager, IRegisteredObject, System.IDisposable
+    public class SimpleTaskManager : ITaskManager, System.IDisposable
     {
         private readonly CancellationTokenSource _cts;
         private int _dispose;
@@ -87,12 +84,6 @@ namespace DalroTo.BriteLio.Common.Tasks
             var ts = new TaskCompletionSource<bool>();
             ts.SetResult(true);
             return ts.Task;
-        }
-
-        // stop by hosting environment
-        void IRegisteredObject.Stop(bool immediate)
-        {
-            Quit();
         }
 
         private void Quit()
