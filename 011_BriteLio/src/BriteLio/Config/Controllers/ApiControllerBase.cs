@@ -17,8 +17,6 @@ namespace BriteLio.Config.Controllers
     {
         protected static T Validated<T>(T model) where T : class
         {
-            if (model == null)
-                throw new ValidationException(new ValidationResult("ERROR_INVALID_DATA"), null, null);
             Validator.ValidateObject(model, new ValidationContext(model), true);
             return model;
         }
