@@ -29,7 +29,15 @@ namespace ConfigService.Tests
         public readonly string DeviceRoot = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         public readonly HttpClient Http = new HttpClient();
 
-        public ConfigServiceProcess()
+        public ConfigServiceProcess() : this(Array.Empty<string>())
+        {
+        }
+
+        /// <summary>
+        /// With environment variables NAME=value for the service: settings (Settings__SnmpPort=…)
+        /// and others (SSL_CERT_FILE=…).
+        /// </summary>
+        internal ConfigServiceProcess(params string[] environment)
         {
             CopyTree(Path.Combine(ServiceDir, "device"), DeviceRoot);
             var port = FreePort();
@@ -38,6 +46,8 @@ namespace ConfigService.Tests
             var psi = new ProcessStartInfo("dotnet") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             foreach (var a in new[] { Path.Combine(ServiceDir, "BriteLio.Config.dll"), "--urls", Uri, "--DeviceRoot", DeviceRoot })
                 psi.ArgumentList.Add(a);
+            foreach (var variable in environment)
+                psi.Environment[variable.Split('=')[0]] = variable.Substring(variable.IndexOf('=') + 1);
             _process = Process.Start(psi);
             _process.OutputDataReceived += (s, e) => { lock (_log) _log.AppendLine(e.Data); };
             _process.ErrorDataReceived += (s, e) => { lock (_log) _log.AppendLine(e.Data); };

@@ -13,23 +13,22 @@ namespace BriteLio.Transport.Models.SNMP
 		public SnmpV3Config V3Config { get; set; }
 
 		/// <summary>
-		/// Each enabled version needs its credentials, and the config object for an enabled version
-		/// must be non-null because it is dereferenced. Own checks come first, then the base
-		/// results are appended.
+		/// Each enabled version needs its credentials; a missing config object counts as blank
+		/// credentials. Own checks come first, then the base results are appended.
 		/// </summary>
 		public override IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
 		{
-			if (V1Enabled && string.IsNullOrEmpty(V1Config.Community))
+			if (V1Enabled && string.IsNullOrEmpty(V1Config?.Community))
 			{
 				yield return new ValidationResult("SNMP_ERROR_GLOBAL_CONFIG_EMTPY_COMMUNITY", new[] { "V1Config.Community" });
 			}
 
-			if (V3Enabled && string.IsNullOrEmpty(V3Config.Username))
+			if (V3Enabled && string.IsNullOrEmpty(V3Config?.Username))
 			{
 				yield return new ValidationResult("SNMP_ERROR_GLOBAL_CONFIG_EMTPY_USERNAME", new[] { "V3Config.Username" });
 			}
 
-			if (V3Enabled && string.IsNullOrEmpty(V3Config.AuthenticationPassphrase))
+			if (V3Enabled && string.IsNullOrEmpty(V3Config?.AuthenticationPassphrase))
 			{
 				yield return new ValidationResult("SNMP_ERROR_GLOBAL_CONFIG_EMTPY_AUTH", new[] { "V3Config.AuthenticationPassphrase" });
 			}

@@ -154,6 +154,8 @@ namespace BriteLio.Config
             services.AddSingleton<ISnmpManagerManager, SnmpManager>();
             services.AddSingleton<IUsbPrinterManager, UsbPrinterManager>();
             services.AddSingleton<IFindPrinterManager, FindPrinterManager>();
+            services.AddSingleton<SnmpMonitoringManager>();
+            services.AddSingleton<IFirmwareUpdateManager, FirmwareUpdateManager>();
             services.AddSingleton<IPersonalPrintingManager, PersonalPrintingDataManager>();
             services.AddSingleton<IPersonalPrintingMappingManager, PersonalPrintingMappingManager>();
             services.AddSingleton<IProxyDataManager, ProxyDataManager>();

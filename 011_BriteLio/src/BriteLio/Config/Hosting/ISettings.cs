@@ -70,6 +70,10 @@ namespace BriteLio.Config.Hosting
 		int StratoRid { get; }
 
 		string SnmpdPath { get; }
+		/// <summary>
+		/// The UDP port printers are read on over SNMP (161).
+		/// </summary>
+		int SnmpPort { get; }
 
 		string StratodeskVersionPath { get; }
 

@@ -63,6 +63,7 @@ namespace BriteLio.Config.Properties
         public string StratoPath { get; set; }
         public int StratoRid { get; set; }
         public string SnmpdPath { get; set; }
+        public int SnmpPort { get; set; }
         public string StratodeskVersionPath { get; set; }
         public string ThnuClntdProcessDir { get; set; }
 

@@ -1,6 +1,7 @@
 using Lextm.SharpSnmpLib;
 using Lextm.SharpSnmpLib.Messaging;
 using Lextm.SharpSnmpLib.Security;
+using BriteLio.Config.Hosting;
 using BriteLio.Transport.Models.Printing;
 using BriteLio.Transport.Models.SNMP;
 using BriteLio.Transport.Models.SNMP.V3;
@@ -13,7 +14,7 @@ using System.Threading.Tasks;
 namespace BriteLio.Config.Data.Backend.Monitoring
 {
     /// <summary>
-    /// Reads printer identity and status over SNMP v1 or v3 on UDP port 161. Replies are matched by
+    /// Reads printer identity and status over SNMP v1 or v3 on the UDP port SnmpPort names. Replies are matched by
     /// OID string, so the order of the OID lists does not matter.
     /// </summary>
     public class ExternalSnmpMonitoringBackend : IExternalSnmpMonitoringBackend
@@ -37,7 +38,9 @@ namespace BriteLio.Config.Data.Backend.Monitoring
         /// Milliseconds. Bounds the v3 engine discovery and each single v1 GET.
         /// </summary>
         private const int timeout = 1000;
-        private const int port = 161;
+        private readonly int port;
+
+        public ExternalSnmpMonitoringBackend(ISettings settings) => port = settings.SnmpPort;
 
         /// <summary>
         /// Exceptions are not caught here, unlike in the monitoring calls, so an unparsable IP or a

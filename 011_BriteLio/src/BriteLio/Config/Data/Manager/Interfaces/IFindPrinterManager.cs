@@ -21,5 +21,7 @@ namespace BriteLio.Config.Data.Manager.Interfaces
         /// </summary>
         /// <returns></returns>
         DiscoverConfig PrinterBroadCast();
+
+        DiscoverConfig GetSettingsOnly();
     }
 }

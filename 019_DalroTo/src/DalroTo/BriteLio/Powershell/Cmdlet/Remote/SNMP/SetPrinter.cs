@@ -209,7 +209,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.SNMP
     /// <code>PS> Get-MibeZaPrinterSnmpStatus 1</code>
     /// </example>
     /// </summary>
-    [Cmdlet(VerbsCommon.Get, "MibeZaPrinterSnmpStatus")]
+    [Cmdlet(VerbsCommon.Get, "MibeZaPrinterSnmpStatus", DefaultParameterSetName = "manual")]
     public class GetPrinterSnmptStatus : CmdletBase<global::BriteLio.Transport.Models.Printing.PrinterConfig, global::BriteLio.Transport.Models.Printing.PrinterMonitoringResponse>
     {
         /// <summary>

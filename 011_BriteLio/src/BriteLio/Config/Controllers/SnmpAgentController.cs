@@ -1,0 +1,40 @@
+using BriteLio.Config.Data.Commands.SNMP;
+using BriteLio.Config.Data.Manager.Interfaces;
+using BriteLio.Transport.Models;
+using BriteLio.Transport.Models.SNMP;
+using Microsoft.AspNetCore.Mvc;
+
+namespace BriteLio.Config.Controllers
+{
+    /// <summary>
+    /// Each setter changes only its own version: the enabled flag always, the credentials when
+    /// they are sent. The manager then writes snmpd.conf and restarts or stops snmpd.
+    /// </summary>
+    public class SnmpAgentController : ApiControllerBase
+    {
+        private readonly ISnmpAgentManager _agent;
+
+        public SnmpAgentController(ISnmpAgentManager agent) => _agent = agent;
+
+        [HttpGet]
+        public SnmpAgentConfig GetAgentConfig() => _agent.GetData();
+
+        [HttpPost]
+        public ResultDictionary SetV1AgentConfig([FromBody] SnmpAgentConfig config)
+        {
+            Validated(config);
+            new SnmpV1V2cSaveCommand(new SnmpV1V2cSaveCommand.SnmpV1SaveModel { manager = _agent, enabled = config.V1Enabled, input = config.V1Config })
+                .Execute(HttpContext.RequestAborted);
+            return new ResultDictionary();
+        }
+
+        [HttpPost]
+        public ResultDictionary SetV3AgentConfig([FromBody] SnmpAgentConfig config)
+        {
+            Validated(config);
+            new SnmpAgentV3SaveCommand(new SnmpAgentV3SaveCommand.SnmpAgentV3SaveModel { manager = _agent, enabled = config.V3Enabled, input = config.V3Config })
+                .Execute(HttpContext.RequestAborted);
+            return new ResultDictionary();
+        }
+    }
+}
