@@ -196,8 +196,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet
                 && String.IsNullOrWhiteSpace(EzpSession.Instance.Selected?.ManagementUrl))
                 return false;
 
-            WriteVerbose($"HttpStausCode: {httpException.Call.Response.StatusCode}");
-            switch (httpException.Call.Response.StatusCode)
+            WriteVerbose($"HttpStausCode: {httpException.Call.Response?.StatusCode}");
+            switch (httpException.Call.Response?.StatusCode)
             {
                 case 401: //Token isn't valid 
                 case 404: //Device has a new manament url
