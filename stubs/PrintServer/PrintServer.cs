@@ -2,7 +2,8 @@
 // HTTP GET /TPFM/?Cmd=..., Basic authentication "user:PIN"). The real server can't be had here.
 // It holds the jobs of each user given on its command line and one PIN for all users, answers
 // GetJobList and PrintJob with the headers and bodies the hub's client reads, logs each job it
-// prints on stdout and drops a printed job when the hub asks to delete it.
+// prints on stdout and drops a printed job when the hub asks to delete it. GetVersion answers its
+// version and how many users it holds jobs for.
 //   mono PrintServer.exe PORT PIN USER=JOB[,JOB...] ...     (listens on http://127.0.0.1:PORT/TPFM/)
 using System;
 using System.Collections.Generic;
@@ -44,6 +45,12 @@ namespace PrintServer
 		static void Answer (HttpListenerRequest request, HttpListenerResponse response)
 		{
 			var query = request.QueryString;
+			if (query ["Cmd"] == "GetVersion") {
+				// Asked without a user, as the configuration service checks a server.
+				Console.WriteLine ("GetVersion");
+				Reply (response, 0, null, null, $"[FileVersions]\r\nTPFMSISAPIEXTENSION.DLL={typeof (Program).Assembly.GetName ().Version}\r\nUsers={Jobs.Count}\r\n");
+				return;
+			}
 			var auth = request.Headers ["Authorization"];
 			var userPin = auth != null && auth.StartsWith ("Basic ")
 				? Encoding.UTF8.GetString (Convert.FromBase64String (auth.Substring (6))).Split (new [] { ':' }, 2)

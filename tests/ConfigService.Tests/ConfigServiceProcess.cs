@@ -18,8 +18,8 @@ namespace ConfigService.Tests
     /// </summary>
     public sealed class ConfigServiceProcess : IDisposable
     {
-        static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
-        static readonly string Configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+        public static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
+        public static readonly string Configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
         static readonly string ServiceDir = Path.Combine(Root, "011_BriteLio", "bin", Configuration, "net10.0");
         static int _nextPort = 18400;
 

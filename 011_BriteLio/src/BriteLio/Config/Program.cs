@@ -134,6 +134,7 @@ namespace BriteLio.Config
             services.AddSingleton<IExternPPConfigBackend, ExternFollowMeConfigDataBackend>();
             services.AddSingleton<IExternPPServiceBackend, ExternRenbeZoBackend>();
             services.AddSingleton<IExternPPRestartBackend, ExternTphubppRestartBackend>();
+            services.AddSingleton<IExternPPServerBackend, ExternPPServerBackend>();
             services.AddSingleton<IInternalPersonalPrintingBackend, InternalPersonalPrintingBackend>();
             services.AddSingleton<IInternalProxyDataBackend, InternalProxyDataBackend>();
             services.AddSingleton<IExternalProxyDataBackend, ExternalProxyDataBackend>();

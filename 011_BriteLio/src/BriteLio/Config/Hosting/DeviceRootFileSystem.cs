@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using BriteLio.Common.Hosting;
 
 namespace BriteLio.Config.Hosting
@@ -36,7 +37,11 @@ namespace BriteLio.Config.Hosting
         public long FileLength(string exportPath) => _fs.FileLength(Map(exportPath));
         public string[] GetFiles(string path) => _fs.GetFiles(Map(path));
         public string[] GetFiles(string path, string searchPattern) => _fs.GetFiles(Map(path), searchPattern);
-        public string[] GetAbsoluteFilePaths(string path) => _fs.GetAbsoluteFilePaths(Map(path));
+        /// <summary>
+        /// The device's own paths (/dev/lp/by-path/...), as a hub lists them to its users.
+        /// </summary>
+        public string[] GetAbsoluteFilePaths(string path) =>
+            _fs.GetAbsoluteFilePaths(Map(path)).Select(p => p.StartsWith(_root + "/") ? p.Substring(_root.Length) : p).ToArray();
         public string[] GetFilesRecursive(string path, string searchPattern) => _fs.GetFilesRecursive(Map(path), searchPattern);
         public string PathCombine(params string[] paths) => _fs.PathCombine(paths);
         public byte[] ReadAllBytes(string path) => _fs.ReadAllBytes(Map(path));

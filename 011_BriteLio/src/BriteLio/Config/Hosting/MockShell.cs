@@ -11,8 +11,8 @@ using BriteLio.Config.Properties;
 namespace BriteLio.Config.Hosting
 {
 	/// <summary>
-	/// Answers shell commands with canned results so the tool runs without device hardware. openssl
-	/// and some CUPS commands are passed to the real shell, and anything not matched returns
+	/// Answers shell commands with canned results so the tool runs without device hardware. openssl,
+	/// mv and some CUPS commands are passed to the real shell, and anything not matched returns
 	/// default.
 	/// </summary>
 	[ExcludeFromCodeCoverage]
@@ -38,7 +38,8 @@ namespace BriteLio.Config.Hosting
 				? argsQuoted
 				: string.Join(" ", (args ?? new string[] { }).Select(a => noLoggingArgs.Contains(a) ? "***" : QuoteArg(a)));
 			_log.Information(new { path, argsQuoted = loggedArgs });
-			if ("openssl".Equals(path))
+			// mv moves files the service wrote under the device root (the print client's config).
+			if ("openssl".Equals(path) || "mv".Equals(path))
 				return _shell.RunCommand(path, args);
 			// The single | does not short-circuit, so both settings paths are read on every call
 			// that gets this far. Exit code 1 with the text in Errors means callers see a failure,

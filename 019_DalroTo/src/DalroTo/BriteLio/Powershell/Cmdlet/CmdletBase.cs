@@ -379,7 +379,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet
         protected virtual object TransformResultDictionaryIntern(ResultDictionary dict)
         {
             return dict.Select(e =>
-                new KeyValuePair<string, IEnumerable<string>>(e.Key, Translate(e.Value as string[])));
+                new KeyValuePair<string, IEnumerable<string>>(e.Key, Translate((e.Value as IEnumerable<object>)?.Select(v => v.ToString()))));
         }
 
         protected override void StopProcessing()

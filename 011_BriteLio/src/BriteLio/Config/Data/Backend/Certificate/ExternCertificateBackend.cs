@@ -25,6 +25,12 @@ namespace BriteLio.Config.Data.Backend.Certificate
             this.certLoader = certLoader;
         }
 
+        /// <summary>
+        /// Read anew each time: uploads reach the store and the unconfirmed list through the
+        /// certificate loader, not through this backend.
+        /// </summary>
+        public override CertificateConfig LoadData() => GetData();
+
         protected override CertificateConfig GetData()
         {
             var sslConfig = this.internSslBackend.LoadData();

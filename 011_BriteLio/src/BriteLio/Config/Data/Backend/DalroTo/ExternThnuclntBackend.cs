@@ -61,6 +61,11 @@ namespace BriteLio.Config.Data.Backend.DalroTo
 
         #region Methods
 
+        /// <summary>
+        /// Read anew each time: the print client changes its status files.
+        /// </summary>
+        public override ServiceConfig LoadData() => GetData();
+
         protected override ServiceConfig GetData()
         {
             return new ServiceConfig

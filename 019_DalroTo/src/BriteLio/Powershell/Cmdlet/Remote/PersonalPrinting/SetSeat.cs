@@ -39,13 +39,17 @@ namespace BriteLio.Powershell.Cmdlet.Remote.PersonalPrinting
         public JobHandlingMode? JobHandlingMode { get; set; }
 
         /// <summary>
+        /// The config on the hub, fetched before the parameters are applied to it
+        /// </summary>
+        public override async Task<FollowMeConfig> GetOrigin(CancellationToken ct) => await GetOriginAsync<FollowMeConfig>("GetConfig", ct);
+
+        /// <summary>
         /// If the parameters are missing, use the values from the API
         /// </summary>
         protected override FollowMeConfig CreateModelFromParams()
         {
-            // Blocks on the async fetch because CreateModelFromParams is synchronous. The fetched
-            // config becomes the body that is posted back.
-            var response = GetOriginAsync<FollowMeConfig>("GetConfig", TokenSource.Token).Result;
+            // The fetched config becomes the body that is posted back.
+            var response = Origin;
             if (response != null) RemoteData = response;
 
             // With no piped seats, every remote seat is updated, so -JobHandlingMode alone applies
@@ -55,6 +59,7 @@ namespace BriteLio.Powershell.Cmdlet.Remote.PersonalPrinting
                 Seat = response.SeatConfigs;
             }
 
+            Apply();
             return RemoteData;
         }
 
@@ -75,12 +80,10 @@ namespace BriteLio.Powershell.Cmdlet.Remote.PersonalPrinting
         }
 
         /// <summary>
-        /// Write the result
+        /// Changes the seats in RemoteData, before it is sent
         /// </summary>
-        protected override void ProcessResult(FollowMeConfig result)
+        private void Apply()
         {
-            // Edits the RemoteData objects in place after Execute has already run. Whether they
-            // are posted depends on CmdletBase ordering.
             foreach (var seat in Seat)
             {
                 WriteVerbose(seat.SeatName);

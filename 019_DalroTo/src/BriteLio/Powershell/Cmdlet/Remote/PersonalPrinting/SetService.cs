@@ -51,13 +51,18 @@ namespace BriteLio.Powershell.Cmdlet.Remote.PersonalPrinting
         public string Pin { get; set; }
 
         /// <summary>
+        /// The config on the hub, fetched before the parameters are applied to it
+        /// </summary>
+        public override async Task<FollowMeConfig> GetOrigin(CancellationToken ct) => await GetOriginAsync<FollowMeConfig>("GetConfig", ct);
+
+        /// <summary>
         /// If the parameters are missing, use the values from the API
         /// </summary>
         protected override FollowMeConfig CreateModelFromParams()
         {
-            // Blocks on the fetch, and the result is posted back as the whole config with the
-            // per-service edits merged in.
-            var request = GetOriginAsync<FollowMeConfig>("GetConfig", TokenSource.Token).Result;
+            // The fetched config is posted back as the whole config with the per-service edits
+            // merged in.
+            var request = Origin;
             RemoteData = request;
 
             // Without piped services, all remote services are targeted, so a single -Pin or
@@ -67,6 +72,7 @@ namespace BriteLio.Powershell.Cmdlet.Remote.PersonalPrinting
                 Service = request.ServiceConfigs;
             }
 
+            Apply();
             return RemoteData;
         }
 
@@ -74,7 +80,7 @@ namespace BriteLio.Powershell.Cmdlet.Remote.PersonalPrinting
         /// Constructor
         /// </summary>
         public SetService()
-        : base("PersonalPrinting", "GetConfig")
+        : base("PersonalPrinting", "SetConfig")
         { }
 
         /// <summary>
@@ -87,9 +93,9 @@ namespace BriteLio.Powershell.Cmdlet.Remote.PersonalPrinting
         }
 
         /// <summary>
-        /// Write the result
+        /// Changes the services in RemoteData, before it is sent
         /// </summary>
-        protected override void ProcessResult(FollowMeConfig result)
+        private void Apply()
         {
             // Each piped service must match an existing service by RevisionHash, and a stale hash
             // fails the lookup.

@@ -33,7 +33,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.PullPrinting
         {
             // Only the selection changes. Every other setting read by GetOrigin is posted back
             // unchanged, so the call does not reset them.
-            Origin.Selected = Type;
+            // -Type names the type; without it the value bound to Selected, from the pipeline, does.
+            Origin.Selected = MyInvocation.BoundParameters.ContainsKey(nameof(Type)) ? Type : Selected;
 
             return Origin;
         }
