@@ -13,6 +13,6 @@ namespace BriteLio.Common
         DalroTo,
         Dalrotia,
         Fennovio,
-        Ezeep
+        Ezeep = Dalrotia
     }
 }

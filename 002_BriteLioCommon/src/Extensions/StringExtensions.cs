@@ -37,15 +37,15 @@ namespace BriteLio.Common.Extensions
             => Encoding.UTF8.GetString(Convert.FromBase64String(base64));
 
         /// <summary>
-        /// Returns true if any term occurs in input, using ordinal comparison. An empty search list
-        /// gives false.
-        /// </summary>
-        /// <summary>
         /// "48690a" gives the bytes 0x48, 0x69, 0x0A; an odd last digit is ignored.
         /// </summary>
         public static byte[] FromHexToBytes(this string hex) =>
             Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
 
+        /// <summary>
+        /// Returns true if any term occurs in input, using ordinal comparison. An empty search list
+        /// gives false.
+        /// </summary>
         public static bool Contains(this string input, params string[] search)
             => search.Any(input.Contains);
 
