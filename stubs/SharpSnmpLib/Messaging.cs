@@ -19,7 +19,6 @@ namespace Lextm.SharpSnmpLib.Messaging
 
     public interface ISnmpPdu
     {
-        SnmpType TypeCode { get; }
         Integer32 ErrorStatus { get; }
         Integer32 ErrorIndex { get; }
         IList<Variable> Variables { get; }
@@ -33,7 +32,6 @@ namespace Lextm.SharpSnmpLib.Messaging
 
     internal sealed class Pdu : ISnmpPdu
     {
-        public SnmpType TypeCode { get; set; }
         public Integer32 RequestId { get; set; }
         public Integer32 ErrorStatus { get; set; }
         public Integer32 ErrorIndex { get; set; }
@@ -46,11 +44,6 @@ namespace Lextm.SharpSnmpLib.Messaging
         public Message(VersionCode version, Pdu pdu) { Version = version; _pdu = pdu; }
         public VersionCode Version { get; }
         public ISnmpPdu Pdu() => _pdu;
-    }
-
-    public static class SnmpMessageExtension
-    {
-        public static ISnmpPdu Pdu(this ISnmpMessage message) => message.Pdu();
     }
 
     /// <summary>The v3 discovery report; the stand-in never receives one.</summary>
@@ -137,7 +130,6 @@ namespace Lextm.SharpSnmpLib.Messaging
             }).ToList();
             return new Pdu
             {
-                TypeCode = SnmpType.GetResponsePdu,
                 RequestId = new Integer32(Ber.DecodeInteger(fields[0].content)),
                 ErrorStatus = new Integer32(Ber.DecodeInteger(fields[1].content)),
                 ErrorIndex = new Integer32(Ber.DecodeInteger(fields[2].content)),

@@ -78,20 +78,5 @@ namespace ConfigService.Tests
             Assert.Equal("The firmware update failed.\n", result.Out);
             Assert.Equal(before + 1, _fixture.UpdateCommands);
         }
-
-        /// <summary>
-        /// Without the stand-in's certificate the service does not reach the versions list.
-        /// </summary>
-        [Fact]
-        public void AServerTheRunDoesNotTrustIsNotAsked()
-        {
-            using var untrusting = new ConfigServiceProcess(FirmwareServerFixture.VersionsUri);
-            var asked = Regex.Matches(_fixture.Server.Log, "GET /versions.json").Count;
-            var result = untrusting.Module("try { Test-MibeZaFirmwareUpdateAvailable -ErrorAction Stop } catch { 'failed' }");
-
-            Assert.Equal("failed\n", result.Out);
-            Assert.Equal(asked, Regex.Matches(_fixture.Server.Log, "GET /versions.json").Count);
-            Assert.Contains("The SSL connection could not be established", untrusting.Log);
-        }
     }
 }

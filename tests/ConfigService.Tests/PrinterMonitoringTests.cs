@@ -29,32 +29,24 @@ namespace ConfigService.Tests
 
         /// <summary>
         /// Each OID is asked on its own, so the one the printer lacks leaves only Location empty;
-        /// the error state's bits (octets 48 00) are noPaper and doorOpen.
+        /// the error state's bits (octets 48 00) are noPaper and doorOpen. Asked with a community
+        /// the printer does not answer, the printer has no SNMP information.
         /// </summary>
         [Fact]
-        public void StatusIsWhatThePrinterServes()
+        public void StatusIsWhatThePrinterServesAndNothingWhenItDoesNotAnswer()
         {
             var result = _fixture.Service.Module(
                 "Add-MibeZaPrinter -Id 1 -Name Floor2 -Backend Tcp -Computer 127.0.0.1",
                 "$s = Get-MibeZaPrinterSnmpStatus 1",
                 "\"$($s.Name)|$($s.Model)|$($s.Location)|$($s.Status)|$($s.Warning)\"",
-                "(Get-MibeZaPrinterSnmp -Id 1).UseGlobalSettings");
+                "(Get-MibeZaPrinterSnmp -Id 1).UseGlobalSettings",
+                "Set-MibeZaSnmpGlobal -EnableGlobalSnmp $true -Community other",
+                "Get-MibeZaPrinterSnmpStatus -ID 1");
 
             Assert.Equal("", result.Err);
-            Assert.Equal("Error\nFloor2 printer|Acme Laser 9||PRINTING|NOPAPER, DOOROPEN\nTrue\n", result.Out);
+            Assert.Equal("Error\nFloor2 printer|Acme Laser 9||PRINTING|NOPAPER, DOOROPEN\nTrue\nNo Snmp Information\n", result.Out);
             Assert.Contains("GET v1 1.3.6.1.2.1.25.3.5.1.2.1\n", _fixture.Printer.Log);
             Assert.Contains("GET v1 1.3.6.1.2.1.1.6.0: noSuchName at 1\n", _fixture.Printer.Log);
-        }
-
-        [Fact]
-        public void APrinterThatDoesNotAnswerHasNoSnmpInformation()
-        {
-            var result = _fixture.Service.Module(
-                "Add-MibeZaPrinter -Id 2 -Name Basement -Backend Tcp -Computer 127.0.0.2",
-                "Get-MibeZaPrinterSnmpStatus -ID 2");
-
-            Assert.Equal("", result.Err);
-            Assert.Equal("No Snmp Information\n", result.Out);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace ConfigService.Tests
         public void IsHiddenRoundTripsAndReachesTheDevice()
         {
             var result = _service.Module(
-                "Set-MibeZaIsHidden -IsHidden $true", "\"on=$((Get-MibeZaIsHidden).IsHidden) $(Get-Content /dev/null)\"",
+                "Set-MibeZaIsHidden -IsHidden $true", "\"on=$((Get-MibeZaIsHidden).IsHidden)\"",
                 "Set-MibeZaIsHidden -IsHidden $false", "\"off=$((Get-MibeZaIsHidden).IsHidden)\"");
 
             Assert.Equal("", result.Err);

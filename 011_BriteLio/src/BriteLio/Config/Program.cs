@@ -10,7 +10,6 @@ using BriteLio.Config.Controllers;
 using BriteLio.Config.Data.Backend.Authentication;
 using BriteLio.Config.Data.Backend.Certificate;
 using BriteLio.Config.Data.Backend.DalroTo;
-using BriteLio.Config.Data.Backend.DiscoverPrinter;
 using BriteLio.Config.Data.Backend.ezeep;
 using BriteLio.Config.Data.Backend.ezeepGateway;
 using BriteLio.Config.Data.Backend.FindPrinter;
@@ -78,9 +77,6 @@ namespace BriteLio.Config
             services.AddSingleton<IShell, MockShell>();
             services.AddSingleton<IFileSystem>(sp => new DeviceRootFileSystem(new FileSystem(sp.GetRequiredService<IShell>()), deviceRoot));
             services.AddSingleton<Hosting.IHost, Hosting.Host>();
-            services.AddSingleton<IGpio, Gpio>();
-            services.AddSingleton<IRaspberryPiInfo, RaspberryPiInfo>();
-            services.AddSingleton<IUsbPhysicalPortLocator, UsbPhysicalPortLocator>();
             services.AddSingleton<IFennovioShellInteractor, FennovioShell>();
             services.AddSingleton<ITaskManager, SimpleTaskManager>();
             services.AddSingleton(typeof(IFactory<>), typeof(Factory<>));
@@ -126,7 +122,6 @@ namespace BriteLio.Config
             services.AddSingleton<IInternFindPrinterBackend, InternalFindPrinterBackend>();
             services.AddSingleton<IPrinterCache, Printercache>();
             services.AddSingleton<IFindExternalPrinter, DiscoverExternalPrinter>();
-            services.AddSingleton<IExternalFindPrinter, ExternalFindPrinter>();
             services.AddSingleton<IExternalEzeepBackend, ExternalEzeepBackend>();
             services.AddSingleton<INetworkEzeepBackend, EzeepNetworkBackend>();
             services.AddSingleton<IEzeepGatewayBackend, EzeepGatewayBackend>();
