@@ -78,33 +78,30 @@ namespace DalroTo.PersonalPrinting.Protocol.Generic
             {
                 bool signal = false;
 
-                // Double-checked lock: the callback and EndCall/GetResult may race, and only the
-                // first to take the lock calls EndGetResponse and builds the response; later
-                // callers return the stored Response.
-                if (!IsCompleted)
+                // The callback and EndCall/GetResult may race: only the first to take the lock
+                // calls EndGetResponse and builds the response; later callers wait for the lock
+                // and return the stored Response.
+                lock (SyncObj)
                 {
-                    lock (SyncObj)
+                    if (!IsCompleted)
                     {
-                        if (!IsCompleted)
+                        try
                         {
-                            try
-                            {
-                                section.Write("EndGetResponse");
-                                this.HttpResponse = HttpRequest.EndGetResponse(HttpAsyncResult);
-                                section.Write("EndGetResponseDone");
-                            }
-                            catch (Exception exc)
-                            {
-                                section.Write("Error", exc);
-                                // Errors are stored rather than thrown so that IsCompleted turns
-                                // true and the failure is carried into the response object.
-                                this.RequestException = exc;
-                            }
-                            signal = true;
-
-                            section.Write("CreateResponse");
-                            this.Response = CreateResponse();
+                            section.Write("EndGetResponse");
+                            this.HttpResponse = HttpRequest.EndGetResponse(HttpAsyncResult);
+                            section.Write("EndGetResponseDone");
                         }
+                        catch (Exception exc)
+                        {
+                            section.Write("Error", exc);
+                            // Errors are stored rather than thrown so that IsCompleted turns
+                            // true and the failure is carried into the response object.
+                            this.RequestException = exc;
+                        }
+                        signal = true;
+
+                        section.Write("CreateResponse");
+                        this.Response = CreateResponse();
                     }
                 }
 
