@@ -26,13 +26,29 @@ namespace ConfigService.Tests
         }
 
         [Fact]
-        public void BlankCredentialsAreRefusedWithTheModulesText()
+        public void AVersionWithStoredCredentialsIsSwitchedOnAgainWithoutThem()
         {
             var result = _service.Module(
-                "try { Set-MibeZaSnmpAgentV1 -IsActive $true -ErrorAction Stop } catch { $_.Exception.Message }",
-                "try { Set-MibeZaSnmpAgentV3 -IsActive $true -ErrorAction Stop } catch { $_.Exception.Message }");
+                "Set-MibeZaSnmpAgentV1 -IsActive $true -Community ops",
+                "Set-MibeZaSnmpAgentV3 -IsActive $true -Username opsuser -AuthenticationType MD5 -AuthenticationPassphrase authpass2 -PrivacyType NONE -PrivacyPassphrase x",
+                "Set-MibeZaSnmpAgentV1 -IsActive $false; Set-MibeZaSnmpAgentV3 -IsActive $false",
+                "Set-MibeZaSnmpAgentV1 -IsActive $true; Set-MibeZaSnmpAgentV3 -IsActive $true");
 
-            Assert.Equal("The global SNMP settings lack the community.\nThe global SNMP settings lack the user name.\n", result.Out);
+            Assert.Equal("", result.Err);
+            Assert.Contains("rocommunity ops default", _service.Device("/var/dalroto/snmpd.conf"));
+            Assert.Contains("createUser opsuser MD5", _service.Device("/var/dalroto/snmpd.conf"));
+        }
+
+        /// <summary>
+        /// On a fresh hub, where no V3 user is stored; V1 always has a stored community ("public" by default).
+        /// </summary>
+        [Fact]
+        public void SwitchingOnWithNoCredentialsStoredIsRefusedWithTheModulesText()
+        {
+            using var service = new ConfigServiceProcess();
+            var result = service.Module("try { Set-MibeZaSnmpAgentV3 -IsActive $true -ErrorAction Stop } catch { $_.Exception.Message }");
+
+            Assert.Equal("The global SNMP settings lack the user name.\n", result.Out);
         }
     }
 }
