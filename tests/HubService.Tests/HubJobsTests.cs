@@ -48,11 +48,13 @@ namespace HubService.Tests
         public void FollowMePrintsTheJobsOfEachUserWhoArrivesAtASeat()
         {
             using (var server = RunningProcess.PrintServer("alice=report.pdf,memo.txt", "bob=slides.pdf"))
-            using (var hub = new RunningProcess(Hub, "-I", "-"))
+            using (var hub = new RunningProcess(Hub, "-I", "-", "-d"))
             {
                 hub.WriteLine("alice@frontdesk");
                 Assert.True(server.WaitFor("PrintJob alice report.pdf: printed"));
                 Assert.True(server.WaitFor("PrintJob alice memo.txt: printed"));
+                // An arrival while the seat's last run is still going is dropped: wait for its end (-d logs it).
+                Assert.True(hub.WaitFor("FollowMeObserver.Execute._taskrunner.Exit"));
                 hub.WriteLine("bob@frontdesk");
                 Assert.True(server.WaitFor("PrintJob bob slides.pdf: printed"));
             }
