@@ -46,8 +46,8 @@ public class UriAttribute : ValidationAttribute
                 return result;
             }
 
-            // With RequireHost, an absolute URI whose host is empty fails.
-            if (RequireHost && string.IsNullOrWhiteSpace(address.Host))
+            // With RequireHost, a relative URI or an absolute URI whose host is empty fails.
+            if (RequireHost && (!address.IsAbsoluteUri || string.IsNullOrWhiteSpace(address.Host)))
             {
                 return result;
             }
