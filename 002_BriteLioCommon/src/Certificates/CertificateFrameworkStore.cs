@@ -73,7 +73,7 @@ namespace BriteLio.Common.Certificates
                     }
                 }
                 if (removed)
-                    store.RemoveRange(store.Certificates);
+                    store.Close();
             }
         }
 
@@ -82,6 +82,7 @@ namespace BriteLio.Common.Certificates
             try {
                 var x509 = new X509Certificate2(cert.Bytes);
                 var store = GetStore(cert, x509);
+                store.Open(OpenFlags.ReadWrite);
                 // For a certificate without a private key, an IndexOutOfRangeException from Add is
                 // ignored.
                 if (cert.HasPrivateKey) store.Add(x509);
@@ -91,7 +92,7 @@ namespace BriteLio.Common.Certificates
                     } catch (IndexOutOfRangeException) { }
                 }
                 
-                store.RemoveRange(store.Certificates);
+                store.Close();
             }
             catch (Exception x)
             { 
@@ -119,8 +120,27 @@ namespace BriteLio.Common.Certificates
 
             return sloc
                 .SelectMany(l => names.Select(n => new X509Store(n, l)))
+                .Where(TryOpen)
                 .SelectMany(s => s.Certificates.Cast<X509Certificate2>(), (s, c) => new { s, c })
                 .ToLookup(a => a.s, a => a.c);
+        }
+
+        /// <summary>
+        /// A store that cannot be opened here (on Unix only LocalMachine's Root and
+        /// CertificateAuthority can) is skipped.
+        /// </summary>
+        private bool TryOpen(X509Store store)
+        {
+            try
+            {
+                store.Open(OpenFlags.MaxAllowed);
+                return true;
+            }
+            catch (Exception x)
+            {
+                _log.Error(new { Event = L.Warning, store.Name, store.Location, x.Message });
+                return false;
+            }
         }
 
         /// <summary>
