@@ -112,7 +112,9 @@ namespace BriteLio.Common.Certificates
     {
       // -nodes writes the key unencrypted; -nokeys leaves it out.
       string flag = withKey ? "-nodes" : "-nokeys";
-      var result = _shell.RunCommand("openssl", "pkcs12", "-legacy", "-in", importPath, flag, "-passin", $"pass:{inputPassword}");
+      using var passFile = _fs.MakeTempFile();
+      _fs.WriteAllText(passFile.Path, inputPassword + "\n");
+      var result = _shell.RunCommand("openssl", "pkcs12", "-legacy", "-in", importPath, flag, "-passin", $"file:{passFile.Path}");
       if (!CheckResult(result))
         return null;
       return result.Output;
