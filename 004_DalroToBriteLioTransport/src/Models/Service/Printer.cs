@@ -53,7 +53,7 @@ namespace DalroTo.BriteLio.Transport.Models.Service
         // CheckPrinterUrl.cs checkPrinterNameLinuxShare(..) <- grep 'valid_chars..'
         // OpenPrinting CUPS - Printer Name allows a-z A-Z 0-9 :
         // https://openprinting.github.io/cups/doc/spec-ipp.html (Printer Attributes - printer-name)
-        [ExtRegularExpression("^[a-zA-Z0-9:]+$", AllowNullOrWhitespace = true, ErrorMessage = "ERROR_PRINTER_QUEUE_INVALID")]
+        [ExtRegularExpression("^[a-zA-Z0-9:$._-]+$", AllowNullOrWhitespace = true, ErrorMessage = "ERROR_PRINTER_QUEUE_INVALID")]
         public string Queue { get; set; }
 
         public BackendType Backend { get; set; }
