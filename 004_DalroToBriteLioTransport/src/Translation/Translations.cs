@@ -51,12 +51,12 @@ namespace DalroTo.BriteLio.Transport.Translation
             var translations = new Dictionary<string, string>();
             try
             {
-                // LoadJsonTranslation returns null for a missing resource, so Any() then throws
-                // and the catch leaves an empty dictionary.
+                // LoadJsonTranslation returns null for a missing resource, which also falls back
+                // to the English file.
                 translations = LoadJsonTranslation($"DalroTo.BriteLio.Transport.Translation.translations-{language}.json");
                 // An empty resource yields an empty dictionary, which falls back to the English
                 // file.
-                if (!translations.Any())
+                if (translations == null || !translations.Any())
                 {
                     // tranlations not found -> use english text (default)
                     translations = LoadJsonTranslation($"DalroTo.BriteLio.Transport.Translation.translations-en.json");
