@@ -93,9 +93,9 @@ public class DiscoveredPrinter : ModelBase
             return false;
         }
 
-        // Both the ModelBase equality and the IP must agree; a null IP on this side throws inside
-        // Equals.
-        return base.Equals(obj) && const_obj.IP.Equals(IP);
+        // Both the ModelBase equality and the IP must agree; the IPs are compared so that a null
+        // IP on either side does not throw.
+        return base.Equals(obj) && string.Equals(const_obj.IP, IP);
     }
     
     /// <summary>
