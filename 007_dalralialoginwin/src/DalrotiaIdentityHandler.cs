@@ -160,7 +160,7 @@ namespace dalralia.login.win
         private bool WasTokenRefreshedRecently()
         {
             // A token acquired less than 300 seconds ago counts as recent.
-            return DateTime.UtcNow - tokenCacheHelper_.GetAcquisitionTime() < TimeSpan.FromSeconds(5 * 60); // 5 min.
+            return DateTime.UtcNow - tokenCacheHelper_.GetAcquisitionTime().ToUniversalTime() < TimeSpan.FromSeconds(5 * 60); // 5 min.
         }
 
         internal bool IsRemoteSession()
