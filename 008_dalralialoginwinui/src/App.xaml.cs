@@ -44,6 +44,7 @@ namespace dalralia.login.win.ui
 					}
 					catch (Exception ex)
 					{
+						LoginEndpoint = null;
 						runtimeLocation = null;
 						TemporaryDebug.Instance.Log($"Could not connect to parent application: {ex}. Interpreting parameter(s) as URL, RTLoc...");
 					}
