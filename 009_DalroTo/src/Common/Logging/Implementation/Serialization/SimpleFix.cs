@@ -39,10 +39,20 @@ namespace DalroTo.Common.Logging.Implementation.Serialization
 		}
 		protected virtual object FixValue (object value)
 		{
-			// Primitives and strings are kept as they are; enumerables are converted element by
-			// element; anything else becomes its ToString text.
+			// Primitives and strings are kept as they are; dictionaries are converted entry by
+			// entry; enumerables are converted element by element; anything else becomes its
+			// ToString text.
 			if (value == null || value.GetType ().IsPrimitive || value is string)
 				return value;
+
+			var dictionary = value as IDictionary;
+			if (dictionary != null) {
+				var fixedDictionary = new Dictionary<object, object> ();
+				foreach (DictionaryEntry entry in dictionary) {
+					fixedDictionary [FixKey (entry.Key)] = FixValue (entry.Value);
+				}
+				return fixedDictionary;
+			}
 
 			var enumerable = value as IEnumerable;
 			if (enumerable != null)
