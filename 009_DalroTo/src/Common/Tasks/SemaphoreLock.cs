@@ -44,7 +44,11 @@ namespace DalroTo.Common.Tasks {
 
         private void Release() {
             Interlocked.Decrement(ref current);
-            ReleaseEvent.Set();
+            try {
+                ReleaseEvent.Set();
+            }
+            catch (ObjectDisposedException) {
+            }
         }
 
         /// <summary>
