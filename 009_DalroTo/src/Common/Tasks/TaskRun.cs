@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Threading;
 
 namespace DalroTo.Common.Tasks {
@@ -9,6 +10,7 @@ namespace DalroTo.Common.Tasks {
     public sealed class TaskRun<T> : IAsyncResult<T> {
         private Func<object, T> AsyncCall;
         private ManualResetEvent doneEvent = new ManualResetEvent(false);
+        private Exception callError;
 
         public TaskRun(Func<object, T> call) {
             AsyncCall = call;
@@ -38,14 +40,21 @@ namespace DalroTo.Common.Tasks {
 
         public void Execute(object state) {
             AsyncState = state;
-            // If the call throws, the event is never set and GetResult waits forever.
-            AsyncResult = AsyncCall(AsyncState);
-
-            doneEvent.Set();
+            // If the call throws, the error is kept and rethrown by GetResult.
+            try {
+                AsyncResult = AsyncCall(AsyncState);
+            } catch (Exception ex) {
+                callError = ex;
+            } finally {
+                doneEvent.Set();
+            }
         }
 
         public T GetResult() {
             doneEvent.WaitOne();
+            if (callError != null) {
+                throw new TargetInvocationException(callError);
+            }
             return AsyncResult;
         }
 
