@@ -10,7 +10,7 @@ namespace System
 	{
 		public static readonly LateValue <T> Default = new LateValue <T> (default (T));
 
-		bool isValueCreated;
+		volatile bool isValueCreated;
 		object _syncobj = new object ();
 		T value;
 		Func <T> valueFactory;
@@ -36,15 +36,18 @@ namespace System
 
 		/// <summary>
 		/// Double-checked lock: the factory runs at most once even with concurrent readers. The
-		/// flag is set before the factory runs, so a throwing factory leaves the default value in
+		/// flag is set once the factory has run, even if it throws, so a throwing factory leaves the default value in
 		/// place.
 		/// </summary>
 		public T GetValue () {
 			if (!isValueCreated) {
 				lock (_syncobj) {
 					if (!isValueCreated) {
-						isValueCreated = true;
-						value = valueFactory == null ? DefaultFactory () : valueFactory ();
+						try {
+							value = valueFactory == null ? DefaultFactory () : valueFactory ();
+						} finally {
+							isValueCreated = true;
+						}
 					}
 				}
 			}
