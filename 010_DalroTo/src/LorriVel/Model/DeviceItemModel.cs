@@ -32,7 +32,7 @@ namespace DalroTo.LorriVel.Model
             set;
             }
 
-        [IpAddress(AddressFamily = AddressFamily.InterNetwork, AllowNullOrWhitespace = false)]
+        [IpAddress(AddressFamily = AddressFamily.InterNetwork, AllowNullOrWhitespace = true)]
         public string Gateway
             {
             get;
