@@ -44,7 +44,7 @@ namespace DalroTo.LorriVel.Discovery.Backend
                 udpClient.Client.SetIPProtectionLevel(IPProtectionLevel.Unrestricted);
 
             // Lets this socket receive datagrams sent to multicastGroup.
-            udpClient.JoinMulticastGroup(multicastGroup);
+            udpClient.JoinMulticastGroup(multicastGroup, localEndPoint.Address);
 
             return udpClient;
         }
