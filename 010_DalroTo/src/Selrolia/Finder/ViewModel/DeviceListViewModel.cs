@@ -217,7 +217,14 @@ namespace DalroTo.Selrolia.Finder.ViewModel
         {
             try
             {
-                await CancelPreviousTasks();
+                // Another run may have started while this one was waiting, so wait again until no
+                // newer run has been stored.
+                Task previous;
+                do
+                {
+                    previous = Running;
+                    await CancelPreviousTasks();
+                } while (Running != previous);
                 // A fresh token source per run is needed because a cancelled one cannot be reused.
                 CancellationTokenSource = new CancellationTokenSource();
                 using (new ToggleSection<DeviceListViewModel>(this, dlvm => dlvm.IsWorking = true,
