@@ -158,6 +158,8 @@ public class FennovioPrinterRegisterBackend : IFennovioPrinterRegisterBackend
             catch (Exception e)
             {
                 _log.Error("Register Call " + e.ToString());
+                printer.FennovioState = FennovioPrinterState.Register_Error_Retry;
+                return printer;
             }
 
             printer.FennovioState = FennovioPrinterState.Registered;
