@@ -170,7 +170,7 @@ namespace BriteLio.Config.Data.Backend.Logs
 
             try
             {
-                this._host.FileSystem.TruncateFile(this._settings.SyslogFilePath + ".1");
+                this._host.FileSystem.TruncateFile(this.ResolveLogFilePath() + ".1");
             }
             catch (IOException)
             {
@@ -179,7 +179,7 @@ namespace BriteLio.Config.Data.Backend.Logs
 
             try
             {
-                this._host.FileSystem.TruncateFile(this._settings.SyslogFilePath);
+                this._host.FileSystem.TruncateFile(this.ResolveLogFilePath());
             }
             catch (IOException)
             {
