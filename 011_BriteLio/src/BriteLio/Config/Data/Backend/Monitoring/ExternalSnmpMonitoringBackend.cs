@@ -321,7 +321,12 @@ namespace BriteLio.Config.Data.Backend.Monitoring
             // v3 needs the agent's engine ID, boots and time before an authenticated request. This
             // discovery blocks and throws if no report arrives within the timeout.
             ReportMessage discoverer = Messenger.GetNextDiscovery(SnmpType.GetRequestPdu).GetResponse(timeout, ip);
-            ISnmpMessage reply = await new GetRequestMessage(Lextm.SharpSnmpLib.VersionCode.V3, Messenger.NextMessageId, Messenger.NextRequestId, username, oids, privacy, Messenger.MaxMessageSize, discoverer).GetResponseAsync(ip);
+            Task<ISnmpMessage> request = new GetRequestMessage(Lextm.SharpSnmpLib.VersionCode.V3, Messenger.NextMessageId, Messenger.NextRequestId, username, oids, privacy, Messenger.MaxMessageSize, discoverer).GetResponseAsync(ip);
+            if (await Task.WhenAny(request, Task.Delay(TimeSpan.FromMilliseconds(timeout))) != request)
+            {
+                throw new System.TimeoutException();
+            }
+            ISnmpMessage reply = await request;
 
             // Any non-zero error status discards the whole reply.
             if (reply.Pdu().ErrorStatus.ToInt32() != 0)
