@@ -194,8 +194,8 @@ namespace BriteLio.Config.Data.Backend.Network
 					CertificateFormat.Base64 | CertificateFormat.Pem
 				);
 
-				_host.FileSystem.Chmod(_settings.SysNetworkCertClient, 600);
-				_host.FileSystem.Chmod(_settings.SysNetworkCertClientKey, 600);
+				_host.FileSystem.Chmod(_settings.SysNetworkCertClient, 0b0000_0001_1000_0000); // 600
+				_host.FileSystem.Chmod(_settings.SysNetworkCertClientKey, 0b0000_0001_1000_0000); // 600
 			}
 
 			return foundCert;
@@ -227,8 +227,8 @@ namespace BriteLio.Config.Data.Backend.Network
 					CertificateFormat.Base64 | CertificateFormat.Pem
 				);
 
-				_host.FileSystem.Chmod(_settings.SysNetworkCertClient, 600);
-				_host.FileSystem.Chmod(_settings.SysNetworkCertClientKey, 600);
+				_host.FileSystem.Chmod(_settings.SysNetworkCertClient, 0b0000_0001_1000_0000); // 600
+				_host.FileSystem.Chmod(_settings.SysNetworkCertClientKey, 0b0000_0001_1000_0000); // 600
 			}
 		}
 	}
