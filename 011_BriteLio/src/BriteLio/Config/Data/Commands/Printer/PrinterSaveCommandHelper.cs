@@ -172,7 +172,8 @@ public static class PrinterSaveCommandHelper
         // with 2 new printers gives 1..4, leaving {2,4}.
         IEnumerable<int> freePrnUids = Enumerable.Range(1,
                 allUsedUids.Count() + printers.Count())
-            .Except(allUsedUids);
+            .Except(allUsedUids)
+            .Except(printers.Where(p => p.PrnUIdx != null).Select(p => p.PrnUIdx!.Value));
 
         foreach (var printer in printers)
         {
@@ -256,7 +257,7 @@ public static class PrinterSaveCommandHelper
         // Null entries are dropped before ids and names are assigned.
         var printas = printers.Where(p => p != null);
         var networkPrinters = findPrinterManager.GetPrintersOnly();
-        var usbPrinters = usbPrinterManager.GetData()?.Printers;
+        var usbPrinters = usbPrinterManager.GetData()?.Printers ?? Enumerable.Empty<ConnectedUsbPrinter>();
         // Ids are assigned first and names deduplicated second. ToList forces both mutations
         // before the concat.
         var newDevices = printas.SetPrnUidIfNotSet(config).NoDoubleNames(config).ToList();
