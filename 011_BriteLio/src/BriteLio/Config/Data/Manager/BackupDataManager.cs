@@ -150,6 +150,7 @@ namespace BriteLio.Config.Data.Manager
         /// </summary>
         protected override void SetExternalData(ConfigurationBackup newData, ConfigurationBackup oldData)
         {
+            _restoreErrors.Clear();
             CheckVersion(newData, oldData);
 
             var theme = GetThemeFromConfig(newData);
@@ -200,6 +201,11 @@ namespace BriteLio.Config.Data.Manager
 
             // Groups shared by all variants are applied first; the variant method then writes its
             // own groups on top.
+            if ((theme == Theme.Dalrotia || theme == Theme.Fennovio) && newData?.Network != null)
+            {
+                newData.Network.Eap = new EapConfig();
+            }
+
             SaveCommon(newData);
 
             switch (theme)
