@@ -263,12 +263,12 @@ public class FennovioManager : IFennovioManager
                         _log.Information(new { Message = "Refreshing token  ", printer.PrnName });
                         await RefreshFennovioToken(printer, ct);
                         printer.FennovioState = FennovioPrinterState.TokenRefreshed;
-                        return;
+                        continue;
                     }
 
                     _log.Information(new { Message = "token is up to date for ", printer.PrnName });
                     printer.FennovioState = FennovioPrinterState.TokenRefreshed;
-                    return;
+                    continue;
                 }
                 catch (FlurlHttpTimeoutException ex)
                 {
@@ -293,7 +293,7 @@ public class FennovioManager : IFennovioManager
                         fTryAgain = true;
                     }
 
-                    if (ex.ErrorCode == FennovioErrorCode.FailScanTokenFile)
+                    else if (ex.ErrorCode == FennovioErrorCode.FailScanTokenFile)
                     {
                         _log.Error(new
                         {
@@ -325,7 +325,7 @@ public class FennovioManager : IFennovioManager
                     continue;
                 }
                     
-                break;
+                continue;
             }
             catch (Exception ex)
             {
