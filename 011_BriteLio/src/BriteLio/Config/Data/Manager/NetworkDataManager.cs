@@ -164,7 +164,7 @@ namespace BriteLio.Config.Data.Manager
             if (hostNameChanged || snmpLocationChanged)
             {
                 _log.Information("Going to restart snmpd now");
-                DebianService.RestartNetwork(_host.Shell, _settings, _log).Wait();
+                _snmpAgent?.TryRestartDaemon();
             }
 
             // Errors from the agent restart are swallowed, so an IPv4 change still completes.
