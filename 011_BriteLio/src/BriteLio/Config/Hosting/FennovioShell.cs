@@ -347,7 +347,6 @@ namespace BriteLio.Config.Hosting
       try
       {
         var uri = $"usb://{printer.Manufacturer}/{printer.Model}?serial={printer.Address.UsbSerial}";
-        uri = Uri.EscapeUriString(uri);
         /* also cache the cupsm such as HP deskjet 990C */
         Regex regexVendor = new Regex(@".*MFG:(?<data>[^;]+).*;");
         Regex regexModel = new Regex(@".*MDL:(?<data>[^;]+).*;");
@@ -428,7 +427,7 @@ namespace BriteLio.Config.Hosting
         port = "lpd://" +printer.Address.Computer;
         // The comparison is case-sensitive, so only exactly "LP" leaves the queue out of the URI.
         if (printer.Address.Queue != "LP")
-          port = port + ":" + printer.Address.Queue;
+          port = port + "/" + printer.Address.Queue;
       }
       return port;
     }
@@ -517,7 +516,7 @@ namespace BriteLio.Config.Hosting
       // grep -o prints one line per match, so a file containing "ippproxy" several times yields
       // repeated entries.
       var result = this._host.Shell.RunCommand("grep", "-ro", "ippproxy", "/etc/systemd/system/").Output;
-      return this.regexIppProxyService.Matches(result)
+      return this.regexIppProxyService.Matches(result ?? "")
                  .Cast<Match>()
                  .Select(match => match.Groups["name"].Value + " " + match.Groups["uid"].Value)
                  .ToList();
