@@ -150,7 +150,8 @@ namespace BriteLio.Config.Websocket
                 macaddr = _host.GetEth0MAC()
             };
 
-            Send(JsonConvert.SerializeObject(authMessage));
+            _log.Information(new { Log.Send, authMessage.type });
+            base.Send(JsonConvert.SerializeObject(authMessage));
         }
 
         /// <summary>
