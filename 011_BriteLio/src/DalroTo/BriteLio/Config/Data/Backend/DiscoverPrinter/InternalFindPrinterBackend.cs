@@ -56,7 +56,7 @@ namespace DalroTo.BriteLio.Config.Data.Backend.DiscoverPrinter
 				Name = p.PrnName,
 				Model = p.DrvName,
 				Type = p.Address.Backend
-			}));
+			})).ToList();
 		}
 	}
 }
