@@ -25,12 +25,14 @@ namespace DalroTo.BriteLio.Config.Data.Backend.Network
 			HostnameDataBackend = hostnameDataBackend;
 			InterfacesDataBackend = interfacesDataBackend;
 			ResolveDataBackend = resolvedataBackend;
+			DhClientDataBackend = dhClientDataBackend;
 			WpaBackend = wpaBackend;
 		}
 
 		private IExternHostnameDataBackend HostnameDataBackend { get; set; }
 		private IExternInterfacesDataBackend InterfacesDataBackend { get; set; }
 		private IExternResolveDataBackend ResolveDataBackend { get; set; }
+		private IExternDhcpDataBackend DhClientDataBackend { get; set; }
 
 		/// <summary>
 		/// Merges three sources into the hostname result: MAC from eth0, addresses from the
@@ -63,6 +65,7 @@ namespace DalroTo.BriteLio.Config.Data.Backend.Network
 		{
 			HostnameDataBackend.SaveData(data);
 			InterfacesDataBackend.SaveData(data);
+			DhClientDataBackend.SaveData(data);
 			WpaBackend.SaveData(data.Eap);
 			ResolveDataBackend.SaveData(data);
 		}
