@@ -117,6 +117,11 @@ namespace DalroTo.BriteLio.Config.Data.Backend.SNMP
         {
             var printerMonitoring = new PrinterMonitoringResponse();
 
+            if (response == null)
+            {
+                return null;
+            }
+
             foreach (var variable in response)
             {
                 switch (variable.Id.ToString())
@@ -266,7 +271,7 @@ namespace DalroTo.BriteLio.Config.Data.Backend.SNMP
         /// </summary>
         public IEnumerable<Variable> V3(IPEndPoint ip, List<Variable> oids, AuthorizationConfig authConfig)
         {
-            var authenticationProvider = GetAuthenticationProvicer(authConfig);
+            var authenticationProvider = GetAuthenticationProvicer(authConfig) ?? DefaultAuthenticationProvider.Instance;
             var privacyProvider = GetPrivacyProvider(authConfig, authenticationProvider);
 
             var userName = new OctetString(authConfig.Username);
