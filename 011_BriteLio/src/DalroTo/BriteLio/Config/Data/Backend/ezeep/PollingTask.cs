@@ -30,7 +30,8 @@ namespace DalroTo.BriteLio.Config.Data.Backend.ezeep
                     try
                     {
                         this._result = await callback(data);
-                        Thread.Sleep(interval);
+                        if (this._result == null)
+                            await Task.Delay(interval);
                     }
                     catch(Exception ex)
                     {
