@@ -63,7 +63,14 @@ namespace DalroTo.BriteLio.Config.Data.Manager.AutoAddPrinter
             {
                 while (!cts.IsCancellationRequested)
                 {
-                    AddPritner(cts.Token);
+                    try
+                    {
+                        AddPritner(cts.Token);
+                    }
+                    catch (Exception ex)
+                    {
+                        _log.Write(L.Skip, $"AutoAdd pass failed: {ex.Message}");
+                    }
                     TryWait(_timeout, cts.Token);
                 }
             });
