@@ -71,7 +71,8 @@ namespace DalroTo.BriteLio.Config.Data.Manager
                 dataIntern.IpV6 = dataExtern.IpV6;
             else if (dataExtern.IpV6 != null)
                 MergeIpConfig(dataIntern.IpV6, dataExtern.IpV6);
-            dataIntern.Desc.MAC = dataExtern.Desc.MAC;
+            if (dataExtern.Desc != null)
+                dataIntern.Desc.MAC = dataExtern.Desc.MAC;
             return dataIntern;
         }
 
