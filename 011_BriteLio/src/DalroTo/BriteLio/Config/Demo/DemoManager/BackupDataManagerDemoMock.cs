@@ -88,7 +88,9 @@ namespace DalroTo.BriteLio.Config.Demo.DemoManager
         /// </summary>
         protected override void SetExternData(ConfigurationBackup newdata, ConfigurationBackup olddata)
         {
-            // Save the certificates first, before the service configuration is changed.
+            // Save the certificates first, before the service configuration is changed. A backup
+            // without certificates restores none.
+            newdata.Certificates = newdata.Certificates ?? new CertificateBackup[0];
 			certBackupBackend.SaveData(newdata);
 
             // The service update passes false while every later section passes true. Keep each
