@@ -46,6 +46,8 @@ namespace DalroTo.BriteLio.Config.Extensions
             // Candidate ids are 1 to existing count plus new count, minus the used ids. For
             // example, ids {1,3} plus 2 new printers gives candidates 1..4 and free ids {2,4}.
             var missing = Enumerable.Range(1, current.Count() + printers.Count()).Except(current);
+            // New printers that already have an id also count as used.
+            dataTyped.AddRange(printers.Where(p => p.PrnUIdx.HasValue));
             foreach (AddPrinter printer in printers)
             {
                 // Printers that already have an id keep it.
