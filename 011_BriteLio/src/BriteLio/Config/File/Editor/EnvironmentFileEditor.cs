@@ -40,10 +40,10 @@ namespace BriteLio.Config.File.Editor
 
         private Dictionary<string, string> ToDictionary(string text)
         {
-            // Only NAME='value' pairs are read, and a value cannot contain a single quote. Other
-            // lines and comments are not kept. A repeated key makes ToDictionary throw. For
-            // example, FOO='a b' gives FOO -> "a b".
-            return Regex.Matches(text, @"(?<key>\w+)='(?<value>[^']*)'")
+            // NAME='value' and NAME=value pairs are read, as ToConfig writes them, and a value cannot
+            // contain a single quote. Other lines and comments are not kept. A repeated key makes
+            // ToDictionary throw. For example, FOO='a b' gives FOO -> "a b".
+            return Regex.Matches(text, @"(?<key>\w+)='?(?<value>[^'\r\n]*)'?")
                 .Cast<Match>()
                 .ToDictionary(m => m.Groups["key"].Value, m => m.Groups["value"].Value);
         }
