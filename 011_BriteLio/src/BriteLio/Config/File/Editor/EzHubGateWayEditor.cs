@@ -45,18 +45,28 @@ namespace BriteLio.Config.File.Editor
         {
             StringBuilder sb = new StringBuilder();
             string[] lines = GetLines(text);
+            var found = false;
             for (var i = 0; i < lines.Length; i++)
             {
                 var line = lines[i];
                 // Every matching non-comment line is replaced with KEY=value, not only the first
                 // one.
                 if (!line.StartsWith("#") && line.Contains(key))
+                {
                     sb.Append(string.Format("{0}={1}", key, newValue));
+                    found = true;
+                }
                 else
                     sb.Append(line);
                 // A separator goes only between lines, so no trailing newline is added.
                 if (i < lines.Length - 1)
                     sb.Append(Environment.NewLine);
+            }
+            if (!found)
+            {
+                if (sb.Length > 0)
+                    sb.Append(Environment.NewLine);
+                sb.Append(string.Format("{0}={1}", key, newValue));
             }
             return sb.ToString();
         }
