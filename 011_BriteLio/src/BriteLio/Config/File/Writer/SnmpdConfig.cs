@@ -202,8 +202,8 @@ namespace BriteLio.Config.File.Writer
                 return sb.ToString();
             }
 
-            // Group lines for v1 and v2c are added only when the v1 agent is on.
-            if (agent.V1Enabled)
+            // Group lines for v1 and v2c are added whenever the v1 or v3 agent is on.
+            if (agent.V1Enabled || agent.V3Enabled)
             {
                 sb.AppendLine("group proxygroup v1 proxyuser");
                 sb.AppendLine("group proxygroup v2c proxyuser");
