@@ -84,7 +84,7 @@ namespace DalroTo.Common.Config
             var stream = s.Read(id);
             // A null stream means this source has no entry for the id, which ends the chain for
             // this source.
-            rdr = (stream is null ? null : XmlReader.Create(stream));
+            rdr = (stream is null ? null : XmlReader.Create(stream, new XmlReaderSettings() { CloseInput = true }));
             return rdr != null;
         }
 
@@ -99,7 +99,8 @@ namespace DalroTo.Common.Config
                                                     Encoding = new System.Text.UTF8Encoding(false, true),
                                                     Indent = true,
                                                     IndentChars = "    ",
-                                                    OmitXmlDeclaration= true
+                                                    OmitXmlDeclaration= true,
+                                                    CloseOutput = true
                                                 }));
             return wrt != null;
         }
