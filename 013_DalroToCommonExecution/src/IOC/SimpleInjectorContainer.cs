@@ -68,7 +68,7 @@ namespace DalroTo.Common.Execution.IOC
         public void RegisterSingleton<TImplementation>(TImplementation singleton)
             where TImplementation : class
         {
-            this._container.RegisterSingleton<TImplementation>(() => singleton);
+            this._container.RegisterInstance<TImplementation>(singleton);
         }
 
         public void Register<TImplementation>()
