@@ -52,9 +52,11 @@ namespace DalroTo.Common.Execution.Plugins
                     throw new ArgumentNullException(nameof(typename));
                 if (string.IsNullOrWhiteSpace(typename))
                     return null;
-                // Splits only at the first comma, e.g. "Ns.T, Asm, Version=1.0" gives type "Ns.T"
+                // Splits only at the first comma outside generic argument brackets, e.g.
+                // "Ns.T, Asm, Version=1.0" gives type "Ns.T"
                 // and assembly "Asm, Version=1.0".
-                var parts = typename.Split(new[] { "," }, 2, StringSplitOptions.None);
+                var comma = TopLevelComma(typename);
+                var parts = comma < 0 ? new[] { typename } : new[] { typename.Substring(0, comma), typename.Substring(comma + 1) };
                 if (2 == parts.Length) {
                     var asmname = parts[1].Trim();
                     typename = parts[0].Trim();
@@ -67,6 +69,17 @@ namespace DalroTo.Common.Execution.Plugins
                 }
 
                 return Type.GetType(typename);
+            }
+
+            private static int TopLevelComma(string s)
+            {
+                var depth = 0;
+                for (var i = 0; i < s.Length; i++) {
+                    if (s[i] == '[') depth++;
+                    else if (s[i] == ']') depth--;
+                    else if (s[i] == ',' && depth == 0) return i;
+                }
+                return -1;
             }
         }
 
@@ -108,9 +121,8 @@ namespace DalroTo.Common.Execution.Plugins
 
             public Assembly Load(string asmname)
             {
-                // FirstOrDefault stops at the first result even when it is null, so only the most
-                // recently registered loader is consulted.
-                return _stack.Where(l => l != null).Select(l => l.Load(asmname)).FirstOrDefault();
+                // The first loader that returns an assembly wins.
+                return _stack.Where(l => l != null).Select(l => l.Load(asmname)).FirstOrDefault(a => a != null);
             }
 
             public void Register(params IAssemblyLoader[] participants)
@@ -133,7 +145,7 @@ namespace DalroTo.Common.Execution.Plugins
 
             public Type Resolve(string typename)
             {
-                return _stack.Where(l => l != null).Select(l => l.Resolve(typename)).FirstOrDefault();
+                return _stack.Where(l => l != null).Select(l => l.Resolve(typename)).FirstOrDefault(r => r != null);
             }
 
             public void Register(params ITypeResolver[] participants)
@@ -154,7 +166,7 @@ namespace DalroTo.Common.Execution.Plugins
 
             public T Activate<T>(Type type)
             {
-                return _stack.Where(l => l != null).Select(l => l.Activate<T>(type)).FirstOrDefault();
+                return _stack.Where(l => l != null).Select(l => l.Activate<T>(type)).FirstOrDefault(r => r != null);
             }
 
             public void Register(params ITypeActivator[] participants)
