@@ -593,7 +593,15 @@ namespace DalroTo.Common.Execution.Plugins
 						log.Write("Starting");
 
 						StopEvent.Reset();
-						OnStart();
+						try
+						{
+							OnStart();
+						}
+						catch
+						{
+							StopEvent.Set();
+							throw;
+						}
 
 						log.Write("Asynchronous", Asynchronous);
 						// A synchronous runner has finished inside OnStart, so it is marked
