@@ -75,6 +75,7 @@ public class Log4NetLog : ILog
                 name = name + "." + level;
             }
 
+            name = name ?? RootName;
             var finalLevel = GetL4NLevel(repo, ref name, exception != null);
             var logger = GetL4NLogger(repo, name);
 
@@ -147,9 +148,8 @@ public class Log4NetLog : ILog
         else
         {
             // Strips the level word and its dot from the name, so "Orders.Save.Warning" becomes
-            // logger "Orders.Save". A name with no dot never reaches here, because the whole name
-            // would then be the level word.
-            what = what.Substring(0, what.Length - extract.Length - 1);
+            // logger "Orders.Save". A name that is only the level word falls back to the root name.
+            what = what.Length > extract.Length ? what.Substring(0, what.Length - extract.Length - 1) : RootName;
             // Words like "ENTER" or "WARNING" differ from the library's level name, so a level
             // with the same value but that word as its name is looked up in the repository map,
             // keeping the original word visible in output.
