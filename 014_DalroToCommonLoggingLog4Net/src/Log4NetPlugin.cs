@@ -103,7 +103,9 @@ public class Log4NetPlugin
         // Without a repository name the repository chosen for this plugin's assembly is used; a
         // named one is created when it does not exist yet.
         var repo = !string.IsNullOrEmpty(RepositoryName)
-            ? (LogManager.GetRepository(RepositoryName) ?? LogManager.CreateRepository(RepositoryName))
+            ? (log4net.Core.LoggerManager.RepositorySelector.ExistsRepository(RepositoryName)
+                ? LogManager.GetRepository(RepositoryName)
+                : LogManager.CreateRepository(RepositoryName))
             : LogManager.GetRepository(System.Reflection.Assembly.GetAssembly(GetType()));
         var cfgFile = new FileInfo(ConfigName ?? DEF_FILENAME);
         // A file on disk wins over the configuration source; the source is asked under the same
@@ -115,7 +117,7 @@ public class Log4NetPlugin
         }
         else
         {
-            var cfgStream = _cfg?.Read(ConfigName ?? DEF_CONFIGNAME);
+            using var cfgStream = _cfg?.Read(ConfigName ?? DEF_CONFIGNAME);
             if (cfgStream != null)
             {
                 section.Write("Using." + nameof(ConfigName), ConfigName ?? DEF_CONFIGNAME);
