@@ -7,7 +7,7 @@ namespace DalroTo.Common.SCard
     {
         Disconnected = 0,
         Fault = -1,
-        Connected = 0,
+        Connected = 1,
     }
 
     /// <summary>
