@@ -100,6 +100,8 @@ namespace DalroTo.Common.SCard.WinSCard
             if (winscard == null)
                 return true;
             winscard.Disconnect(hcard, dispositionOnDisconnet, out result);
+            if (result == SCardError.SCARD_S_SUCCESS)
+                hcard = 0;
             return result == SCardError.SCARD_S_SUCCESS;
         }
 
@@ -184,7 +186,7 @@ namespace DalroTo.Common.SCard.WinSCard
         }
 
         /// <summary>
-        /// Dispose only disconnects. The handle value is not cleared here.
+        /// Dispose only disconnects. The handle value is cleared by a successful Disconnect.
         /// </summary>
         public
         void
