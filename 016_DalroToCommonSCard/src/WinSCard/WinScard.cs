@@ -207,7 +207,7 @@ namespace DalroTo.Common.SCard.WinSCard
             ret = Status(hcard, rdr, ref readerlen, ref src, ref actproto, atr, ref atrlen);
             state = (SCardState)(uint)src;
             proto = (SCardProtocol) actproto;
-            reader = Encoding.UTF8.GetString(rdr, 0, readerlen);
+            reader = Encoding.UTF8.GetString(rdr, 0, readerlen).TrimEnd('\0');
             atrid = BytesToHex(atr, 0, atrlen);
         }
 
