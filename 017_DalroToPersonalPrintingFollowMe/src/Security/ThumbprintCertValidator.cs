@@ -63,6 +63,10 @@ namespace DalroTo.PersonalPrinting.FollowMe.Security
 					.Distinct ()
 					.ToArray ();
 				var res = thumbprints.Contains (_expectedCertThumbprint, StringComparer.InvariantCultureIgnoreCase);
+				// A pin above the leaf only vouches for a chain whose signatures hold; the root may be
+				// untrusted or not sent.
+				if (res && !string.Equals (certThumbprint [0], _expectedCertThumbprint, StringComparison.InvariantCultureIgnoreCase))
+					res = chain.ChainStatus.All (s => (s.Status & ~(X509ChainStatusFlags.UntrustedRoot | X509ChainStatusFlags.PartialChain)) == X509ChainStatusFlags.NoError);
 				log.Write ("result", new { res, _expectedCertThumbprint, thumbprints = string.Join (", ", thumbprints) });
 				return res;
 			}
