@@ -28,8 +28,7 @@ namespace DalroTo.PersonalPrinting.FollowMe.Setup
 			using (var log = _log.Section ("GetService")) {
 				log.Write ("Binding", svcConfig.ServerUri);
 				var uri = new Uri (svcConfig.ServerUri);
-				System.Net.ServicePointManager.ServerCertificateValidationCallback = GetCertValidationDelegate (svcConfig);
-				return new PPClient (new PPBinding (uri, false, 30000, _log));
+				return new PPClient (new PPBinding (uri, false, 30000, GetCertValidationDelegate (svcConfig), _log));
 			}
 		}
 
