@@ -148,13 +148,17 @@ namespace BriteLio.Common.Certificates
 			var keyMode = withKey ? "-nodes" : "-nokeys";
 
 			// -nodes outputs the private key unencrypted; -nokeys omits keys entirely. The
-			// password is passed as a command-line argument.
-			var result = _shell.RunCommand("openssl", "pkcs12", "-legacy", "-in", importPath, keyMode, "-passin", $"pass:{inputPassword}");
+			// password is passed through a temporary file.
+			using (var passfile = _fs.MakeTempFile())
+			{
+				_fs.WriteAllText(passfile.Path, inputPassword + "\n");
+				var result = _shell.RunCommand("openssl", "pkcs12", "-legacy", "-in", importPath, keyMode, "-passin", $"file:{passfile.Path}");
 
-			if (!CheckResult(result))
-				return null;
+				if (!CheckResult(result))
+					return null;
 
-			return result.Output;
+				return result.Output;
+			}
 		}
 
 		protected virtual string OpenSslGetCertPemString(OpenSSLForm inform, string importPath, string inputPassword)
