@@ -77,16 +77,18 @@ namespace BriteLio.Common.Hosting
 
                 // Both streams are read to the end before waiting, so the timeout only applies
                 // once output has closed.
+                var stderrTask = process.StandardError.ReadToEndAsync();
                 var stdout = process.StandardOutput.ReadToEnd();
-                var stderr = process.StandardError.ReadToEnd();
+                var stderr = stderrTask.Result;
                 // Six minutes, i.e. 360000 ms, which fits in int.
                 var timeout = TimeSpan.FromMinutes(6).TotalMilliseconds;
                 bool finishedInTime = process.WaitForExit((int)timeout);
                 if (!finishedInTime)
                 {
                     _log.Debug(new { hdr = "fail", pid = process.Id, timeout = (int)timeout, reason = "did not finish in time" });
-                    // ExitCode is read from a process that has not exited here.
-                    return new ShellResult() { ExitCode = process.ExitCode, Output = stdout, Errors = stderr, Command = path };
+                    // The process is killed here and reported with exit code -1.
+                    process.Kill();
+                    return new ShellResult() { ExitCode = -1, Output = stdout, Errors = stderr, Command = path };
                 }
 
                 _log.Debug(new { hdr = "end", pid = process.Id, path, exit = process.ExitCode });
@@ -141,6 +143,7 @@ namespace BriteLio.Common.Hosting
                 }
 
                 var pid = process.Id;
+                var stdoutTask = process.StandardOutput.ReadToEndAsync();
                 _log.Debug(new { L.Start, proc = new { pid, path, args = string.Join(" ", new[] { info.Arguments }) } });
 
                 while (!cancellationToken.IsCancellationRequested && !process.HasExited) Thread.Sleep(500);
@@ -159,7 +162,7 @@ namespace BriteLio.Common.Hosting
                 res = new ShellResult
                 {
                     ExitCode = killed ? -1 : process.ExitCode,
-                    Output = process.StandardOutput.ReadToEnd(),
+                    Output = stdoutTask.Result,
                     Errors = stderr.ToString(),
                     Command = path + " " + info.Arguments
                 };
