@@ -105,7 +105,7 @@ namespace BriteLio.Common.Tasks
 
         ICollection<TKey> IDictionary<TKey, TValue>.Keys => this._dict.Keys;
 
-        ICollection<TValue> IDictionary<TKey, TValue>.Values => (from v in this._dict.Values select v.IsAlive ? (v.Target as TValue) : default(TValue)).Where(this.Accept).ToArray();
+        ICollection<TValue> IDictionary<TKey, TValue>.Values => (from v in this._dict.Values select v.IsAlive ? (v.Target as TValue) : default(TValue)).Where(v => v != null && this.Accept(v)).ToArray();
 
         /// <summary>
         /// Counts entries whose targets may already be collected, so it can exceed the number of
