@@ -5,14 +5,21 @@ namespace BriteLio.Transport.ValidationRules.SNMP
 {
     internal class ValidateSnmpVersion : ValidationAttribute
     {
+        private readonly string _propertyName;
+
+        public ValidateSnmpVersion(string propertyName)
+        {
+            _propertyName = propertyName;
+        }
+
         protected override ValidationResult IsValid(object passphrase, ValidationContext validationContext)
         {
-            // Reads a property literally named "_propertyName" on the validated type. If none
+            // Reads the property named by _propertyName on the validated type. If none
             // exists, the check fails.
-            var ipversionProperty = validationContext.ObjectType.GetProperty("_propertyName");
+            var ipversionProperty = validationContext.ObjectType.GetProperty(_propertyName);
             if (ipversionProperty == null)
             {
-                return new ValidationResult("Unknown property: _propertyName.");
+                return new ValidationResult($"Unknown property: {_propertyName}.");
             }
 
             var versionValue = ipversionProperty.GetValue(validationContext.ObjectInstance, null)?.ToString();
