@@ -82,8 +82,8 @@ namespace DalroTo.BriteLio.Common.Attribute.Validation
                 return ValidationResult.Success;
             }
 
-            // Kind defaults to RelativeOrAbsolute, so relative references parse too, and the host,
-            // user and port checks below then read properties of a relative Uri.
+            // Kind defaults to RelativeOrAbsolute, so relative references parse too, and the user
+            // and port checks below then read properties of a relative Uri.
             if (!Uri.TryCreate(text, Kind, out Uri uri))
                 return result;
 
@@ -94,7 +94,7 @@ namespace DalroTo.BriteLio.Common.Attribute.Validation
                 return result;
             }
 
-            if (RequireHost && string.IsNullOrWhiteSpace(uri.Host))
+            if (RequireHost && (!uri.IsAbsoluteUri || string.IsNullOrWhiteSpace(uri.Host)))
             {
                 return result;
             }
