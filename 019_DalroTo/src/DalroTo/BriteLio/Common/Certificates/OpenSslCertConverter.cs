@@ -118,12 +118,16 @@ namespace DalroTo.BriteLio.Common.Certificates
         protected virtual string OpenSslGetPfxPemString(string importPath, string inputPassword, bool withKey)
         {
             string withkeys = withKey ? "-nodes" : "-nokeys";
-            var result = _shell.RunCommand("openssl", "pkcs12", "-in", importPath, withkeys, "-passin", $"pass:{inputPassword}");
-            if(!CheckResult(result))
+            using(ITempFile passFile = _fs.MakeTempFile())
             {
-                return null;
+                _fs.WriteAllText(passFile.Path, inputPassword + "\n");
+                var result = _shell.RunCommand("openssl", "pkcs12", "-in", importPath, withkeys, "-passin", $"file:{passFile.Path}");
+                if(!CheckResult(result))
+                {
+                    return null;
+                }
+                return result.Output;
             }
-            return result.Output;
         }
 
         protected virtual string OpenSslGetCertPemString(OpenSSLForm inform, string importPath, string inputPassword)
