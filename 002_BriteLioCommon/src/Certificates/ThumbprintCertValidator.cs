@@ -80,6 +80,10 @@ namespace BriteLio.Common.Certificates
             .Distinct()
             .ToArray();
             var valid = tps.Contains(_expectedCertThumbprint, StringComparer.InvariantCultureIgnoreCase);
+            if(valid && !string.Equals(certificate.GetCertHashString(), _expectedCertThumbprint, StringComparison.InvariantCultureIgnoreCase))
+            {
+                valid = chain.ChainStatus.All(s => (s.Status & ~(X509ChainStatusFlags.UntrustedRoot | X509ChainStatusFlags.PartialChain)) == X509ChainStatusFlags.NoError);
+            }
             _loghandler.Information(new
             {
                 L.ValidateThumbprint,
