@@ -23,10 +23,10 @@ namespace DalroTo.BriteLio.Common.Extensions
         {
             // Throws if more than one item matches; null items are treated as not found, so the
             // new item is still added.
-            var old = collection.SingleOrDefault(criteria);
-            if (old != null)
+            var old = collection.Where(criteria).Select(x => new { Value = x }).SingleOrDefault();
+            if (old != null && old.Value != null)
             {
-                collection.Remove(old);
+                collection.Remove(old.Value);
             }
 
             collection.Add(item);
