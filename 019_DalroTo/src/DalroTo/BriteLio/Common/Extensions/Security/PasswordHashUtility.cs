@@ -11,7 +11,7 @@ namespace DalroTo.BriteLio.Common.Extensions.Security
         // These constants may be changed without breaking existing hashes.
         private const int SaltByteSize = 24;
         private const int HashByteSize = 24;
-        private const int Pbkdf2Iterations = 1000;
+        private const int Pbkdf2Iterations = 1300000;
 
         enum Indicies
         {
