@@ -47,55 +47,66 @@ namespace DalroTo.BriteLio.Common.Extensions
                 return JsonConvert.DeserializeObject<T>(reader.ReadToEnd());
             }
         }
+        private static readonly object SettingsLock = new object();
+
         public static T TrustAll<T>(this Func<T> action, string url)
         {
-            var oldP = ServicePointManager.CertificatePolicy;
-            var oldCallback = ServicePointManager.ServerCertificateValidationCallback;
-
-            var callback = new RemoteCertificateValidationCallback((a, c, chain, err) => true);
-
-            var p = new CustomCertPolicy();
-            p.SetValidationCallback(new Uri(url), callback);
-
-            ServicePointManager.CertificatePolicy = p;
-
-            ServicePointManager.ServerCertificateValidationCallback = callback;
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 |
-                                                   SecurityProtocolType.Tls |
-                                                   SecurityProtocolType.Tls11 |
-                                                   SecurityProtocolType.Tls12;
-
-            try
+            lock (SettingsLock)
             {
-                return action();
-            }
-            finally
-            {
-                ServicePointManager.CertificatePolicy = oldP;
-                ServicePointManager.ServerCertificateValidationCallback = oldCallback;
+                var oldP = ServicePointManager.CertificatePolicy;
+                var oldCallback = ServicePointManager.ServerCertificateValidationCallback;
+
+                var target = new Uri(url);
+                var callback = new RemoteCertificateValidationCallback((a, c, chain, err) =>
+                    (a is HttpWebRequest req && string.Equals(req.RequestUri?.Host, target.Host, StringComparison.OrdinalIgnoreCase))
+                    || (oldCallback != null ? oldCallback(a, c, chain, err) : err == SslPolicyErrors.None));
+
+                var p = new CustomCertPolicy();
+                p.SetValidationCallback(new Uri(url), callback);
+
+                ServicePointManager.CertificatePolicy = p;
+
+                ServicePointManager.ServerCertificateValidationCallback = callback;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 |
+                                                       SecurityProtocolType.Tls |
+                                                       SecurityProtocolType.Tls11 |
+                                                       SecurityProtocolType.Tls12;
+
+                try
+                {
+                    return action();
+                }
+                finally
+                {
+                    ServicePointManager.CertificatePolicy = oldP;
+                    ServicePointManager.ServerCertificateValidationCallback = oldCallback;
+                }
             }
         }
 
         public static T TrustThumbprint<T>(this Func<T> action, string url, bool validate, string thumbprint)
         {
-            var oldP = ServicePointManager.CertificatePolicy;
-            var oldCallback = ServicePointManager.ServerCertificateValidationCallback;
-
-            var p = new CustomCertPolicy();
-            var callback = GetCertValidationDelegate(validate, thumbprint);
-
-            p.SetValidationCallback(new Uri(url), callback);
-
-            ServicePointManager.CertificatePolicy = p;
-            ServicePointManager.ServerCertificateValidationCallback = callback;
-            try
+            lock (SettingsLock)
             {
-                return action();
-            }
-            finally
-            {
-                ServicePointManager.CertificatePolicy = oldP;
-                ServicePointManager.ServerCertificateValidationCallback = oldCallback;
+                var oldP = ServicePointManager.CertificatePolicy;
+                var oldCallback = ServicePointManager.ServerCertificateValidationCallback;
+
+                var p = new CustomCertPolicy();
+                var callback = GetCertValidationDelegate(validate, thumbprint);
+
+                p.SetValidationCallback(new Uri(url), callback);
+
+                ServicePointManager.CertificatePolicy = p;
+                ServicePointManager.ServerCertificateValidationCallback = callback;
+                try
+                {
+                    return action();
+                }
+                finally
+                {
+                    ServicePointManager.CertificatePolicy = oldP;
+                    ServicePointManager.ServerCertificateValidationCallback = oldCallback;
+                }
             }
         }
 
@@ -111,7 +122,7 @@ namespace DalroTo.BriteLio.Common.Extensions
             {
                 if (string.IsNullOrWhiteSpace(header.Key)) continue;
                 if (string.IsNullOrWhiteSpace(header.Value))
-                    request.Headers.Add(header.Key);
+                    request.Headers.Add(header.Key, string.Empty);
                 else
                     request.Headers.Add(header.Key, header.Value);
             }
