@@ -58,14 +58,15 @@ namespace DalroTo.BriteLio.Common.Hosting
                 // throws.
                 Log.Write(L.Start, new {PID = p.Id, path, args = process.Arguments});
 
-                // Blocks until the child exits; stdout is read only afterwards, so a child that
-                // fills the stdout pipe buffer can stall here.
+                // Blocks until the child exits; stdout is drained meanwhile, so a child that
+                // writes a lot of output cannot fill the pipe buffer and stall here.
+                var output = p.StandardOutput.ReadToEndAsync();
                 p.WaitForExit();
 
                 var result = new ShellResult
                              {
                                  ExitCode = p.ExitCode,
-                                 Output = p.StandardOutput.ReadToEnd(),
+                                 Output = output.Result,
                                  Errors = stderr.ToString(),
                                  Command = $"{path} {process.Arguments}"
                              };
@@ -102,6 +103,7 @@ namespace DalroTo.BriteLio.Common.Hosting
                 }
 
                 var pid = p.Id;
+                var output = p.StandardOutput.ReadToEndAsync();
                 Log.Write(L.Start, new { PID = pid, path, args = process.Arguments });
 
                 // Polls every 500 ms until the token is cancelled or the child exits, so
@@ -134,7 +136,7 @@ namespace DalroTo.BriteLio.Common.Hosting
                 var result = new ShellResult
                              {
                                  ExitCode = timeout ? -1 : p.ExitCode,
-                                 Output = p.StandardOutput.ReadToEnd(),
+                                 Output = output.Result,
                                  Errors = stderr.ToString(),
                                  Command = $"{path} {process.Arguments}",
                              };
