@@ -88,9 +88,18 @@ namespace DalroTo.BriteLio.Common.Hosting
                                                         int timeout,
                                                         params string[] args)
         {
-            // Runs the command on a pool thread without using ct or timeout, so it cannot be
-            // cancelled through them.
-            return await Task.Factory.StartNew(() => RunCommandIntern(path, args));
+            // Runs the command on a pool thread; ct and a positive timeout (milliseconds) cancel it.
+            using (var cts = ct != null
+                       ? CancellationTokenSource.CreateLinkedTokenSource(ct.Token)
+                       : new CancellationTokenSource())
+            {
+                if (timeout > 0)
+                {
+                    cts.CancelAfter(timeout);
+                }
+
+                return await Task.Factory.StartNew(() => RunCommandIntern(path, cts.Token, args));
+            }
         }
 
         public ShellResult RunCommand(string path,
