@@ -96,12 +96,14 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Local.EzeepGateway
       {
         process.StartInfo = startInfo;
         process.Start();
-        // Waits for exit before reading either stream, so a tool that writes enough output to fill
-        // a pipe buffer can block.
+        // Reads both streams while the tool runs, then waits for exit.
+        var errorTask = process.StandardError.ReadToEndAsync();
+        var output = process.StandardOutput.ReadToEnd();
+        var errorOutput = errorTask.Result;
         process.WaitForExit();
         if (process.ExitCode != 0)
         {
-          var processError = process.StandardError.ReadToEnd();
+          var processError = errorOutput;
           if (string.IsNullOrWhiteSpace(processError))
           {
             throw new Exception("ezwinlogintool failed.");
@@ -110,7 +112,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Local.EzeepGateway
           throw new Exception(processError);
         }
 
-        return process.StandardOutput.ReadToEnd();
+        return output;
       }
     }
 
