@@ -10,8 +10,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.DalroTo {
     [Cmdlet(VerbsCommon.Get, "MibeZaDalroToConSvcConfigTest")]
     public class GetDalroToConTestConnection : GetDalroToConConfig {
         protected override void ProcessResult(DalroToConConfigViewModel result) {
-            // A null result fails this check and falls through to the switch, whose default branch
-            // reads result.ConnectionStatus without a null guard.
+            // A null result fails this check and falls through to the switch, reaching its default
+            // branch.
             if (result?.IsActive == false) {
                 Host.UI.WriteLine(ConsoleColor.Red, Host.UI.RawUI.BackgroundColor, $"Client is not enabled.");
                 return;
@@ -37,7 +37,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.DalroTo {
                 // cases; the raw value goes to the debug stream for diagnosis.
                 default:
                 writeToConsole(ConsoleColor.Red, "No status found. ");
-                WriteDebug(result.ConnectionStatus.ToString());
+                if (result != null) WriteDebug(result.ConnectionStatus.ToString());
                 break;
             }
         }
