@@ -99,7 +99,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote
             {
                 if (responseMessage.StatusCode == HttpStatusCode.BadRequest)
                 {
-                    return;
+                    var badRequestString = await responseMessage.Content.ReadAsStringAsync();
+                    throw new RemoteApiException(responseMessage.ReasonPhrase, badRequestString != null ? new RemoteApiException(badRequestString, null) : null);
                 }
 
                 var responseString = await responseMessage.Content.ReadAsStringAsync();
