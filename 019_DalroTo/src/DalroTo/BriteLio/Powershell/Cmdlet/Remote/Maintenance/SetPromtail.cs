@@ -51,14 +51,14 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Maintenance
         }
         protected string ReadFromFile()
         {
-            // A blank path or a missing file gives null instead of failing. Only a missing file
-            // adds a warning.
+            // A blank path gives null instead of failing. A missing file adds a warning and
+            // stops the cmdlet.
             if (string.IsNullOrWhiteSpace(PromtailFilePath))
                 return null;
             else if (!File.Exists(PromtailFilePath))
             {
                 WriteWarning("File not found. Please provide a valid file path. " + PromtailFilePath);
-                return null;
+                throw new FileNotFoundException("File not found. Please provide a valid file path.", PromtailFilePath);
             }
             // The whole file becomes the token untrimmed, so a trailing newline is kept.
             using (StreamReader s = new StreamReader(File.Open(PromtailFilePath, FileMode.Open, FileAccess.Read)))
