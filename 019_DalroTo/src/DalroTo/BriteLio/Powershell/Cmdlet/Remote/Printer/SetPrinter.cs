@@ -50,7 +50,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
 
         [Parameter(Mandatory = false, ParameterSetName = "ById")]
         [Parameter(Mandatory = false, ParameterSetName = "ByName")]
-        public ushort? TcpPort { get; set; } = 9100;
+        public ushort? TcpPort { get; set; }
 
         public SetPrinter() : base("Printer", "SetConfig")
         {
@@ -126,8 +126,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
             toUpdate.DrvName = Printer?.Driver ?? Driver ?? toUpdate.DrvName;
 
             toUpdate.Address.Backend = Printer?.Backend ?? Backend ?? toUpdate.Address.Backend;
-            // TcpPort defaults to 9100, so in the ById and ByName sets the stored port is
-            // overwritten with 9100 unless another port is passed.
+            // TcpPort has no default, so in the ById and ByName sets the stored port is
+            // kept unless another port is passed.
             toUpdate.Address.TcpPort = Printer?.TcpPort ?? TcpPort ?? toUpdate.Address.TcpPort;
             toUpdate.Address.Computer = Printer?.Computer ?? Computer ?? toUpdate.Address.Computer;
             toUpdate.Address.Queue = Printer?.Queue ?? Queue ?? toUpdate.Address.Queue;
