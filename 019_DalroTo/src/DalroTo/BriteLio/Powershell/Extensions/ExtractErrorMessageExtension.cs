@@ -38,7 +38,7 @@ namespace DalroTo.BriteLio.Powershell.Extensions
                 {
                     return new[]
                     {
-                        $"{httpException.Call.Response.StatusCode} {httpException.Call.Response.StatusCode}",
+                        $"{httpException.Call?.Response?.StatusCode} {httpException.Call?.Response?.StatusCode}",
                         httpException.Call?.Exception?.ToString().Substring(0,20),
                         httpException.Call?.Exception?.InnerException?.ToString().Substring(0, 20)
                     };
@@ -48,7 +48,7 @@ namespace DalroTo.BriteLio.Powershell.Extensions
                 {
                     // The status is prefixed onto the first message. Appended entries can be null
                     // when Call or Exception is absent.
-                    errors[0] = $"{httpException.Call.Response.StatusCode} {httpException.Call.Response.StatusCode} - {errors[0]}";
+                    errors[0] = $"{httpException.Call?.Response?.StatusCode} {httpException.Call?.Response?.StatusCode} - {errors[0]}";
                     errors.Add(httpException.Call?.Exception?.ToString());
                     errors.Add(httpException.Call?.Exception?.InnerException?.ToString());
                 }
@@ -57,7 +57,7 @@ namespace DalroTo.BriteLio.Powershell.Extensions
             catch (JsonReaderException)
             {
                 // The response body was not valid JSON, so only the status code can be reported.
-                var statusCode = httpException.Call.Response.StatusCode;
+                var statusCode = httpException.Call?.Response?.StatusCode;
                 return new[] {$"{statusCode}", $"{statusCode}"};
             }
         }
