@@ -15,7 +15,7 @@ namespace DalroTo.BriteLio.Transport.ValidationRules.Network
 
         protected override ValidationResult IsValidIntern(ConfigIpV4 instance, object property, ValidationContext context)
         {
-            if (IpV4Mode.Explicit != instance.Mode)
+            if (IPConfigMode.Explicit != instance.Mode)
             {
                 return ValidationResult.Success;
             }
