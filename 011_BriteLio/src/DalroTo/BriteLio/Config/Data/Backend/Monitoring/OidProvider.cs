@@ -9,7 +9,7 @@ namespace DalroTo.BriteLio.Config.Data.Backend.Monitoring
 		public const string sysLocation = ".1.3.6.1.2.1.1.6.0";
 		public const string hrPrinterStatus = ".1.3.6.1.2.1.25.3.5.1.1.1";
 		public const string prtMediaPathType = ".1.3.6.1.2.1.43.13.4.1.9"; //Recording Media Type
-		public const string prtMediaPathDescription = ".1.3.6.1.43.13.4.1.10";
+		public const string prtMediaPathDescription = ".1.3.6.1.2.1.43.13.4.1.10";
 		public const string sysUpTime = ".1.3.6.1.2.1.1.3.0";
 		public const string printerManufacture = ".1.3.6.1.2.1.43.8.2.1.14.1.1";
 		public const string printerModel = ".1.3.6.1.2.1.25.3.2.1.3.1";
