@@ -56,7 +56,7 @@ namespace BriteLio.Transport.Models.Printing
 		/// <summary>
 		/// Allows only letters, digits and colons; empty is allowed.
 		/// </summary>
-		[ExtRegularExpression("^[a-zA-Z0-9:]+$", ErrorMessage = "ERROR_PRINTER_QUEUE_INVALID", AllowNullOrWhitespace = true)]
+		[ExtRegularExpression("^[a-zA-Z0-9:$._-]+$", ErrorMessage = "ERROR_PRINTER_QUEUE_INVALID", AllowNullOrWhitespace = true)]
 		public string   Queue      { get; set; }
 		public BackendType    Backend     { get; set; }
 

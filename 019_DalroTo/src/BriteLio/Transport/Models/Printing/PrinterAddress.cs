@@ -26,7 +26,7 @@ namespace BriteLio.Transport.Models.Printing
         /// Only letters, digits and colons are accepted. An empty Queue passes here and is rejected
         /// only for Lpr.
         /// </summary>
-        [ExtRegularExpression("^[a-zA-Z0-9:]+$", AllowNullOrWhitespace = true, ErrorMessage = "ERROR_PRINTER_QUEUE_INVALID")]
+        [ExtRegularExpression("^[a-zA-Z0-9:$._-]+$", AllowNullOrWhitespace = true, ErrorMessage = "ERROR_PRINTER_QUEUE_INVALID")]
         public string Queue { get; set; }
 
         public BackendType Backend { get; set; }

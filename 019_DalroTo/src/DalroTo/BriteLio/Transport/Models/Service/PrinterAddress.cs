@@ -15,7 +15,7 @@ namespace DalroTo.BriteLio.Transport.Models.Service
 
 		public string UsbPort { get; set; }
 
-		[ExtRegularExpression("^[a-zA-Z0-9:]+$", AllowNullOrWhitespace = true,
+		[ExtRegularExpression("^[a-zA-Z0-9:$._-]+$", AllowNullOrWhitespace = true,
 			ErrorMessage = "ERROR_PRINTER_QUEUE_INVALID")]
 		public string Queue { get; set; }
 
