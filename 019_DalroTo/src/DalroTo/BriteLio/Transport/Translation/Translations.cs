@@ -41,7 +41,7 @@ namespace DalroTo.BriteLio.Transport.Translation
             {
                 baseTranslations = LoadJsonTranslation($"DalroTo.BriteLio.Transport.Translation.translations-{language}.json");
                 // A language file that exists but is empty falls back to the English file.
-                if (baseTranslations.Any() == false)
+                if (baseTranslations == null || baseTranslations.Any() == false)
                     baseTranslations = LoadJsonTranslation("DalroTo.BriteLio.Transport.Translation.translations-en.json");
 
                 // Style entries override base entries that share the same key.
