@@ -91,7 +91,7 @@ namespace DalroTo.BriteLio.Transport.Models.DiscoverPrinter
                 return false;
             }
 
-            return base.Equals(obj) && printer.IP.Equals(IP);
+            return base.Equals(obj) && string.Equals(printer.IP, IP);
         }
 
         /// <summary>
