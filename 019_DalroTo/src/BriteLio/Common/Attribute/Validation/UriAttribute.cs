@@ -50,7 +50,7 @@ namespace BriteLio.Common.Attribute.Validation
 				}
 				// For relative URIs reading Host throws InvalidOperationException, so RequireHost
 				// should be combined with absolute URIs.
-				if (RequireHost && string.IsNullOrWhiteSpace(uri.Host))
+				if (RequireHost && (!uri.IsAbsoluteUri || string.IsNullOrWhiteSpace(uri.Host)))
 				{
 					return invalid;
 				}
