@@ -17,7 +17,7 @@ namespace DalroTo.BriteLio.Transport.ValidationRules.Network
         protected override ValidationResult IsValidIntern(ConfigIpV4 instance, object property, ValidationContext context)
         {
             // In any mode other than Explicit these fields are not needed.
-            if (IpV4Mode.Explicit != instance.Mode)
+            if (IPConfigMode.Explicit != instance.Mode)
             {
                 return ValidationResult.Success;
             }
