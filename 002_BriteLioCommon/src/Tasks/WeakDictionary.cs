@@ -138,7 +138,7 @@ namespace BriteLio.Common.Tasks
             {
                 return _dict.Values
                     .Select(v => v.IsAlive ? v.Target as TValue : default(TValue))
-                    .Where(Accept)
+                    .Where(v => v != null && Accept(v))
                     .ToArray();
             }
         }
