@@ -123,14 +123,18 @@ namespace BriteLio.Common.Certificates
     protected virtual string OpenSslGetCertPemString(OpenSSLForm inform, string importPath, string inputPassword)
     {
       // openssl fills the password in even where the input does not need one.
-      var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", $"pass:{inputPassword}");
+      using var passFile = _fs.MakeTempFile();
+      _fs.WriteAllText(passFile.Path, inputPassword + "\n");
+      var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
       if (!CheckResult(result))
         return null;
       return result.Output;
     }
     protected virtual string OpenSslGetPrivateKeyPemString(OpenSSLCommand command, OpenSSLForm inform, string importPath, string inputPassword)
     {
-      var result = _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", $"pass:{inputPassword}");
+      using var passFile = _fs.MakeTempFile();
+      _fs.WriteAllText(passFile.Path, inputPassword + "\n");
+      var result = _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
       if (!CheckResult(result))
         return null;
       return result.Output;
@@ -139,10 +143,12 @@ namespace BriteLio.Common.Certificates
     {
       // The two hash options print bare lines first, which ParseOpenSslCertInfo reads by position;
       // the rest print key=value lines.
+      using var passFile = _fs.MakeTempFile();
+      _fs.WriteAllText(passFile.Path, inpassword + "\n");
       var result = _shell.RunCommand("openssl", "x509",
                                         "-inform", inform.ToString(),
                                         "-in", infile,
-                                        "-passin", $"pass:{inpassword}",
+                                        "-passin", $"file:{passFile.Path}",
                                         "-noout",
                                         "-nameopt", "rfc2253,sep_comma_plus_space",
                                         "-issuer_hash",

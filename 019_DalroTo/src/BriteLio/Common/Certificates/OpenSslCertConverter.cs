@@ -164,7 +164,9 @@ namespace BriteLio.Common.Certificates
 		protected virtual string OpenSslGetCertPemString(OpenSSLForm inform, string importPath, string inputPassword)
 		{
 			// "openssl x509 -inform DER -in 7E71E115-C0FC-11DF-985D-EF52DBD0C25C.DER"
-			var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", $"pass:{inputPassword}");
+			using var passFile = _fs.MakeTempFile();
+			_fs.WriteAllText(passFile.Path, inputPassword + "\n");
+			var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
 
 			if (!CheckResult(result))
 				return null;
@@ -175,7 +177,9 @@ namespace BriteLio.Common.Certificates
 		protected virtual string OpenSslGetPrivateKeyPemString(OpenSSLCommand command, OpenSSLForm inform, string importPath, string inputPassword)
 		{
 			// "openssl rsa -inform DER -in 7E71E115-C0FC-11DF-985D-EF52DBD0C25C.DER"
-			var result = _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", $"pass:{inputPassword}");
+			using var passFile = _fs.MakeTempFile();
+			_fs.WriteAllText(passFile.Path, inputPassword + "\n");
+			var result = _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
 
 			if (!CheckResult(result))
 				return null;
@@ -193,7 +197,9 @@ namespace BriteLio.Common.Certificates
 			//enddate=openssl x509 -noout -enddate -inform DER -in infile
 			//issuer=openssl x509 -noout -issuer -inform DER -in infile
 
-			var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", infile, "-passin", $"pass:{inpassword}"
+			using var passFile = _fs.MakeTempFile();
+			_fs.WriteAllText(passFile.Path, inpassword + "\n");
+			var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", infile, "-passin", $"file:{passFile.Path}"
 				, "-noout", "-nameopt", "rfc2253,sep_comma_plus_space", "-issuer_hash", "-hash", "-fingerprint", "-subject", "-startdate", "-enddate", "-issuer");
 
 			if (!CheckResult(result))

@@ -132,7 +132,9 @@ namespace DalroTo.BriteLio.Common.Certificates
 
         protected virtual string OpenSslGetCertPemString(OpenSSLForm inform, string importPath, string inputPassword)
         {
-            var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", $"pass:{inputPassword}");
+            using var passFile = _fs.MakeTempFile();
+            _fs.WriteAllText(passFile.Path, inputPassword + "\n");
+            var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
             if(!CheckResult(result))
             {
                 return null;
@@ -142,7 +144,9 @@ namespace DalroTo.BriteLio.Common.Certificates
 
         protected virtual string OpenSslGetPrivateKeyPemString(OpenSSLCommand command, OpenSSLForm inform, string importPath, string inputPassword)
         {
-            var result = _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", $"pass:{inputPassword}");
+            using var passFile = _fs.MakeTempFile();
+            _fs.WriteAllText(passFile.Path, inputPassword + "\n");
+            var result = _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
             if(!CheckResult(result))
             {
                 return null;
@@ -152,7 +156,9 @@ namespace DalroTo.BriteLio.Common.Certificates
 
         protected virtual string OpenSslGetCertInfo(OpenSSLForm inform, string infile, string inpassword)
         {
-            var cmd = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", infile, "-passin", $"pass:{inpassword}", "-noout", "-nameopt", "rfc2253,sep_comma_plus_space", "-issuer_hash", "-hash", "-fingerprint", "-subject", "-startdate", "-enddate", "-issuer");
+            using var passFile = _fs.MakeTempFile();
+            _fs.WriteAllText(passFile.Path, inpassword + "\n");
+            var cmd = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", infile, "-passin", $"file:{passFile.Path}", "-noout", "-nameopt", "rfc2253,sep_comma_plus_space", "-issuer_hash", "-hash", "-fingerprint", "-subject", "-startdate", "-enddate", "-issuer");
             if(!CheckResult(cmd))
             {
                 return null;
