@@ -20,7 +20,7 @@ namespace BriteLio.Common.Extensions.Security
         /// 24 bytes encode to 32 base64 characters with no padding, so a new hash is "1000:"
         /// followed by two 32-character parts.
         /// </summary>
-        private const int Pbkdf2Iterations = 1000;
+        private const int Pbkdf2Iterations = 1300000;
 
         /// <summary>
         /// Creates a hash (iterations:salt:key) of a password for future validation
