@@ -17,10 +17,10 @@ namespace BriteLio.Common.Extensions
         {
             // SingleOrDefault throws when more than one item matches, so the criteria must select
             // at most one item.
-            var existing = collection.SingleOrDefault(criteria);
+            var existing = collection.Where(criteria).Select(x => new { Value = x }).SingleOrDefault();
 
-            if (existing != null)
-                collection.Remove(existing);
+            if (existing != null && existing.Value != null)
+                collection.Remove(existing.Value);
 
             collection.Add(item);
         }
