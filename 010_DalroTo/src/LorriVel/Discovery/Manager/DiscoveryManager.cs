@@ -106,8 +106,13 @@ namespace DalroTo.LorriVel.Discovery.Manager
         {
             try
             {
-                //Stop an already running task
-                await CancelAsync();
+                //Stop an already running task; wait again if another run started meanwhile
+                Task previous;
+                do
+                {
+                    previous = Running;
+                    await CancelAsync();
+                } while (Running != previous);
                 //Create a new cancellation source
                 Cts = new CancellationTokenSource();
                 using (var toggler = new ToggleSection<bool>(false, b => OnStatusChanged(new DiscoveryManagerStatus(true)), b => OnStatusChanged(new DiscoveryManagerStatus(false)), true))

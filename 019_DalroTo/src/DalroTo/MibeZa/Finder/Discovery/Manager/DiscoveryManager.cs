@@ -117,8 +117,14 @@ namespace DalroTo.MibeZa.Finder.Discovery.Manager
             try
             {
                 // Cancels and awaits any earlier run before a new token source replaces the old
-                // one, so at most one run uses this manager at a time.
-                await this.CancelAsync();
+                // one, so at most one run uses this manager at a time; it waits again if another
+                // run started meanwhile.
+                Task previous;
+                do
+                {
+                    previous = this.Running;
+                    await this.CancelAsync();
+                } while (this.Running != previous);
 
                 // Each run needs a new source, because the old one has been cancelled and cannot
                 // be reset.
