@@ -6,6 +6,11 @@ namespace Lextm.SharpSnmpLib.Security
 
     public interface IPrivacyProvider { }
 
+    public sealed class DefaultAuthenticationProvider : IAuthenticationProvider
+    {
+        public static DefaultAuthenticationProvider Instance { get; } = new DefaultAuthenticationProvider();
+    }
+
     public sealed class MD5AuthenticationProvider : IAuthenticationProvider
     {
         public MD5AuthenticationProvider(OctetString phrase) { }

@@ -244,8 +244,8 @@ namespace BriteLio.Config.Data.Backend.Monitoring
                 case AuthenticationType.SHA1:
                     return new SHA1AuthenticationProvider(key);
                 default:
-                    // Unsupported authentication types yield null, and that null is passed on to
-                    // the privacy provider.
+                    // Unsupported authentication types yield null; the request then goes without
+                    // authentication.
                     return null;
             }
         }
@@ -315,7 +315,7 @@ namespace BriteLio.Config.Data.Backend.Monitoring
 
         private async Task<IEnumerable<Variable>> V3(IPEndPoint ip, List<Variable> oids, SnmpV3Config authConfig)
         {
-            IAuthenticationProvider authentication = GetAuthenticationProvider(authConfig);
+            IAuthenticationProvider authentication = GetAuthenticationProvider(authConfig) ?? DefaultAuthenticationProvider.Instance;
             IPrivacyProvider privacy = GetPrivacyProvider(authConfig, authentication);
             OctetString username = new(authConfig.Username);
             // v3 needs the agent's engine ID, boots and time before an authenticated request. This
