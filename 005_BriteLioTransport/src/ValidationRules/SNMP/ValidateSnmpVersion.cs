@@ -8,13 +8,20 @@ namespace BriteLio.Transport.ValidationRules.SNMP
 {
  public class ValidateSnmpVersion :ValidationAttribute
     {
+        private readonly string _propertyName;
+
+        public ValidateSnmpVersion(string propertyName)
+        {
+            _propertyName = propertyName;
+        }
+
         protected override ValidationResult IsValid(object? passphrase, ValidationContext validationContext)
         {
-            // The property is looked up by the literal name "_propertyName" on the validated type.
-            var property = validationContext.ObjectType.GetProperty("_propertyName");
+            // The property is looked up by the name given to the attribute on the validated type.
+            var property = validationContext.ObjectType.GetProperty(_propertyName);
             if (property == null)
             {
-                return new ValidationResult("Unknown property: _propertyName.");
+                return new ValidationResult($"Unknown property: {_propertyName}.");
             }
             var username = property.GetValue(validationContext.ObjectInstance)?.ToString();
             string? rPassphrase;
