@@ -32,12 +32,16 @@ namespace ConfigService.Tests
             var token = Convert.ToBase64String(Encoding.ASCII.GetBytes(json));
             var result = _service.Module(
                 $"Set-MibeZaPromtail -RemoteLoggingToken {token}", "\"token=$((Get-MibeZaPromtail).RemoteLoggingToken)\"",
+                "try { Set-MibeZaPromtail -PromtailFilePath /nonexistent/promtail.token -ErrorAction Stop } catch { \"missing\" }",
+                "\"kept=$((Get-MibeZaPromtail).RemoteLoggingToken)\"",
                 "try { Set-MibeZaPromtail -RemoteLoggingToken bm90IGpzb24= -ErrorAction Stop } catch { \"bad: $($_.Exception.Message)\" }");
             var lines = result.Out.Split('\n');
 
             Assert.True(lines.Length > 1, result.Out + result.Err);
             Assert.Contains("token=" + token, lines);
             Assert.Contains("bad: The remote logging token has an invalid format.", lines);
+            Assert.Contains("missing", lines);
+            Assert.Contains("kept=" + token, lines);
             Assert.Contains("case: \"4711\"", _service.Device("/etc/promtail/config.yml"));
         }
 
@@ -51,6 +55,13 @@ namespace ConfigService.Tests
             Assert.Contains("job 1 printed on m0001", File.ReadAllText(saved));
             Assert.Equal("", _service.Device("/var/log/mibeza.log"));
             Assert.Contains("path = logrotate", _service.Log);
+
+            var syslog = Path.Combine(_service.DeviceRoot, "var/log/syslog");
+            File.WriteAllText(syslog, "external line\n");
+            var external = _service.Module("Clear-MibeZaLogFile");
+            Assert.Equal("", external.Err);
+            Assert.Equal("", File.ReadAllText(syslog));
+            File.Delete(syslog);
         }
     }
 }

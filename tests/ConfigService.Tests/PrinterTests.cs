@@ -41,6 +41,20 @@ namespace ConfigService.Tests
         }
 
         [Fact]
+        public void AChangeWithoutAPortKeepsThePrintersPortAndAQueueMayHoldTheCharactersOfLinuxShares()
+        {
+            var result = _service.Module(
+                "Add-MibeZaPrinter -Name Side -Backend Tcp -Computer 127.0.0.1 -TcpPort 9101",
+                "Set-MibeZaPrinter -ByName Side -Driver 'Generic PS'",
+                "Add-MibeZaPrinter -Name Share -Backend Lpr -Computer printer.example -Queue print-queue_1.x");
+
+            Assert.Equal("", result.Err);
+            Assert.Contains("name = Side\ndriver = Generic PS\nbackend = tcp\nhost = 127.0.0.1\ntcp_port = 9101\n", ClientConfig);
+            Assert.Contains("queue = print-queue_1.x\n", ClientConfig);
+            _service.Module("Remove-MibeZaPrinter -Name Side", "Remove-MibeZaPrinter -Name Share");
+        }
+
+        [Fact]
         public void APrinterWithoutANameIsRefusedWithTheModulesText()
         {
             var result = _service.Module(

@@ -26,5 +26,17 @@ namespace ConfigService.Tests
             Assert.Equal("", result.Err);
             Assert.Equal("True V3 reader MD5 DES privpass1 public\nTrue\nV1 floor2 reader\nFalse\n", result.Out);
         }
+
+        [Fact]
+        public void TheProxyGrantsItsGroupWithTheV3AgentAlone()
+        {
+            var result = _service.Module(
+                "Add-MibeZaPrinter -Name Proxied -Backend Tcp -Computer 127.0.0.1",
+                "Set-MibeZaSnmpProxy -IsEnabled $true",
+                "Set-MibeZaSnmpAgentV3 -IsActive $true -Username monitor -AuthenticationType SHA1 -AuthenticationPassphrase authpass1 -PrivacyType AES128 -PrivacyPassphrase privpass1");
+
+            Assert.Equal("", result.Err);
+            Assert.Contains("group proxygroup v2c proxyuser", _service.Device("/var/dalroto/snmpd.conf"));
+        }
     }
 }

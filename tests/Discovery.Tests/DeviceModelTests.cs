@@ -21,6 +21,7 @@ namespace Discovery.Tests
         [InlineData("10.1.2.3", "255.255.255.0", "10.1.2.3", "ERROR_NETWORK_ADDRESS_IS_GATEWAY")]
         [InlineData("10.1.2.3", "255.255.255.0", "10.1.3.1", "ERROR_NETWORK_GATEWAY_IN_DIFFERENT_SUBNET")]
         [InlineData("10.1.2.3", "255.255.0.0", "10.1.3.1", null)]
+        [InlineData("10.1.2.3", "255.255.255.0", "", null)]
         public void Address_netmask_and_gateway_must_fit_together(string address, string netmask, string gateway, string error)
         {
             var model = new DeviceItemModel { Physical = "AABBCCDDEE01", Address = address, Netmask = netmask, Gateway = gateway };

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using CardReader;
 using DalroTo.Common.Logging.Implementation.Logs;
 using DalroTo.Common.Presence;
@@ -44,6 +46,16 @@ namespace HubService.Tests
                 service.Dispose();
                 monitor.Stop();
             }
+        }
+
+        [Fact]
+        public void AFailingWorkItemEndsAndHandsItsErrorToTheCaller()
+        {
+            var run = ThreadPoolTaskRunner.Default.Run<int>(() => throw new InvalidOperationException("reader gone"));
+
+            Assert.True(run.AsyncWaitHandle.WaitOne(5000));
+            var error = Assert.Throws<TargetInvocationException>(() => run.GetResult());
+            Assert.IsType<InvalidOperationException>(error.InnerException);
         }
 
         class SeenPresence : IUserPresenceObserver
