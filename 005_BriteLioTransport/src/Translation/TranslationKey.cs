@@ -399,9 +399,6 @@ namespace BriteLio.Transport.Translation
         FIND_PRINTER_ERROR_AUTOADD,
         FIND_PRINTER_NEW_HINT,
 
-        /// <summary>
-        /// JRT-2536
-        /// </summary>
         GLOBAL_SETTINGS,
 
         GTC,
@@ -651,7 +648,7 @@ namespace BriteLio.Transport.Translation
         SNMP_MONITORING,
         SNMP_PASSWORD_LENGTH_ERROR,
         /// <summary>
-        /// JRT-2536 //printer specific settings enabled with SNMPv3
+        /// Printer-specific settings, enabled with SNMPv3
         /// </summary>
         SNMP_PRINTER_SETTINGS,
         SNMP_PROXY,
@@ -772,9 +769,6 @@ namespace BriteLio.Transport.Translation
         TAB_PRINTER_DISCOVER,
         TAB_SNMP_AGENT,
 
-        /// <summary>
-        /// JRT-2536
-        /// </summary>
         TAB_SNMP_DEFAULT, 
 
         DALROTO_CON_ADDRESS_DESC,
@@ -798,13 +792,7 @@ namespace BriteLio.Transport.Translation
         DALROTO_DEF_PORT_PLACEHOLDER,
         DALROTO_DEF_TIMEOUT_DESC,
         DALROTO_DEF_TIMEOUT_PLACEHOLDER,
-        /// <summary>
-        /// JRT-2536
-        /// </summary>
         DALROTO_DEF_ADJUST_USERNAME_DESC,
-        /// <summary>
-        /// JRT-2536
-        /// </summary>
         DALROTO_DEF_ADJUST_USERNAME_PLACEHOLDER,
         DALROTO_DESC,
         DALROTO_HEAD,
@@ -940,20 +928,17 @@ namespace BriteLio.Transport.Translation
         /// nothing about the texts.
         /// </summary>
         SHOW_PASSWORD,
-        /// <summary>
-        /// JRT-2536
-        /// </summary>
         ERROR_ADDITIONAL_USER_NAME_INVALID,
         /// <summary>
-        /// JRT-2536 - DalroTo Settings per Printer
+        /// DalroTo Settings per Printer
         /// </summary>
         DALROTO_PRINTER_ADVANCED_HEAD,
         /// <summary>
-        /// JRT-2536 - Additional Printer Settings per Printer
+        /// Additional Printer Settings per Printer
         /// </summary>
         TAB_ADDITIONAL_PRINTER_SETTINGS,
         /// <summary>
-        /// JRT-2536 - Override local username via SNMPv3
+        /// Override local username via SNMPv3
         /// </summary>
         DALROTO_DEF_ADJUST_USERNAME_INFO,
         /// <summary>

@@ -50,9 +50,6 @@ namespace BriteLio.Transport.Models.Ezeep
         public string ConnServer { get; set; } = "api2.ezeep.com";
     }
 
-    /// <summary>
-    /// The actual #2417
-    /// </summary>
     public class EzeepConfig : EzeepConnectorViewModel
     {
         /// <summary />

@@ -1,7 +1,7 @@
 namespace BriteLio.Transport.Models.EzeepHubGateway
 {
   /// <summary>
-  /// EzeepHubGateway general #2417
+  /// EzeepHubGateway general
   /// </summary>
   public class EzeepHubGatewayBase : ModelBase
   {
@@ -10,7 +10,7 @@ namespace BriteLio.Transport.Models.EzeepHubGateway
   }
 
   /// <summary>
-  /// EzeepHubGateway full #2417
+  /// EzeepHubGateway full
   /// </summary>
   public class EzeepHubGatewayConfig : EzeepHubGatewayBase
   {

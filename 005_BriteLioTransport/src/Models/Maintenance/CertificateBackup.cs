@@ -3,9 +3,6 @@ using BriteLio.Common.Attribute.Validation;
 
 namespace BriteLio.Transport.Models.Maintenance
 {
-    /// <summary>
-    /// Regen #2417
-    /// </summary>
     public class CertificateBackup : ModelBase
     {
         /// <summary />

@@ -5,9 +5,6 @@ using System.ComponentModel.DataAnnotations;
 
 namespace BriteLio.Transport.Models.Maintenance
 {
-    /// <summary>
-    /// Regen #2417
-    /// </summary>
     public class LogConfig : ModelBase
     {
         /// <summary />

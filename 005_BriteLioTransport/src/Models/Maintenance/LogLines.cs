@@ -2,9 +2,6 @@ using System.Collections.Generic;
 
 namespace BriteLio.Transport.Models.Maintenance
 {
-    /// <summary>
-    /// Regen #2417
-    /// </summary>
     public class LogLines : ModelBase
     {
         /// <summary />

@@ -3,9 +3,6 @@ using System;
 
 namespace BriteLio.Transport.Models.Maintenance
 {
-    /// <summary>
-    /// Regen #2417
-    /// </summary>
     /// 
     public class SystemConfig : ModelBase
     {

@@ -6,38 +6,23 @@ using System.Security.Cryptography.X509Certificates;
 namespace BriteLio.Transport.Models.PersonalPrinting
 {
     /// <summary>
-    /// Follow-Me config (#2417)
+    /// Follow-Me config
     /// </summary>
     public class FollowMeConfig : ModelBase
     {
-        /// <summary>
-        /// Regen #2417
-        /// </summary>
         public bool IsActive { get; set; } = false;
 
-        /// <summary>
-        /// Regen #2417
-        /// </summary>
         [Required]
         [Count(1, 4)]
         public SeatConfig[] SeatConfigs { get; set; } = new SeatConfig[] { new() };
 
-        /// <summary>
-        /// Regen #2417
-        /// </summary>
         [Required]
         [Count(1, 4)]
         public ServiceConfig[] ServiceConfigs { get; set; } = new ServiceConfig[] { new() };
     }
 
-    /// <summary>
-    /// Regen #2417
-    /// </summary>
     public class PPActivity : ModelBase
     {
-        /// <summary>
-        /// Regen #2417
-        /// </summary>
         public bool IsActive { get; set; } = false;
 
         /// <summary>
@@ -47,7 +32,7 @@ namespace BriteLio.Transport.Models.PersonalPrinting
     }
 
     /// <summary>
-    /// Response for a requests to GetVersions (#2417)
+    /// Response to a GetVersions request
     /// </summary>
     public class PPVersionResponse : ModelBase
     {
@@ -60,8 +45,7 @@ namespace BriteLio.Transport.Models.PersonalPrinting
     
 
     /// <summary>
-    /// Regen #2417.
-    /// Has no credential attributes. Only #2417.
+    /// Has no credential attributes.
     /// </summary>
     public class SeatConfig
     {
@@ -90,7 +74,6 @@ namespace BriteLio.Transport.Models.PersonalPrinting
 
     /// <summary>
     /// This is a copy of <c>ServiceConfigType</c> from the UI elements, keeping the same names if possible.
-    /// Regen #2417
     /// </summary>
     public class ServiceConfig : ModelBase
     {

@@ -19,9 +19,6 @@ namespace BriteLio.Transport.Models.PersonalPrinting.RequestModel
         public PPService[] Servers { get; set; } = new[] { new PPService() };
     }
 
-    /// <summary>
-    /// Regen #2417
-    /// </summary>
     public class PPReader : ModelBase
     {
         /// <summary>
