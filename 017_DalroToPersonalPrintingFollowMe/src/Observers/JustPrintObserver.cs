@@ -5,7 +5,6 @@ using DalroTo.PersonalPrinting.FollowMe.Setup;
 namespace DalroTo.PersonalPrinting.FollowMe.Observers;
 
 /// <summary>
-/// MEUDEV-13707:
 /// We removed execution by LogonToken because HP Wolf causes this to display the logfile GUI.
 /// When executing by logon, we need to close the application immediately after starting it.
 /// The MSRE then properly detaches from the logonsession.
