@@ -256,10 +256,10 @@ namespace BriteLio.Common.Certificates
         var key = match.Groups["key"].Value;
         var val = match.Groups["value"].Value;
 
-        var carretIndex = val.IndexOf('\r');
+        var carriageReturnIndex = val.IndexOf('\r');
         // Only a CR after position 0 is removed.
-        if (carretIndex > 0)
-          val = val.Remove(carretIndex, 1);
+        if (carriageReturnIndex > 0)
+          val = val.Remove(carriageReturnIndex, 1);
 
         switch (key)
         {

@@ -7,19 +7,19 @@ namespace BriteLio.Common.Extensions
     {
         public static IPAddress GetBroadcastAddress(this IPAddress address, IPAddress subnetMask)
         {
-            var ipAdressBytes = address.GetAddressBytes();
+            var ipAddressBytes = address.GetAddressBytes();
             var subnetMaskBytes = subnetMask.GetAddressBytes();
 
             // Mixing IPv4 and IPv6 is rejected because the byte lengths differ.
-            if (ipAdressBytes.Length != subnetMaskBytes.Length)
+            if (ipAddressBytes.Length != subnetMaskBytes.Length)
             {
                 throw new ArgumentException("Lengths of IP address and subnet mask do not match.");
             }
 
-            var broadcastAddress = new byte[ipAdressBytes.Length];
+            var broadcastAddress = new byte[ipAddressBytes.Length];
             for (var i = 0; i < broadcastAddress.Length; i++)
             {
-                broadcastAddress[i] = (byte) (ipAdressBytes[i] | subnetMaskBytes[i] ^ 255);
+                broadcastAddress[i] = (byte) (ipAddressBytes[i] | subnetMaskBytes[i] ^ 255);
             }
 
             return new IPAddress(broadcastAddress);
@@ -27,18 +27,18 @@ namespace BriteLio.Common.Extensions
 
         public static IPAddress GetNetworkAddress(this IPAddress address, IPAddress subnetMask)
         {
-            var ipAdressBytes = address.GetAddressBytes();
+            var ipAddressBytes = address.GetAddressBytes();
             var subnetMaskBytes = subnetMask.GetAddressBytes();
 
-            if (ipAdressBytes.Length != subnetMaskBytes.Length)
+            if (ipAddressBytes.Length != subnetMaskBytes.Length)
             {
                 throw new ArgumentException("Lengths of IP address and subnet mask do not match.");
             }
 
-            var broadcastAddress = new byte[ipAdressBytes.Length];
+            var broadcastAddress = new byte[ipAddressBytes.Length];
             for (var i = 0; i < broadcastAddress.Length; i++)
             {
-                broadcastAddress[i] = (byte) (ipAdressBytes[i] & subnetMaskBytes[i]);
+                broadcastAddress[i] = (byte) (ipAddressBytes[i] & subnetMaskBytes[i]);
             }
 
             return new IPAddress(broadcastAddress);

@@ -9,7 +9,7 @@ namespace BriteLio.Common.Tasks
         /// <summary>
         /// Copies the inner exceptions of the given aggregate, so it must not be null.
         /// </summary>
-        public TaskException(string message, AggregateException aggregareException) : base(message, aggregareException.InnerExceptions)
+        public TaskException(string message, AggregateException aggregateException) : base(message, aggregateException.InnerExceptions)
         {
         }
 

@@ -65,10 +65,10 @@ namespace BriteLio.Common.Extensions.Security
 
             // A non-numeric count throws FormatException, and so does bad base64 in the next two
             // lines.
-            var iterations = int.Parse(split[(int)Indicies.Iteration]);
+            var iterations = int.Parse(split[(int)Indices.Iteration]);
 
-            var salt = Convert.FromBase64String(split[(int)Indicies.Salt]);
-            var hash = Convert.FromBase64String(split[(int)Indicies.Pbkdf2]);
+            var salt = Convert.FromBase64String(split[(int)Indices.Salt]);
+            var hash = Convert.FromBase64String(split[(int)Indices.Pbkdf2]);
 
             // The hash is derived at the stored hash's length, so the comparison runs over equal
             // lengths.
@@ -120,7 +120,7 @@ namespace BriteLio.Common.Extensions.Security
         /// <summary>
         /// Indices of salt hash iterations
         /// </summary>
-        private enum Indicies
+        private enum Indices
         { 
             /// <summary>
             /// The values are the positions of the colon-separated parts of the stored hash.

@@ -60,7 +60,7 @@ namespace BriteLio.Transport.ValidationRules.SNMP
             if (!string.IsNullOrWhiteSpace(u?.ToString()) && !pp.Equals(Privacy.NONE))
             {
                 // Both bounds are inclusive, so 8 and 32 characters pass and 7 and 33 fail.
-                static bool IsInRange(int lenght, int bottom, int top) => (lenght >= bottom) && (lenght <= top);
+                static bool IsInRange(int length, int bottom, int top) => (length >= bottom) && (length <= top);
 
                 // A null or empty passphrase counts as out of range, so it reports a length error,
                 // not a character error.

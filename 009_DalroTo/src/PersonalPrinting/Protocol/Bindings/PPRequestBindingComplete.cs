@@ -13,11 +13,11 @@ namespace DalroTo.PersonalPrinting.Protocol.Bindings
     /// </summary>
     public class PPRequestBindingComplete : PPRequestBinding
     {
-        RemoteCertificateValidationCallback serverCertValidateionCallback;
+        RemoteCertificateValidationCallback serverCertValidationCallback;
 
-        public PPRequestBindingComplete(Uri url, bool keepAlive, int timeout, RemoteCertificateValidationCallback serverCertValidateionCallback, ILog log) : base(url, keepAlive, timeout, log)
+        public PPRequestBindingComplete(Uri url, bool keepAlive, int timeout, RemoteCertificateValidationCallback serverCertValidationCallback, ILog log) : base(url, keepAlive, timeout, log)
         {
-            this.serverCertValidateionCallback = serverCertValidateionCallback;
+            this.serverCertValidationCallback = serverCertValidationCallback;
         }
 
         /// <summary>
@@ -28,8 +28,8 @@ namespace DalroTo.PersonalPrinting.Protocol.Bindings
         {
             var req = base.CreateHttpWebRequest(Request);
             // A null callback leaves the request's certificate validation unchanged.
-            if (serverCertValidateionCallback != null)
-                req.ServerCertificateValidationCallback = serverCertValidateionCallback;
+            if (serverCertValidationCallback != null)
+                req.ServerCertificateValidationCallback = serverCertValidationCallback;
             return req;
         }
     }

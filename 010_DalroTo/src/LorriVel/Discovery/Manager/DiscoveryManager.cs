@@ -119,7 +119,7 @@ namespace DalroTo.LorriVel.Discovery.Manager
                 {
                     var communicators = CommunicatorCreator
                         .BuildCommunicators(MulticastAdrReq, localEndPoints)
-                        .Select(c => InvokeRequestForCommunicatorOnSeperateThread(c, requestFunc));
+                        .Select(c => InvokeRequestForCommunicatorOnSeparateThread(c, requestFunc));
 
                     // Running is stored so that CancelAsync can wait for this run to end.
                     Running = Task.WhenAll(communicators);
@@ -134,7 +134,7 @@ namespace DalroTo.LorriVel.Discovery.Manager
             }
         }
 
-        private async Task InvokeRequestForCommunicatorOnSeperateThread(ICommunicator communicator, Func<ICommunicator, CancellationToken, Task> requestFunc)
+        private async Task InvokeRequestForCommunicatorOnSeparateThread(ICommunicator communicator, Func<ICommunicator, CancellationToken, Task> requestFunc)
         {
             // The communicator is disposed whether its run ends normally, by cancellation or by an
             // error.

@@ -193,7 +193,7 @@ namespace DalroTo.Selrolia.Finder.ViewModel
         /// Disposes the communicator when the request ends, fails or is cancelled; exceptions are
         /// written out rather than passed on, so one failing interface does not stop the others.
         /// </summary>
-        private async Task InvokeRequestForCommunicatorOnSeperateThread(ICommunicator communicator,
+        private async Task InvokeRequestForCommunicatorOnSeparateThread(ICommunicator communicator,
             Func<ICommunicator, CancellationToken, Task> requestFunc)
         {
             using (communicator)
@@ -231,7 +231,7 @@ namespace DalroTo.Selrolia.Finder.ViewModel
                     dlvm => dlvm.IsWorking = false, true))
                 {
                     var communicator = CommunicatorCreator.BuildCommunicators(MulticastAdrReq)
-                        .Select(x => InvokeRequestForCommunicatorOnSeperateThread(x, requestFunc));
+                        .Select(x => InvokeRequestForCommunicatorOnSeparateThread(x, requestFunc));
                     // Running is stored before awaiting so CancelPreviousTasks can wait for this
                     // run.
                     Running = Task.WhenAll(communicator);

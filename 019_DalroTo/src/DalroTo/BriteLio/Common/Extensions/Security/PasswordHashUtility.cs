@@ -13,7 +13,7 @@ namespace DalroTo.BriteLio.Common.Extensions.Security
         private const int HashByteSize = 24;
         private const int Pbkdf2Iterations = 1300000;
 
-        enum Indicies
+        enum Indices
         {
             Iteration = 0,
             Salt,
@@ -55,9 +55,9 @@ namespace DalroTo.BriteLio.Common.Extensions.Security
             if (split.Length != 3)
                 throw new Exception("invalid hash ");
 
-            int iterations = Int32.Parse(split[(int)Indicies.Iteration]);
-            byte[] salt = Convert.FromBase64String(split[(int)Indicies.Salt]);
-            byte[] hash = Convert.FromBase64String(split[(int)Indicies.Pbkdf2]);
+            int iterations = Int32.Parse(split[(int)Indices.Iteration]);
+            byte[] salt = Convert.FromBase64String(split[(int)Indices.Salt]);
+            byte[] hash = Convert.FromBase64String(split[(int)Indices.Pbkdf2]);
 
             byte[] testHash = Pbkdf2(password, salt, iterations, hash.Length);
             return SlowConstantTimeEquals(hash, testHash);

@@ -136,7 +136,7 @@ namespace DalroTo.MibeZa.Finder.Discovery.Manager
                 {
                     var tasks = CommunicatorCreator
                         .BuildCommunicators(this.MulticastAdrReq, localEndPoints)
-                        .Select(ϕ => InvokeRequestForCommunicatorOnSeperateThread(ϕ, requestFunc));
+                        .Select(ϕ => InvokeRequestForCommunicatorOnSeparateThread(ϕ, requestFunc));
 
                     // Stored so CancelAsync can await the current run.
                     Running = Task.WhenAll(tasks);
@@ -149,7 +149,7 @@ namespace DalroTo.MibeZa.Finder.Discovery.Manager
             }
         }
 
-        private async Task InvokeRequestForCommunicatorOnSeperateThread(ICommunicator communicator, Func<ICommunicator, CancellationToken, Task> requestFunc)
+        private async Task InvokeRequestForCommunicatorOnSeparateThread(ICommunicator communicator, Func<ICommunicator, CancellationToken, Task> requestFunc)
         {
             // The communicator is disposed when its request ends, whether it finished, was
             // cancelled or failed.
