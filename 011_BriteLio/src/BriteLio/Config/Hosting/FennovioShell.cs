@@ -353,9 +353,9 @@ namespace BriteLio.Config.Hosting
         // A null PnPID throws here, which ends in the catch below.
         string vendor = regexVendor.Match(printer.PnPID).Groups["data"].Value;
         string model = regexModel.Match(printer.PnPID).Groups["data"].Value;
-        string uriDragons = $"usb://{vendor}/{model}?serial={printer.Address.UsbSerial}";
+        string uriPnpId = $"usb://{vendor}/{model}?serial={printer.Address.UsbSerial}";
         uri = Uri.EscapeUriString(uri);
-        uriDragons = Uri.EscapeUriString(uriDragons);
+        uriPnpId = Uri.EscapeUriString(uriPnpId);
 
         string? uriStripQuery = "";
         /* the converted model name is what is shown in cups */
@@ -389,8 +389,8 @@ namespace BriteLio.Config.Hosting
           return uriStripQuery;
         }
 
-       _log.Information("Testing :" + uriDragons );
-        if (SearchLpInfoCache(uriDragons, ref uriStripQuery))
+       _log.Information("Testing :" + uriPnpId );
+        if (SearchLpInfoCache(uriPnpId, ref uriStripQuery))
         {
           _log.Information("(OUT-4) : " + uriStripQuery);
           return uriStripQuery;

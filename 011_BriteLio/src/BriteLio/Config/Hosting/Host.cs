@@ -430,8 +430,8 @@ namespace BriteLio.Config.Hosting
         /// </summary>
         public IEnumerable<int> ExtractUsbDeviceId(string[] vendors)
         {
-            var getUSBids = this.Shell.RunCommand("lsusb");
-            var ids = ExtractUsbDeviceIdRegexLazy.Value.Matches(getUSBids.Output);
+            var lsusbResult = this.Shell.RunCommand("lsusb");
+            var ids = ExtractUsbDeviceIdRegexLazy.Value.Matches(lsusbResult.Output);
 
             var printerIds = from System.Text.RegularExpressions.Match match in ids
                 where vendors.Contains(match.Groups["vendor"].Value)

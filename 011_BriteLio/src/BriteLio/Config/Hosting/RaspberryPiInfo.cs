@@ -24,21 +24,21 @@ namespace BriteLio.Config.Hosting
     /// </summary>
     public RaspberryRevision GetPiRevision()
     {
-      var zcommand = _shell.RunCommand("cat", "/proc/cpuinfo");
+      var cpuinfoResult = _shell.RunCommand("cat", "/proc/cpuinfo");
 
-      if (zcommand.ExitCode != 0)
+      if (cpuinfoResult.ExitCode != 0)
       {
         // Also returned when the line is missing or the value does not parse.
         return RaspberryRevision.Unknown;
       }
 
-      var values = zcommand.Output.Split("\n");
+      var values = cpuinfoResult.Output.Split("\n");
       var value = values.FirstOrDefault(line => line.Contains("Revision"));
 
       if (string.IsNullOrWhiteSpace(value))
       {
         _log.Debug("No revision found.");
-        _log.Debug(zcommand.Output);
+        _log.Debug(cpuinfoResult.Output);
         return RaspberryRevision.Unknown;
       }
 

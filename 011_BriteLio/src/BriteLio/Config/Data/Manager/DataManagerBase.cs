@@ -50,8 +50,8 @@ namespace BriteLio.Config.Data.Manager
             {
                 // Only the first Dispose saves, even if Dispose runs twice or on two threads;
                 // after it, reading or writing Data throws.
-                var newDiz = Interlocked.Increment(ref _disposing);
-                if (newDiz == 1)
+                var disposeCount = Interlocked.Increment(ref _disposing);
+                if (disposeCount == 1)
                     SaveCall(_datanew, _dataold);
             }
 

@@ -175,7 +175,7 @@ public class FennovioManager : IFennovioManager
     /// CheckConsistency marks their proxy Stopped. The unregister branches clear only FennovioDeviceId,
     /// not FennovioCloudDeviceId.
     /// </summary>
-    private async Task<bool> ReadProxyPrinterErrocodeUI(Printer printer, CancellationToken ct)
+    private async Task<bool> ReadProxyPrinterErrorCodeUI(Printer printer, CancellationToken ct)
     {
         var printererror =
             FennovioPrinterErrors.ReadProxyErrorIfExists($"/var/dalroto/fennovio/{printer.FennovioCloudDeviceId}/printererror.txt");
@@ -230,7 +230,7 @@ public class FennovioManager : IFennovioManager
                 // FennovioCheckTokenConsistency reports problems by throwing rather than returning
                 // false. That lands in the catch below, which clears both ids so the printer is
                 // registered again from scratch.
-                if (!await ReadProxyPrinterErrocodeUI(printer, ct))
+                if (!await ReadProxyPrinterErrorCodeUI(printer, ct))
                     printer.ProxyState = FennovioProxyState.Stopped;
                 if (!await FennovioCheckTokenConsistency(printer, ct))
                     printer.ProxyState = FennovioProxyState.Stopped;
@@ -252,7 +252,7 @@ public class FennovioManager : IFennovioManager
         foreach (var printer in printers)
             try
             {
-                if (!await ReadProxyPrinterErrocodeUI(printer, ct))
+                if (!await ReadProxyPrinterErrorCodeUI(printer, ct))
                     continue;
 
                 var fTryAgain = false;
@@ -656,14 +656,14 @@ public class FennovioManager : IFennovioManager
     /// </summary>
     public bool FennovioTokenFileNeedsRefresh(Printer printer)
     {
-        var tmpmup = $"/tmp/fennovio/{printer.FennovioCloudDeviceId}/";
-        var file = tmpmup + "token.txt";
+        var tokenDir = $"/tmp/fennovio/{printer.FennovioCloudDeviceId}/";
+        var file = tokenDir + "token.txt";
 
-        if (!Directory.Exists(tmpmup))
+        if (!Directory.Exists(tokenDir))
         {
             if (!Directory.Exists("/tmp/fennovio"))
                 _host.FileSystem.CreateDirectoryIfNotExists("/tmp/fennovio");
-            _host.FileSystem.CreateDirectoryIfNotExists(tmpmup);
+            _host.FileSystem.CreateDirectoryIfNotExists(tokenDir);
             return true;
         }
 
@@ -789,9 +789,9 @@ public class FennovioManager : IFennovioManager
     private async Task SaveToken(Printer printer, string deviceToken)
     {
         await Task.CompletedTask;
-        var tmpmup = $"/tmp/fennovio/{printer.FennovioCloudDeviceId}/";
-        var file = tmpmup + "token.txt";
-        if (!Directory.Exists(tmpmup)) Directory.CreateDirectory(tmpmup);
+        var tokenDir = $"/tmp/fennovio/{printer.FennovioCloudDeviceId}/";
+        var file = tokenDir + "token.txt";
+        if (!Directory.Exists(tokenDir)) Directory.CreateDirectory(tokenDir);
         _host.FileSystem.DeleteIfExists(file);
         _host.FileSystem.WriteAllText(file, deviceToken);
     }

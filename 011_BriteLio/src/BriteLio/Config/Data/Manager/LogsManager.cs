@@ -13,16 +13,16 @@ namespace BriteLio.Config.Data.Manager
         private readonly IExternSyslogBackend _externSyslogBackend;
         private readonly IExternalPromtailBackend _externalPromtailBackend;
 
-        public LogsManager(IInternLogConfigDataBackend logBackend, IServiceDataManager serviceDataManager, IExternSyslogBackend externSyslogBackend, IExternalPromtailBackend externalPromtailBacken)
+        public LogsManager(IInternLogConfigDataBackend logBackend, IServiceDataManager serviceDataManager, IExternSyslogBackend externSyslogBackend, IExternalPromtailBackend externalPromtailBackend)
         {
             if (logBackend == null) throw new ArgumentNullException(nameof(logBackend));
             if (serviceDataManager == null) throw new ArgumentNullException(nameof(serviceDataManager));
             if (externSyslogBackend == null) throw new ArgumentNullException(nameof(externSyslogBackend));
-            if (externalPromtailBacken == null) throw new ArgumentNullException(nameof(externalPromtailBacken));
+            if (externalPromtailBackend == null) throw new ArgumentNullException(nameof(externalPromtailBackend));
             _logBackend = logBackend;
             _serviceDataManager = serviceDataManager;
             _externSyslogBackend = externSyslogBackend;
-            _externalPromtailBackend = externalPromtailBacken;
+            _externalPromtailBackend = externalPromtailBackend;
         }
 
         protected override LogConfig GetInternalData() => _logBackend.LoadData();

@@ -125,18 +125,18 @@ namespace BriteLio.Config.Data.Manager
             // SNMP-Agent restart must be called if hostname or ip changes
             bool snmpLocationChanged = !Equals(oldData?.Desc?.Location, newData?.Desc?.Location);
 
-            var cerificates = _certStore.List();
+            var certificates = _certStore.List();
 
             // A root certificate must have no private key. If the check fails, the whole Eap block
             // falls back to the old values.
-            if (!ValidateCertificate(newData.Eap.RootCertThumbprint, cerificates, false))
+            if (!ValidateCertificate(newData.Eap.RootCertThumbprint, certificates, false))
             {
                 newData.Eap = oldData.Eap;
                 _log.Information("Can not use a client cert as a root certificate.");
             }
 
             // A client certificate must have a private key.
-            if (!ValidateCertificate(newData.Eap.ClientCertThumbprint, cerificates, true))
+            if (!ValidateCertificate(newData.Eap.ClientCertThumbprint, certificates, true))
             {
                 newData.Eap = oldData.Eap;
                 _log.Information("Can not use a root certificate as a client certificate.");

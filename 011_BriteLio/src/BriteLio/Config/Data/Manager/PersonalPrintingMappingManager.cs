@@ -18,14 +18,14 @@ namespace BriteLio.Config.Data.Manager
     public class PersonalPrintingMappingManager : DataManagerBase<PPRequestModel>,
         IPersonalPrintingMappingManager
     {
-        private readonly IPersonalPrintingManager _ppDataManger;
+        private readonly IPersonalPrintingManager _ppDataManager;
         private readonly IInternalPersonalPrintingBackend _internalBackend;
         private readonly IMaintenanceDataManager _maintenanceDataManager;
 
         public PersonalPrintingMappingManager(IPersonalPrintingManager ppDataManager,
             IInternalPersonalPrintingBackend internalBackend, IMaintenanceDataManager maintenanceDataManager)
         {
-            _ppDataManger = ppDataManager;
+            _ppDataManager = ppDataManager;
             _internalBackend = internalBackend;
             _maintenanceDataManager = maintenanceDataManager;
         }
@@ -37,7 +37,7 @@ namespace BriteLio.Config.Data.Manager
 
         protected override PPRequestModel GetExternalData()
         {
-            var followMeConfig = _ppDataManger.GetData();
+            var followMeConfig = _ppDataManager.GetData();
             return ToPpRequestModel(followMeConfig);
         }
 
@@ -78,7 +78,7 @@ namespace BriteLio.Config.Data.Manager
         {
             // The conversion runs inside the save action, so the device config gets whatever
             // ToFollowMeConfig returns, including an empty config.
-            _ppDataManger.Action(saveAction =>
+            _ppDataManager.Action(saveAction =>
             {
                 var act = ToFollowMeConfig(newData);
                 return saveAction.Data = act;

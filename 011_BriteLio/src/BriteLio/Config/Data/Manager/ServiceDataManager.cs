@@ -27,7 +27,7 @@ namespace BriteLio.Config.Data.Manager
 		private readonly IExternNginxBackend _nginxBackend;
 		private readonly ISnmpAgentManager _snmpAgentManager;
 		private readonly IInternFindPrinterBackend _findPrinterBackend;
-		private readonly IEzeepManager _ezeepManger;
+		private readonly IEzeepManager _ezeepManager;
 		private readonly IHost _host;
 		private readonly ILogHandler _log;
 
@@ -60,7 +60,7 @@ namespace BriteLio.Config.Data.Manager
 			_nginxBackend = nginxBackend;
 			_snmpAgentManager = snmpAgentManager;
 			_findPrinterBackend = findPrinterBackend;
-			_ezeepManger = ezeepManager;
+			_ezeepManager = ezeepManager;
 			_host = host;
 			_log = logService.GetHandler<ServiceDataManager>(this);
 		}
@@ -81,7 +81,7 @@ namespace BriteLio.Config.Data.Manager
 				SslConfig = _sslConfigBackend.LoadData(),
 				DalroToConfig = _dalroToBackend.LoadData(),
 				CertificateConfig = _certificateBackend.LoadData(),
-				EzeepConfig = _ezeepManger.GetData()
+				EzeepConfig = _ezeepManager.GetData()
 			};
 		}
 
@@ -128,7 +128,7 @@ namespace BriteLio.Config.Data.Manager
 
 			if (prndif || ezedif)
 			{
-				_ezeepManger.Action(a => a.Data = newdata.EzeepConfig);
+				_ezeepManager.Action(a => a.Data = newdata.EzeepConfig);
 			}
 		}
 
@@ -234,8 +234,8 @@ namespace BriteLio.Config.Data.Manager
 		{
 			try
 			{
-				_ezeepManger.Publish(CancellationToken.None).Wait();
-				_ezeepManger.PublishPrinters().Wait();
+				_ezeepManager.Publish(CancellationToken.None).Wait();
+				_ezeepManager.PublishPrinters().Wait();
 			}
 			catch (Exception)
 			{

@@ -12,9 +12,9 @@ namespace BriteLio.Config.Data.Manager
         private readonly IExternalSnmpAgentBackend _externalBackend;
         private readonly IInternalSnmpAgentBackend _internalBackend;
 
-        public SnmpAgentManager(IInternalSnmpAgentBackend interalBackend, IExternalSnmpAgentBackend externalBackend)
+        public SnmpAgentManager(IInternalSnmpAgentBackend internalBackend, IExternalSnmpAgentBackend externalBackend)
         {
-            this._internalBackend = interalBackend;
+            this._internalBackend = internalBackend;
             this._externalBackend = externalBackend;
         }
 

@@ -177,17 +177,17 @@ namespace BriteLio.Config.Data.Backend.PersonalPrinting
             var endSubstring = responseText.Substring(indexVersions);
             var matches = new Regex(VERSION_REGEX, RegexOptions.Multiline).Matches(endSubstring);
 
-            var verionDictionary = new Dictionary<string, string>();
+            var versionDictionary = new Dictionary<string, string>();
 
             foreach (Match m in matches)
             {
                 // A duplicate file name throws ArgumentException.
-                verionDictionary.Add(m.Groups["filename"].Value, m.Groups["version"].Value);
+                versionDictionary.Add(m.Groups["filename"].Value, m.Groups["version"].Value);
             }
 
             // Both keys are required and matched case-sensitively. A missing key throws
             // KeyNotFoundException.
-            var ppVersion = new PPVersion { Api = verionDictionary["TPFMSISAPIEXTENSION.DLL"], Users = verionDictionary["Users"] };
+            var ppVersion = new PPVersion { Api = versionDictionary["TPFMSISAPIEXTENSION.DLL"], Users = versionDictionary["Users"] };
             return ppVersion;
         }
     }

@@ -30,7 +30,7 @@ public class EzeepSignOutCommand : ManagerCommandBase<ServiceConfig, ServiceConf
     {
         if (_delete)
         {
-            TryDeleteConnecotr().Wait();
+            TryDeleteConnector().Wait();
         }
 
         TrySignOut().Wait();
@@ -52,7 +52,7 @@ public class EzeepSignOutCommand : ManagerCommandBase<ServiceConfig, ServiceConf
         action.Data.EzeepConfig.Tpuid = "";
     }
 
-    protected async Task TryDeleteConnecotr()
+    protected async Task TryDeleteConnector()
     {
         try
         {

@@ -255,12 +255,12 @@ public static class PrinterSaveCommandHelper
         Manager.Interfaces.IUsbPrinterManager usbPrinterManager, IFennovioDriverBackend fennovioBackend)
     {
         // Null entries are dropped before ids and names are assigned.
-        var printas = printers.Where(p => p != null);
+        var nonNullPrinters = printers.Where(p => p != null);
         var networkPrinters = findPrinterManager.GetPrintersOnly();
         var usbPrinters = usbPrinterManager.GetData()?.Printers ?? Enumerable.Empty<ConnectedUsbPrinter>();
         // Ids are assigned first and names deduplicated second. ToList forces both mutations
         // before the concat.
-        var newDevices = printas.SetPrnUidIfNotSet(config).NoDoubleNames(config).ToList();
+        var newDevices = nonNullPrinters.SetPrnUidIfNotSet(config).NoDoubleNames(config).ToList();
 
         // Saved printers go through the same fill-in and driver step, so their blank fields get
         // filled as well.
