@@ -15,13 +15,13 @@ namespace dalralia.login.win.ui
         {
         }
 
-        public void Log(string message, [CallerFilePath] string klass = null, [CallerMemberName] string function = null, [CallerLineNumber] int line = 0)
+        public void Log(string message, [CallerFilePath] string filePath = null, [CallerMemberName] string function = null, [CallerLineNumber] int line = 0)
         {
             // Logging stays off until SetLogFileName gets a non-blank name. Until then Log writes
             // nothing, not even to the console.
             if (!string.IsNullOrWhiteSpace(_debugFileName))
             {
-                message = $"{DateTime.UtcNow} [{klass}:{function}:{line}] {message}";
+                message = $"{DateTime.UtcNow} [{filePath}:{function}:{line}] {message}";
                 Console.WriteLine(message);
                 Console.Out.Flush();
 

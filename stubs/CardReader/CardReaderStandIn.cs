@@ -113,7 +113,7 @@ namespace CardReader
 			}
 		}
 
-		public void Disconnect (int hcard, SCardDisposition dispositionOnDisconnet, out SCardError ret)
+		public void Disconnect (int hcard, SCardDisposition dispositionOnDisconnect, out SCardError ret)
 		{
 			ret = SCardError.SCARD_S_SUCCESS;
 		}
@@ -142,7 +142,7 @@ namespace CardReader
 		public IEnumerable<string> CBytesToStrings (byte [] array, int offset, int length) => _text.CBytesToStrings (array, offset, length);
 
 		// Not called by the hub.
-		public SCardError EstablishContext (SCardScope dwScope, IntPtr pvReserced1, IntPtr pvReserved2, ref int phContext) => throw new NotSupportedException ();
+		public SCardError EstablishContext (SCardScope dwScope, IntPtr pvReserved1, IntPtr pvReserved2, ref int phContext) => throw new NotSupportedException ();
 		public SCardError Connect (int hContext, string szReader, SCardShare dwShareMode, SCardProtocol dwPreferredProtocols, ref int phCard, ref int pdwActiveProtocol) => throw new NotSupportedException ();
 		public SCardError Disconnect (int hCard, SCardDisposition dwDisposition) => throw new NotSupportedException ();
 		public SCardError Status (int hcard, byte [] readernames, ref int readernameslen, ref int stateint, ref int pbAtr, byte [] atr, ref int atrlen) => throw new NotSupportedException ();

@@ -37,7 +37,7 @@ namespace DalroTo.Common.SCard.WinSCard
         /// </summary>
         protected SCardProtocol protoRequested = SCardProtocol.SCARD_PROTOCOL_T0 | SCardProtocol.SCARD_PROTOCOL_T1;
         protected SCardDisposition dispositionOnReconnect = SCardDisposition.RESET_CARD;
-        protected SCardDisposition dispositionOnDisconnet = SCardDisposition.RESET_CARD;
+        protected SCardDisposition dispositionOnDisconnect = SCardDisposition.RESET_CARD;
 
         public CardStatus Status
         {
@@ -99,7 +99,7 @@ namespace DalroTo.Common.SCard.WinSCard
                 return true;
             if (winscard == null)
                 return true;
-            winscard.Disconnect(hcard, dispositionOnDisconnet, out result);
+            winscard.Disconnect(hcard, dispositionOnDisconnect, out result);
             if (result == SCardError.SCARD_S_SUCCESS)
                 hcard = 0;
             return result == SCardError.SCARD_S_SUCCESS;

@@ -157,7 +157,7 @@ namespace DalroTo.Common.SCard.WinSCard
         /// </summary>
         string CBytesToString(byte[] array, ref int offset, ref int length);
         IEnumerable<string> CBytesToStrings(byte[] array, int offset, int length);
-        SCardError EstablishContext(SCardScope dwScope, IntPtr pvReserced1, IntPtr pvReserved2, ref int phContext);
+        SCardError EstablishContext(SCardScope dwScope, IntPtr pvReserved1, IntPtr pvReserved2, ref int phContext);
         SCardError ReleaseContext(int hContext);
         /// <summary>
         /// The reader list is a run of null-terminated names ending with an empty one; pcchReaders
@@ -185,7 +185,7 @@ namespace DalroTo.Common.SCard.WinSCard
         void Reconnect(int hcard, SCardShare accessRequested,
                         SCardProtocol protoRequested, SCardDisposition dispositionOnReconnect,
                         out SCardProtocol proto, out SCardError ret);
-        void Disconnect(int hcard, SCardDisposition dispositionOnDisconnet, out SCardError ret);
+        void Disconnect(int hcard, SCardDisposition dispositionOnDisconnect, out SCardError ret);
         void GetStatus(int hcard, out SCardState state, out SCardProtocol proto, out string readername, out string atrid, out SCardError ret);
         void GetUID(int hcard, SCardProtocol proto, out string uid, out SCardError ret);
     }

@@ -248,11 +248,11 @@ namespace DalroTo.Common.SCard.WinSCard
         }
 
         public SCardError EstablishContext(SCardScope dwScope,
-            nint pvReserced1,
+            nint pvReserved1,
             nint pvReserved2,
             ref int phContext)
         {
-            return (SCardError) SCardEstablishContext(dwScope, pvReserced1, pvReserved2, ref phContext);
+            return (SCardError) SCardEstablishContext(dwScope, pvReserved1, pvReserved2, ref phContext);
         }
 
         public SCardError ReleaseContext(int hContext)

@@ -51,8 +51,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet
             // Yields null for any name not in the list, leaving resolution to other handlers or
             // the default failure.
             return assemblies
-                .Where(assemblyDetailse => String.Equals(requestedAssemblyName, assemblyDetailse.Name, System.StringComparison.InvariantCultureIgnoreCase))
-                .Select(assemblyDetailse => Assembly.LoadFrom(System.IO.Path.Combine(assemblyFolder, assemblyDetailse.FileName))).FirstOrDefault();
+                .Where(assemblyDetails => String.Equals(requestedAssemblyName, assemblyDetails.Name, System.StringComparison.InvariantCultureIgnoreCase))
+                .Select(assemblyDetails => Assembly.LoadFrom(System.IO.Path.Combine(assemblyFolder, assemblyDetails.FileName))).FirstOrDefault();
         }
 
         protected virtual Task ProcessRecordAsync()

@@ -72,7 +72,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
                 return ViewModel;
 
             if (Printer != null) 
-                return CreateViewModelFromDiscovertPrinter();
+                return CreateViewModelFromDiscoveredPrinter();
             
             return CreateModelFromProperties();
         }
@@ -97,7 +97,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet.Remote.Printer
         /// A discovered printer is always added as a raw TCP printer on port 9100. Model is used as
         /// the driver name, and Manufacturer only when Model is blank.
         /// </summary>
-        private PrinterViewModel CreateViewModelFromDiscovertPrinter()
+        private PrinterViewModel CreateViewModelFromDiscoveredPrinter()
         {
             return new PrinterViewModel()
             {
