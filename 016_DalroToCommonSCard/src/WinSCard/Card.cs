@@ -154,14 +154,14 @@ namespace DalroTo.Common.SCard.WinSCard
         {
             // Null means LoadUID never succeeded. The null is still returned to the caller.
             if (uid == null)
-                _log.Write("GetUID", (object) "Card has not been connected");
+                _log.Write("GetUID", "Card has not been connected");
             return uid;
         } 
         
         public string GetATR()
         {
             if (atrid == null)
-                _log.Write("GetATR", (object) "Card has not been connected");
+                _log.Write("GetATR", "Card has not been connected");
             return atrid;
         } 
 

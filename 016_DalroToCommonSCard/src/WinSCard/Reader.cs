@@ -222,13 +222,13 @@ namespace DalroTo.Common.SCard.WinSCard
 
         protected virtual void NotifyChange(IReaderObserver observer)
         {
-            _log.Write("NotifyChange", (object) Name);
+            _log.Write("NotifyChange", Name);
             observer.ReaderStateChanged(Name);
         }
 
         protected virtual void NotifyRemoved(IReaderObserver observer)
         {
-            _log.Write("NotifyRemoved", (object) Name);
+            _log.Write("NotifyRemoved", Name);
             observer.ReaderRemoved(Name);
         }
     }

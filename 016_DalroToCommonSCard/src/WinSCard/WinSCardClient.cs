@@ -96,11 +96,11 @@ namespace DalroTo.Common.SCard.WinSCard
                    
                     if (retry)
                     {
-                        section.Write("NOK.Sleeping", (object) result);
+                        section.Write("NOK.Sleeping", result);
                         // After a failed attempt the pass sleeps once and returns; AwaitChange
                         // then runs with the failed context and the next pass tries again.
                         System.Threading.Thread.Sleep(RetryTimeout);
-                        section.Write("NOK.Awoken", (object) result);
+                        section.Write("NOK.Awoken", result);
                         return;
                     }
                 }

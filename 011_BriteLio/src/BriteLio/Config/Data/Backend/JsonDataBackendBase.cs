@@ -46,7 +46,7 @@ public abstract class JsonDataBackendBase<TObj> : FileDataBackendBase<TObj>, IIn
         // The hash is stamped again after the check, so both the file and the cache hold the new
         // revision.
         if (data is ModelBase modelBase) modelBase.RevisionHash = modelBase.GetHashCode();
-        string text = JsonConvert.SerializeObject((object) data);
+        string text = JsonConvert.SerializeObject(data);
         this.SetFileText(text);
     }
 

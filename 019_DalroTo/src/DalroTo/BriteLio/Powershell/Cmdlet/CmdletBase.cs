@@ -395,7 +395,7 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet
             // directory.
             if (File.Exists(path))
                 return new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-            return new System.IO.FileStream((System.IO.Path.Combine(((object) SessionState.Path.CurrentFileSystemLocation).ToString(), path)), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+            return new System.IO.FileStream((System.IO.Path.Combine(SessionState.Path.CurrentFileSystemLocation.ToString(), path)), System.IO.FileMode.Open, System.IO.FileAccess.Read);
         }
 
         protected IFlurlClient CreateFlurlClient(string controller, string method, params object[] querySegments)

@@ -66,7 +66,7 @@ public class ExternalSnmpAgentBackend : DataBackendBase<SnmpAgentConfig>, IExter
         // and goes to the full write.
         if (snmpAgentConfig?.V1Enabled == false && snmpAgentConfig?.V3Enabled == false)
         {
-            this._loghandler.Debug((object)"SNMP: disabled");
+            this._loghandler.Debug("SNMP: disabled");
             this._host.FileSystem.WriteAllText(snmpdPath, string.Empty);
         }
         else
