@@ -82,9 +82,7 @@ namespace DalroTo.Common.Execution
             // non-generic one also takes a Type.
             var method = typeof(AppExtensionMethods).GetMethod("RequirePlugin", new Type[] { typeof(IApp) }).MakeGenericMethod(t);
             object[] args = new IApp[] { app };
-            var result = method.Invoke(null, args);
-            var plugin = (IPlugin) result;
-            return plugin;
+            return (IPlugin) method.Invoke(null, args);
         }
 
         public static TPlugin RequirePlugin<TPlugin>(this IApp app)

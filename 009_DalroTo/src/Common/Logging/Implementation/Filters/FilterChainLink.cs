@@ -27,9 +27,8 @@ namespace DalroTo.Common.Logging.Implementation.Filters
 				return null;
 			var all    = filters.Where (f => f != null).Reverse ().ToArray ();
 			var values = all.Skip (1);
-			var lastf  = all.FirstOrDefault ();
-			var result = values.Aggregate (lastf, (top, filter) => new FilterChainLink (filter, top));
-			return result;
+			var last   = all.FirstOrDefault ();
+			return values.Aggregate (last, (top, filter) => new FilterChainLink (filter, top));
 		}
 		public FilterChainLink (ILogFilter thisFilter, ILogFilter nextFilter)
 		{

@@ -69,8 +69,7 @@ namespace BriteLio.Config.Data.Manager
 		#region DataManagerBase abstract methods and overrides
 		protected override ServiceConfig GetExternalData()
 		{
-			var data = _thnuclntBackend.LoadData();
-			return data;
+			return _thnuclntBackend.LoadData();
 		}
 
 		protected override ServiceConfig GetInternalData()

@@ -19,18 +19,15 @@ public class FennovioTokenBackend : IFennovioTokenBackend
 
     public async Task<LinkAndCodeResponse> GetLinkAndToken(string clientId, CancellationToken ct)
     {
-        var lac = await _authorizeCall.GetLinkAndCode(clientId, ct);
-
-        return lac;
+        return await _authorizeCall.GetLinkAndCode(clientId, ct);
     }
 
     public async Task<FennovioTokenResponse> PollToken(LinkAndCodeResponse linkAndCode, string clientId)
     {
         // Grant type of the OAuth device-code flow. The device code comes from an earlier
         // GetLinkAndToken.
-        var tr = await _authorizeCall.PollToken(clientId, linkAndCode.DeviceCode,
+        return await _authorizeCall.PollToken(clientId, linkAndCode.DeviceCode,
             "urn:ietf:params:oauth:grant-type:device_code");
-        return tr;
     }
 
     /// <summary>

@@ -187,8 +187,7 @@ namespace BriteLio.Config.Data.Backend.PersonalPrinting
 
             // Both keys are required and matched case-sensitively. A missing key throws
             // KeyNotFoundException.
-            var ppVersion = new PPVersion { Api = versionDictionary["TPFMSISAPIEXTENSION.DLL"], Users = versionDictionary["Users"] };
-            return ppVersion;
+            return new PPVersion { Api = versionDictionary["TPFMSISAPIEXTENSION.DLL"], Users = versionDictionary["Users"] };
         }
     }
 }

@@ -42,9 +42,7 @@ namespace BriteLio.Config.Data.Commands.System
         {
             
             log.GetHandler(typeof(BackupImportCommand)).Debug("Just entered 'Prepare' of BackupImportcommand");
-            var model = new BackupImportCommand(manager, autoAddService, findExternalPrinter, input, log);
-
-            return model;
+            return new BackupImportCommand(manager, autoAddService, findExternalPrinter, input, log);
         }
 
         /// <summary>
