@@ -112,29 +112,34 @@ namespace BriteLio.Common.Certificates
     {
       // -nodes writes the key unencrypted; -nokeys leaves it out.
       string flag = withKey ? "-nodes" : "-nokeys";
-      using var passFile = _fs.MakeTempFile();
-      _fs.WriteAllText(passFile.Path, inputPassword + "\n");
-      var result = _shell.RunCommand("openssl", "pkcs12", "-legacy", "-in", importPath, flag, "-passin", $"file:{passFile.Path}");
+      var result = RunWithPasswordFile(inputPassword, passin => _shell.RunCommand("openssl", "pkcs12", "-legacy", "-in", importPath, flag, "-passin", passin));
       if (!CheckResult(result))
         return null;
       return result.Output;
     }
 
+    /// <summary>
+    /// Hands the password to openssl through a temporary file ("-passin file:..."), so it does not
+    /// show in the process list; the file is deleted once the command has run.
+    /// </summary>
+    private ShellResult RunWithPasswordFile(string password, Func<string, ShellResult> run)
+    {
+      using var passFile = _fs.MakeTempFile();
+      _fs.WriteAllText(passFile.Path, password + "\n");
+      return run($"file:{passFile.Path}");
+    }
+
     protected virtual string OpenSslGetCertPemString(OpenSSLForm inform, string importPath, string inputPassword)
     {
       // openssl fills the password in even where the input does not need one.
-      using var passFile = _fs.MakeTempFile();
-      _fs.WriteAllText(passFile.Path, inputPassword + "\n");
-      var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
+      var result = RunWithPasswordFile(inputPassword, passin => _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", passin));
       if (!CheckResult(result))
         return null;
       return result.Output;
     }
     protected virtual string OpenSslGetPrivateKeyPemString(OpenSSLCommand command, OpenSSLForm inform, string importPath, string inputPassword)
     {
-      using var passFile = _fs.MakeTempFile();
-      _fs.WriteAllText(passFile.Path, inputPassword + "\n");
-      var result = _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
+      var result = RunWithPasswordFile(inputPassword, passin => _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", passin));
       if (!CheckResult(result))
         return null;
       return result.Output;
@@ -143,12 +148,10 @@ namespace BriteLio.Common.Certificates
     {
       // The two hash options print bare lines first, which ParseOpenSslCertInfo reads by position;
       // the rest print key=value lines.
-      using var passFile = _fs.MakeTempFile();
-      _fs.WriteAllText(passFile.Path, inpassword + "\n");
-      var result = _shell.RunCommand("openssl", "x509",
+      var result = RunWithPasswordFile(inpassword, passin => _shell.RunCommand("openssl", "x509",
                                         "-inform", inform.ToString(),
                                         "-in", infile,
-                                        "-passin", $"file:{passFile.Path}",
+                                        "-passin", passin,
                                         "-noout",
                                         "-nameopt", "rfc2253,sep_comma_plus_space",
                                         "-issuer_hash",
@@ -157,7 +160,7 @@ namespace BriteLio.Common.Certificates
                                         "-subject",
                                         "-startdate",
                                         "-enddate",
-                                        "-issuer");
+                                        "-issuer"));
       if (!CheckResult(result))
         return null;
       return result.Output;

@@ -149,24 +149,31 @@ namespace BriteLio.Common.Certificates
 
 			// -nodes outputs the private key unencrypted; -nokeys omits keys entirely. The
 			// password is passed through a temporary file.
+			var result = RunWithPasswordFile(inputPassword, passin => _shell.RunCommand("openssl", "pkcs12", "-legacy", "-in", importPath, keyMode, "-passin", passin));
+
+			if (!CheckResult(result))
+				return null;
+
+			return result.Output;
+		}
+
+		/// <summary>
+		/// Hands the password to openssl through a temporary file ("-passin file:..."), so it does
+		/// not show in the process list; the file is deleted once the command has run.
+		/// </summary>
+		private ShellResult RunWithPasswordFile(string password, Func<string, ShellResult> run)
+		{
 			using (var passfile = _fs.MakeTempFile())
 			{
-				_fs.WriteAllText(passfile.Path, inputPassword + "\n");
-				var result = _shell.RunCommand("openssl", "pkcs12", "-legacy", "-in", importPath, keyMode, "-passin", $"file:{passfile.Path}");
-
-				if (!CheckResult(result))
-					return null;
-
-				return result.Output;
+				_fs.WriteAllText(passfile.Path, password + "\n");
+				return run($"file:{passfile.Path}");
 			}
 		}
 
 		protected virtual string OpenSslGetCertPemString(OpenSSLForm inform, string importPath, string inputPassword)
 		{
 			// "openssl x509 -inform DER -in 7E71E115-C0FC-11DF-985D-EF52DBD0C25C.DER"
-			using var passFile = _fs.MakeTempFile();
-			_fs.WriteAllText(passFile.Path, inputPassword + "\n");
-			var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
+			var result = RunWithPasswordFile(inputPassword, passin => _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", passin));
 
 			if (!CheckResult(result))
 				return null;
@@ -177,9 +184,7 @@ namespace BriteLio.Common.Certificates
 		protected virtual string OpenSslGetPrivateKeyPemString(OpenSSLCommand command, OpenSSLForm inform, string importPath, string inputPassword)
 		{
 			// "openssl rsa -inform DER -in 7E71E115-C0FC-11DF-985D-EF52DBD0C25C.DER"
-			using var passFile = _fs.MakeTempFile();
-			_fs.WriteAllText(passFile.Path, inputPassword + "\n");
-			var result = _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
+			var result = RunWithPasswordFile(inputPassword, passin => _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", passin));
 
 			if (!CheckResult(result))
 				return null;
@@ -197,10 +202,8 @@ namespace BriteLio.Common.Certificates
 			//enddate=openssl x509 -noout -enddate -inform DER -in infile
 			//issuer=openssl x509 -noout -issuer -inform DER -in infile
 
-			using var passFile = _fs.MakeTempFile();
-			_fs.WriteAllText(passFile.Path, inpassword + "\n");
-			var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", infile, "-passin", $"file:{passFile.Path}"
-				, "-noout", "-nameopt", "rfc2253,sep_comma_plus_space", "-issuer_hash", "-hash", "-fingerprint", "-subject", "-startdate", "-enddate", "-issuer");
+			var result = RunWithPasswordFile(inpassword, passin => _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", infile, "-passin", passin
+				, "-noout", "-nameopt", "rfc2253,sep_comma_plus_space", "-issuer_hash", "-hash", "-fingerprint", "-subject", "-startdate", "-enddate", "-issuer"));
 
 			if (!CheckResult(result))
 				return null;

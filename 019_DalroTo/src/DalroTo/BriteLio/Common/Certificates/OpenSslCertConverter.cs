@@ -118,23 +118,30 @@ namespace DalroTo.BriteLio.Common.Certificates
         protected virtual string OpenSslGetPfxPemString(string importPath, string inputPassword, bool withKey)
         {
             string withkeys = withKey ? "-nodes" : "-nokeys";
+            var result = RunWithPasswordFile(inputPassword, passin => _shell.RunCommand("openssl", "pkcs12", "-in", importPath, withkeys, "-passin", passin));
+            if(!CheckResult(result))
+            {
+                return null;
+            }
+            return result.Output;
+        }
+
+        /// <summary>
+        /// Hands the password to openssl through a temporary file ("-passin file:..."), so it does
+        /// not show in the process list; the file is deleted once the command has run.
+        /// </summary>
+        private ShellResult RunWithPasswordFile(string password, Func<string, ShellResult> run)
+        {
             using(ITempFile passFile = _fs.MakeTempFile())
             {
-                _fs.WriteAllText(passFile.Path, inputPassword + "\n");
-                var result = _shell.RunCommand("openssl", "pkcs12", "-in", importPath, withkeys, "-passin", $"file:{passFile.Path}");
-                if(!CheckResult(result))
-                {
-                    return null;
-                }
-                return result.Output;
+                _fs.WriteAllText(passFile.Path, password + "\n");
+                return run($"file:{passFile.Path}");
             }
         }
 
         protected virtual string OpenSslGetCertPemString(OpenSSLForm inform, string importPath, string inputPassword)
         {
-            using var passFile = _fs.MakeTempFile();
-            _fs.WriteAllText(passFile.Path, inputPassword + "\n");
-            var result = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
+            var result = RunWithPasswordFile(inputPassword, passin => _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", importPath, "-passin", passin));
             if(!CheckResult(result))
             {
                 return null;
@@ -144,9 +151,7 @@ namespace DalroTo.BriteLio.Common.Certificates
 
         protected virtual string OpenSslGetPrivateKeyPemString(OpenSSLCommand command, OpenSSLForm inform, string importPath, string inputPassword)
         {
-            using var passFile = _fs.MakeTempFile();
-            _fs.WriteAllText(passFile.Path, inputPassword + "\n");
-            var result = _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", $"file:{passFile.Path}");
+            var result = RunWithPasswordFile(inputPassword, passin => _shell.RunCommand("openssl", command.ToString(), "-inform", inform.ToString(), "-in", importPath, "-passin", passin));
             if(!CheckResult(result))
             {
                 return null;
@@ -156,9 +161,7 @@ namespace DalroTo.BriteLio.Common.Certificates
 
         protected virtual string OpenSslGetCertInfo(OpenSSLForm inform, string infile, string inpassword)
         {
-            using var passFile = _fs.MakeTempFile();
-            _fs.WriteAllText(passFile.Path, inpassword + "\n");
-            var cmd = _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", infile, "-passin", $"file:{passFile.Path}", "-noout", "-nameopt", "rfc2253,sep_comma_plus_space", "-issuer_hash", "-hash", "-fingerprint", "-subject", "-startdate", "-enddate", "-issuer");
+            var cmd = RunWithPasswordFile(inpassword, passin => _shell.RunCommand("openssl", "x509", "-inform", inform.ToString(), "-in", infile, "-passin", passin, "-noout", "-nameopt", "rfc2253,sep_comma_plus_space", "-issuer_hash", "-hash", "-fingerprint", "-subject", "-startdate", "-enddate", "-issuer"));
             if(!CheckResult(cmd))
             {
                 return null;
