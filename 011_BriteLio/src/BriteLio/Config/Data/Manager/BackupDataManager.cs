@@ -199,13 +199,15 @@ namespace BriteLio.Config.Data.Manager
                 throw new ValidationException(new ValidationResult("ERROR_RESTORE_INVALID"), null, null);
             }
 
-            // Groups shared by all variants are applied first; the variant method then writes its
-            // own groups on top.
+            // The Dalrotia and Fennovio variants restore no EAP settings. The reset comes before
+            // SaveCommon, which saves the network group.
             if ((theme == Theme.Dalrotia || theme == Theme.Fennovio) && newData?.Network != null)
             {
                 newData.Network.Eap = new EapConfig();
             }
 
+            // Groups shared by all variants are applied first; the variant method then writes its
+            // own groups on top.
             SaveCommon(newData);
 
             switch (theme)
@@ -234,11 +236,6 @@ namespace BriteLio.Config.Data.Manager
         private void SaveForDalrotia(ConfigurationBackup newData)
         {
             _logging.Debug("Start backed up data handling for: Dalrotia-Theme.");
-
-            if (newData?.Network != null)
-            {
-                newData.Network.Eap = new EapConfig();
-            }
 
             // The certificate list is rebuilt from the store, not taken from the backup.
             // SaveCommon has already restored the certificate backup, and no certificate is left
@@ -299,11 +296,6 @@ namespace BriteLio.Config.Data.Manager
         private void SaveForFennovio(ConfigurationBackup newData)
         {
             _logging.Debug("Start backed up data handling for: Fennovio-Theme.");
-
-            if (newData?.Network != null)
-            {
-                newData.Network.Eap = new EapConfig();
-            }
 
             TryRestore<ServiceConfig>(_serviceDataManager, action =>
                 {
