@@ -202,12 +202,10 @@ namespace BriteLio.Config.File.Writer
                 return sb.ToString();
             }
 
-            // Group lines for v1 and v2c are added whenever the v1 or v3 agent is on.
-            if (agent.V1Enabled || agent.V3Enabled)
-            {
-                sb.AppendLine("group proxygroup v1 proxyuser");
-                sb.AppendLine("group proxygroup v2c proxyuser");
-            }
+            // Group lines for v1 and v2c are added whenever proxying is on, which the check above
+            // already ties to the v1 or v3 agent.
+            sb.AppendLine("group proxygroup v1 proxyuser");
+            sb.AppendLine("group proxygroup v2c proxyuser");
             foreach (var p in _printer)
             {
                 // A printer's own SNMP config takes precedence. The global config is used only
