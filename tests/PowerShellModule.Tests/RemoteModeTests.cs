@@ -97,7 +97,7 @@ namespace PowerShellModule.Tests
         /// <summary>
         /// A 404 from a cached management_url makes the module read the connectors anew and try the
         /// fresh url; a url that stays wrong ends in an error after three tries, and a hub that can't be
-        /// reached in the call's own error.
+        /// reached in the call's own error. Each record piped into a command gets its own three tries.
         /// </summary>
         [Fact]
         public void NotFoundRereadsTheManagementUrlAndAFailingHubEndsInItsError()
@@ -111,13 +111,18 @@ namespace PowerShellModule.Tests
                 $"Set-Content (Join-Path $cache connectors.json) '[{{\"id\":\"{CloudFixture.Id(1)}\",\"readable_name\":\"hub1\",\"management_url\":\"{CloudFixture.Hub}/moved\"}}]'",
                 "\"time=$((Get-MibeZaTime -ConnectorName hub1 -ErrorAction Stop).Time.ToString('o'))\"",
                 "try { Get-MibeZaTime -ConnectorName gone -Verbose -ErrorAction Stop 4>&1 | ForEach-Object { \"said=$_\" } } catch { \"failed: $($_.Exception.Message)\" }",
-                "try { Get-MibeZaTime -ConnectorName offline -ErrorAction Stop } catch { \"offline: $($_.Exception.Message)\" }"));
+                "try { Get-MibeZaTime -ConnectorName offline -ErrorAction Stop } catch { \"offline: $($_.Exception.Message)\" }",
+                "$session = [DalroTo.BriteLio.Powershell.Cmdlet.Local.EzeepGateway.EzpSession]::Instance",
+                $"try {{ 'a','b','c' | ForEach-Object {{ if ($_ -eq 'c') {{ $session.Connectors | ForEach-Object {{ $_.ManagementUrl = '{CloudFixture.Hub}/moved' }} }}; $_ }} | Get-MibeZaTaskResult -ConnectorName hub1 -ErrorAction Stop | ForEach-Object {{ \"piped=$($_.TaskId)\" }} }} catch {{ \"piped: $($_.Exception.Message)\" }}"));
 
             AssertHubTime(run.Out);
             var lines = run.Out.Split('\n');
             Assert.Equal(3, lines.Count(l => l == "said=HttpStausCode: 404"));
             Assert.Contains(lines, l => l.StartsWith("failed: ") && l.Contains("404"));
             Assert.Contains(lines, l => l.StartsWith("offline: Call failed.") && l.Contains("127.0.0.1:18509"));
+            // Each piped record gets its own tries: the third one, sent to a url that moved since the
+            // first, reads the connectors anew too.
+            Assert.Equal(new[] { "piped=a", "piped=b", "piped=c" }, lines.Where(l => l.StartsWith("piped")));
         }
     }
 }

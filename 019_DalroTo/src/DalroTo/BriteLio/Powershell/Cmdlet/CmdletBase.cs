@@ -72,8 +72,8 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet
         protected override async Task ProcessRecordAsync()
         {
             // Counts every pass through this method, including the retries started from the remote
-            // error handler, which call it again. It is never reset, so the count covers every
-            // record this instance processes.
+            // error handler, which call it again. It is reset when a pass ends, so each record
+            // gets its own count.
             counter++;
 
             TParam param = null;
@@ -121,6 +121,10 @@ namespace DalroTo.BriteLio.Powershell.Cmdlet
             {
                 ErrorRecord errorRecord = new ErrorRecord(e, e.Message, ErrorCategory.ObjectNotFound, EzpSession.Instance.Selected);
                 WriteError(errorRecord);
+            }
+            finally
+            {
+                counter = 0;
             }
         }
 
