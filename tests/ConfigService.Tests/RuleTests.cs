@@ -1,7 +1,11 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
+using BriteLio.Common.Tasks;
 using Xunit;
 
 namespace ConfigService.Tests
@@ -43,6 +47,28 @@ namespace ConfigService.Tests
             Assert.Equal("", result.Err);
             Assert.Contains("first=True True The update could not be checked.\n", result.Out);
             Assert.Contains("again=True False\n", result.Out);
+        }
+
+        private static readonly ManualResetEventSlim Ran = new ManualResetEventSlim();
+
+        private static void Fail()
+        {
+            Ran.Set();
+            throw new InvalidOperationException("ERROR_FAILED");
+        }
+
+        [Fact]
+        public void AFailedTaskKeepsItsErrorThroughAGarbageCollection()
+        {
+            var tasks = new SimpleTaskManager();
+            var id = tasks.Enqueue(() => Fail());
+            Ran.Wait();
+            Thread.Sleep(200);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            var error = Assert.ThrowsAny<AggregateException>(() => tasks.WaitFor(id, TimeSpan.FromSeconds(5)).GetAwaiter().GetResult());
+            Assert.Equal("ERROR_FAILED", error.InnerExceptions.Single().Message);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
@@ -27,6 +28,12 @@ namespace BriteLio.Common.Tasks
         /// </summary>
         public IDictionary<string, Task> Cache { get; } = new WeakDictionary<string, Task>(t => t != null && (!t.IsCompleted || t.IsFaulted));
 
+        /// <summary>
+        /// Holds a faulted task until WaitFor reports it, since the weak Cache alone would let a
+        /// collection lose its error.
+        /// </summary>
+        private readonly ConcurrentDictionary<string, Task> _faulted = new ConcurrentDictionary<string, Task>();
+
         public string[] GetTasks()
         {
             return Cache.Keys.ToArray();
@@ -38,15 +45,16 @@ namespace BriteLio.Common.Tasks
             var task = Task.Factory.StartNew(call.Compile(), _cts.Token);
             var id = System.Guid.NewGuid().ToString("N");
             Cache[id] = task;
+            task.ContinueWith(t => _faulted[id] = t, TaskContinuationOptions.OnlyOnFaulted);
             return id;
         }
 
         public Task<bool> WaitFor(string id, System.TimeSpan time)
         {
             Task task;
-            // An unknown id means the task finished, was removed or was collected, so it reports
-            // completed.
-            if (Cache.TryGetValue(id, out task))
+            // An unknown id means the task finished cleanly (and may have been collected) or was
+            // removed, so it reports completed.
+            if (Cache.TryGetValue(id, out task) || _faulted.TryGetValue(id, out task))
             {
                 return Task.Factory.StartNew(() =>
                 {
@@ -74,7 +82,11 @@ namespace BriteLio.Common.Tasks
                     {
                         // Runs on success and on failure, so a finished task is reported only
                         // once.
-                        if (completed) Cache.Remove(id);
+                        if (completed)
+                        {
+                            Cache.Remove(id);
+                            _faulted.TryRemove(id, out _);
+                        }
                     }
 
                     return completed;
