@@ -144,22 +144,23 @@ namespace BriteLio.Common.Certificates
         }
 
         /// <summary>
-        /// Store choice: a private key goes to My. KeyEncipherment usage goes to TrustedPublisher
-        /// when self-signed, otherwise to CertificateAuthority. Everything else goes to AuthRoot.
+        /// Store choice: a private key goes to My. KeyCertSign usage goes to TrustedPublisher
+        /// when self-signed, otherwise to CertificateAuthority. Everything else, an end-entity
+        /// certificate, goes to AddressBook, which trusts it as no authority.
         /// </summary>
         protected virtual X509Store GetStore(ICertificate cert, X509Certificate2 x509Cert)
                 => new X509Store(cert.HasPrivateKey ? StoreName.My : 
                      IsCertSigning(x509Cert) 
                         ? cert.IsSelfSigned ? StoreName.TrustedPublisher : StoreName.CertificateAuthority 
-                        : StoreName.AuthRoot);
+                        : StoreName.AddressBook);
 
         /// <summary>
-        /// True when any key usage extension includes KeyEncipherment.
+        /// True when any key usage extension includes KeyCertSign.
         /// </summary>
         protected bool IsCertSigning(X509Certificate2 cert) 
         {
 			foreach (var ext in cert.Extensions.OfType<X509KeyUsageExtension>())
-				if ((ext.KeyUsages & X509KeyUsageFlags.KeyEncipherment) == X509KeyUsageFlags.KeyEncipherment) 
+				if ((ext.KeyUsages & X509KeyUsageFlags.KeyCertSign) == X509KeyUsageFlags.KeyCertSign) 
 					return true;
             return false;
         }
