@@ -55,6 +55,7 @@ namespace DalroTo.BriteLio.Common.Extensions
             {
                 var oldP = ServicePointManager.CertificatePolicy;
                 var oldCallback = ServicePointManager.ServerCertificateValidationCallback;
+                var oldProtocol = ServicePointManager.SecurityProtocol;
 
                 var target = new Uri(url);
                 var callback = new RemoteCertificateValidationCallback((a, c, chain, err) =>
@@ -67,8 +68,7 @@ namespace DalroTo.BriteLio.Common.Extensions
                 ServicePointManager.CertificatePolicy = p;
 
                 ServicePointManager.ServerCertificateValidationCallback = callback;
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 |
-                                                       SecurityProtocolType.Tls |
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls |
                                                        SecurityProtocolType.Tls11 |
                                                        SecurityProtocolType.Tls12;
 
@@ -80,6 +80,7 @@ namespace DalroTo.BriteLio.Common.Extensions
                 {
                     ServicePointManager.CertificatePolicy = oldP;
                     ServicePointManager.ServerCertificateValidationCallback = oldCallback;
+                    ServicePointManager.SecurityProtocol = oldProtocol;
                 }
             }
         }
