@@ -34,22 +34,22 @@ namespace DalroTo.BriteLio.Transport.Models.EAP
 
             // Both sides are compared as int?, so a null SelectedType matches no branch and falls
             // through to the base check, like any unlisted type.
-            if ((int)EAPTypes.EAP_TLS == (int?)SelectedType)
+            if ((int)EAPTypes.MD5 == (int?)SelectedType)
             {
                 return ValidateUsernameAndPassword();
             }
 
-            if ((int)EAPTypes.EAP_TTLS == (int?)SelectedType)
+            if ((int)EAPTypes.TLS == (int?)SelectedType)
             {
                 return ValidateRootClientCert();
             }
 
-            if ((int)EAPTypes.PEAP == (int?)SelectedType)
+            if ((int)EAPTypes.TTLS == (int?)SelectedType)
             {
                 return ValidateUsernameAndPassword().Concat(ValidateRootClientCert());
             }
 
-            if ((int)EAPTypes.TEAP == (int?)SelectedType)
+            if ((int)EAPTypes.PEAP == (int?)SelectedType)
             {
                 return ValidateUsernameAndPassword().Concat(ValidateRootCert());
             }
