@@ -248,7 +248,7 @@ namespace DalroTo.Selrolia.Finder.ViewModel
 
         private static CommandHelper CreateCommandHelperFromResult(IDeviceItemViewModel result)
         {
-            return new CommandHelper(MsgType.ConfigReq, result.Physical?.ToString(CultureInfo.InvariantCulture) ?? string.Empty,
+            return new CommandHelper(MsgType.ReqSetIp4, result.Physical?.ToString(CultureInfo.InvariantCulture) ?? string.Empty,
                 result.Address?.ToString(CultureInfo.InvariantCulture) ?? string.Empty,
                 result.Netmask?.ToString(CultureInfo.InvariantCulture) ?? string.Empty,
                 result.Gateway?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
@@ -338,7 +338,7 @@ namespace DalroTo.Selrolia.Finder.ViewModel
             if (Discovery.Clear)
                 DeviceItemViewModels.Clear();
 
-            var data = new CommandHelper(MsgType.DiscoverReq).GetBytes();
+            var data = new CommandHelper(MsgType.ReqGetMac).GetBytes();
             async Task Request(ICommunicator communicator, CancellationToken ct)
             {
                 // The receive loop starts before sending so that early replies are not missed.
@@ -353,7 +353,7 @@ namespace DalroTo.Selrolia.Finder.ViewModel
 
         private async void StartIdentifyAsync(string macAddress)
         {
-            var data = new CommandHelper(MsgType.IdentifyReq, macAddress.ToString(CultureInfo.InvariantCulture))
+            var data = new CommandHelper(MsgType.ReqIdent, macAddress.ToString(CultureInfo.InvariantCulture))
                 .GetBytes();
 
             async Task Request(ICommunicator communicator, CancellationToken ct)

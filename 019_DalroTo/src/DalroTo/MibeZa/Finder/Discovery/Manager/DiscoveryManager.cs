@@ -37,7 +37,7 @@ namespace DalroTo.MibeZa.Finder.Discovery.Manager
 
         public async Task DiscoverAsync(IEnumerable<IPEndPoint> remoteEndPoints, IEnumerable<IPEndPoint> localEndPoints)
         {
-            var data = (new CommandHelper(MsgType.Control_ReqAll)).GetBytes();
+            var data = (new CommandHelper(MsgType.ReqGetMac)).GetBytes();
             async Task Func(ICommunicator communicator, CancellationToken ct)
             {
                 // Listening starts alongside the requests so that early replies are not lost.
@@ -63,7 +63,7 @@ namespace DalroTo.MibeZa.Finder.Discovery.Manager
 
         public async Task IdentifyAsync(IEnumerable<IPEndPoint> remoteEndPoints, IEnumerable<IPEndPoint> localEndPoints, string physical)
         {
-            var data = new CommandHelper(MsgType.OldApp_Identify, physical.ToString(CultureInfo.InvariantCulture)).GetBytes();
+            var data = new CommandHelper(MsgType.ReqIdent, physical.ToString(CultureInfo.InvariantCulture)).GetBytes();
             async Task Func(ICommunicator communicator, CancellationToken ct)
             {
                 await Task.WhenAll(RequestPerEndpoint(communicator, ct, data, remoteEndPoints));
@@ -230,7 +230,7 @@ namespace DalroTo.MibeZa.Finder.Discovery.Manager
             var gateway = result.Gateway?.ToString(CultureInfo.InvariantCulture) ?? string.Empty;
 
             return new CommandHelper(
-                MsgType.Control_ConfigRequest,
+                MsgType.ReqSetIp4,
                 physical,    // original req (to identify the printer for apply mass configuration)
                 address,
                 netmask,
