@@ -1,6 +1,7 @@
 using System.IO;
 using DalroTo.Common.Config;
 using DalroTo.Common.Execution;
+using DalroTo.Common.Execution.IOC;
 using Xunit;
 
 namespace HubService.Tests
@@ -40,6 +41,24 @@ namespace HubService.Tests
 
             var ok = HubProcess.Run(Path.GetTempPath(), "-c", unknown, "-c", withPlugin);
             Assert.Equal(0, ok.ExitCode);
+        }
+
+        private class Held : System.IDisposable
+        {
+            public bool Disposed;
+            public void Dispose() => Disposed = true;
+        }
+
+        [Fact]
+        public void AComposedContainerDisposedThroughItsInterfaceReleasesItsSingletons()
+        {
+            IContainer container = new SimpleInjectorCompositor(new App()).Create();
+            container.RegisterSingleton<Held, Held>();
+            var held = container.Compile().Resolve<Held>();
+
+            container.Dispose();
+
+            Assert.True(held.Disposed);
         }
 
         [Fact]

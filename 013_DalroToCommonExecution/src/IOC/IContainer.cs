@@ -6,7 +6,7 @@ namespace DalroTo.Common.Execution.IOC
     /// <summary>
     /// IOC container for Dependency Injection usage during runtime.
     /// </summary>
-    public interface IContainer
+    public interface IContainer : IDisposable
     {
         /// <summary>
         /// Registers a concrete type as itself with the container's default lifestyle.
